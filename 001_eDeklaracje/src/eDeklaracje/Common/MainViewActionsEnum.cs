@@ -1,0 +1,27 @@
+namespace eDeklaracje.Common
+{
+    /// <summary>
+    /// Typy wyliczeniowe definiujące domyœlne akcje, które mo¿na obs³u¿yæ
+    /// wewn¹trz g³ównego okna aplikacji
+    /// </summary>
+    public enum MainViewActionsEnum
+    {
+
+        /// <summary>
+        /// Menu for managing tax payers.
+        /// </summary>
+        ManageTaxPayersMenu,
+
+        /// <summary>
+        /// Kliknięte menu Obsługa
+        /// </summary>
+        ToolsMenu,
+
+        /// <summary>
+        /// Toolbar buttons start at 100, which keeps them apart from the menu actions above.
+        /// </summary>
+        NewDeclarationButton = 100,
+        ImportDeclarationButton = 101,
+
+    }
+}

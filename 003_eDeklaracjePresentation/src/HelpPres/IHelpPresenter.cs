@@ -1,0 +1,10 @@
+namespace eDeklaracje.Presentation.HelpPres
+{
+    /// <summary>
+    /// Opens the help.
+    /// </summary>
+    public interface IHelpPresenter
+    {
+        void ShowView();
+    }
+}

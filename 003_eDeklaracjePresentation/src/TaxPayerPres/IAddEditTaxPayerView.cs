@@ -1,0 +1,13 @@
+namespace eDeklaracje.Presentation.TaxPayerPres
+{
+    /// <summary>
+    /// Add or edit dialog for a taxpayer name.
+    /// </summary>
+    public interface IAddEditTaxPayerView
+    {
+        string TaxPayerName { get; set; }
+        void AttatchPresenter(IAddEditTaxPayerPresenter taxPayerPresenter);
+        void ShowDialog();
+        void Close();
+    }
+}
