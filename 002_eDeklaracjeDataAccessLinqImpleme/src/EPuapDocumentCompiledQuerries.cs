@@ -48,7 +48,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         private static Dictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
         {
             if (connType == DatabaseConnectionType.SqlCE) return querriesSqlCE;
-            else if (connType == DatabaseConnectionType.SQLSERVER) return querriesSqlServer;
+            else if (connType == DatabaseConnectionType.SqlServer) return querriesSqlServer;
             else throw new ArgumentException();
         }
 

@@ -147,7 +147,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
             // The UPO folder uses a separate query; every other folder is matched by the enum name
             // stored in the Folder column.
-            if (folder == Folder.UPO)
+            if (folder == Folder.Current)
                 financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();
             else
                 financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolder(connectionType, db, taxPayer.Id, folder.ToString()).ToList();

@@ -14,7 +14,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             // The local embedded database needs an explicit SqlCeConnection. The other branch
             // passes the string directly, which LINQ to SQL opens as a SQL Server connection.
-            if (connectionType == DatabaseConnectionType.LocalDatabase)
+            if (connectionType == DatabaseConnectionType.SqlCE)
             {
                 return new eDeklaracjeDataContext(new SqlCeConnection(connectionString));
             }

@@ -48,7 +48,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             // Any other connection type throws ArgumentException, so no query is compiled or run
             // for it.
-            if (connType == DatabaseConnectionType.SqlCe)
+            if (connType == DatabaseConnectionType.SqlCE)
                 return querriesSqlCE;
             else if (connType == DatabaseConnectionType.SqlServer)
                 return querriesSqlServer;

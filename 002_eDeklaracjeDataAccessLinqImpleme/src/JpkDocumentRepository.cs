@@ -123,7 +123,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
             List<JpkDocumentSummary> result = new List<JpkDocumentSummary>();
-            if (folder == Folder.BIEZACE)
+            if (folder == Folder.Current)
                 result = JpkDocumentCompiledQuerries.GetJpkDocumentSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();
             else
                 result = JpkDocumentCompiledQuerries.GetJpkDocumentSummariesForFolder(connectionType, db,taxPayer.Id, folder.ToString()).ToList();

@@ -48,7 +48,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             FolderConfirmed = Folder.Confirmed.ToString();
             FolderError = Folder.Error.ToString();
             FolderImported = Folder.Imported.ToString();
-            FolderSent = Folder.SentBox.ToString();
+            FolderSent = Folder.Sent.ToString();
             FolderSigned = Folder.Signed.ToString();
         }
 

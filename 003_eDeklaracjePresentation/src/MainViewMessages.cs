@@ -196,13 +196,13 @@ namespace eDeklaracje.Presentation
 			dictionary.Add(Folder.Archive,			"Archiwum");
 			dictionary.Add(Folder.Bin,				"Kosz");
 			dictionary.Add(Folder.Confirmed,		"Potwierdzone deklaracje");
-			dictionary.Add(Folder.CurrentDocuments, "Bieżące deklaracje");
-			dictionary.Add(Folder.Imported,			"Błędne deklaracje");
-			dictionary.Add(Folder.Inserted,			"Wprowadzone");
+			dictionary.Add(Folder.Current, "Bieżące deklaracje");
+			dictionary.Add(Folder.Error,			"Błędne deklaracje");
+			dictionary.Add(Folder.Imported,			"Wprowadzone");
 			dictionary.Add(Folder.Sent,				"Wysłane deklaracje");
 			dictionary.Add(Folder.Signed,			"Podpisane deklaracje");
 			dictionary.Add(Folder.TaxDocuments,		"Deklaracje");
-			dictionary.Add(Folder.Drafts,			"Robocze");
+			dictionary.Add(Folder.Temporary,			"Robocze");
 			dictionary.Add(Folder.CompletePackages, "Cząstkowe");
 		}
 	}

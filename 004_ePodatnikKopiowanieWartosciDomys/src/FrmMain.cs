@@ -153,7 +153,7 @@ namespace ePodatnikKopiowanieWartosciDomyslnych
             Configuration cfg = Configurator.GetCurrentConfiguration();
 
             // For the embedded database a label is shown instead of a connection string.
-            if (cfg.DatabaseConnectionType == DatabaseConnectionType.Embedded)
+            if (cfg.DatabaseConnectionType == DatabaseConnectionType.SqlCE)
             {
                 txtConnectionString.Text = "Wbudowana baza danych";
             }

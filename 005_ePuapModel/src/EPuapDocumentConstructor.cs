@@ -21,7 +21,7 @@ namespace ePuap.Model
             ePuapDocument.CustomName = customName;
             // Form types that cannot be processed online go to a separate offline-import folder.
             if (document.Type.SupportedForOnlineProcessing)
-                ePuapDocument.Folder = Folder.Import;
+                ePuapDocument.Folder = Folder.Imported;
             else
                 ePuapDocument.Folder = Folder.OfflineImport;
             // Local time, not UTC.

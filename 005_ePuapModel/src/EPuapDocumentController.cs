@@ -122,7 +122,7 @@ namespace ePuap.Model
             // Only documents in the error folder can go back to Import. Send and confirm data are
             // cleared so the document can be sent again.
             if (document.Folder != Folder.Error) throw new Exception("Invalid folder, only documents from error folder can be moved to imported");
-            document.Folder = Folder.Import;
+            document.Folder = Folder.Imported;
             document.ConfirmDate = default(DateTime?);
             document.ReferenceNumber = null;
             document.SendDate = default(DateTime?);
@@ -136,7 +136,7 @@ namespace ePuap.Model
         public void CopyToImported(int id)
         {
             EPuapDocument document = repository.GetEPuapDocumentById(id);
-            document.Folder = Folder.Import;
+            document.Folder = Folder.Imported;
             document.CustomName = document.CustomName + " - kopia";            
             document.DestinationAddress = null;
             document.DestinationName = null;

@@ -26,7 +26,7 @@ namespace ePuap.Presentation.Module
             dictionary.Add(Folder.Imported, "Wprowadzone");
             dictionary.Add(Folder.Sent, "Wysłane");
             dictionary.Add(Folder.Signed, "Podpisane");
-            dictionary.Add(Folder.TaxOffice, "Dokumenty");
+            dictionary.Add(Folder.TaxDocuments, "Dokumenty");
             dictionary.Add(Folder.Temporary, "Robocze");
         }
     }

@@ -73,8 +73,8 @@ namespace ePuap.Presentation.Module
 			this.formCatalog = formCatalog;
 
             this.DataSet = new EPuapDocumentDataSet();
-			// The list starts in Folder.DEFAULT until a folder is chosen.
-			this.currentFolder = Folder.DEFAULT;
+			// The list starts in Folder.Current until a folder is chosen.
+			this.currentFolder = Folder.Current;
 
 			// The view is attached only after all fields and DataSet are set, so the view can use
 			// them right away.
@@ -410,15 +410,15 @@ namespace ePuap.Presentation.Module
 						{
 							switch (configuration.DefaultValuesImportOptions)
 							{
-								case DefaultValuesImportOptions.EMPTY_FILLED:
+								case DefaultValuesImportOptions.MissingOnly:
 								defResult = "Wartości domyślne zostały zastosowane dla pustych pól w " + openPres.DefaultValuesUsedCount.ToString() + " dokumentach.";
 								break;
 
-								case DefaultValuesImportOptions.REPLACE_ALL:
+								case DefaultValuesImportOptions.All:
 								defResult = "Wartości dymyślne nadpisały niektóre pola w " + openPres.DefaultValuesUsedCount.ToString() + " dokumentach.";
 								break;
 
-								case DefaultValuesImportOptions.IGNORE:
+								case DefaultValuesImportOptions.None:
 								default:
 								defResult = string.Empty;
 								break;
@@ -551,7 +551,7 @@ namespace ePuap.Presentation.Module
 		}
 
 		/// <summary>
-		/// Przenosi <seealso cref="EPuapDocument"/> do <seealso cref="Folder.BIN"/>.
+		/// Przenosi <seealso cref="EPuapDocument"/> do <seealso cref="Folder.Bin"/>.
 		/// </summary>
 		public void MoveToBin()
 		{
@@ -585,7 +585,7 @@ namespace ePuap.Presentation.Module
 		}
 
 		/// <summary>
-		/// Przenosi <seealso cref="EPuapDocument"/> z <seealso cref="Folder.BIN"/>
+		/// Przenosi <seealso cref="EPuapDocument"/> z <seealso cref="Folder.Bin"/>
 		/// do jego poprzedniego <seealso cref="Folder"/>.
 		/// </summary>
 		public void RestoreFromBin()
@@ -650,7 +650,7 @@ namespace ePuap.Presentation.Module
 		}
 
 		/// <summary>
-		/// Przenosi <seealso cref="EPuapDocument"/> do <seealso cref="Folder.ARCHIVE"/>.
+		/// Przenosi <seealso cref="EPuapDocument"/> do <seealso cref="Folder.Archive"/>.
 		/// </summary>
 		public void MoveToArchive()
 		{
@@ -683,7 +683,7 @@ namespace ePuap.Presentation.Module
 		}
 
 		/// <summary>
-		/// Kopiuje wybrane <seealso cref="EPuapDocument"/> do <seealso cref="Folder.IMPORTED"/>.
+		/// Kopiuje wybrane <seealso cref="EPuapDocument"/> do <seealso cref="Folder.Imported"/>.
 		/// </summary>
 		public void CopyToImported()
 		{
@@ -891,7 +891,7 @@ namespace ePuap.Presentation.Module
 		}
 
 		/// <summary>
-		/// Usuwa wszystkie element z <seealso cref="Folder.BIN"/>.
+		/// Usuwa wszystkie element z <seealso cref="Folder.Bin"/>.
 		/// </summary>
 		public void EmptyBinFolder()
 		{
@@ -899,14 +899,14 @@ namespace ePuap.Presentation.Module
 			// confirmation and without an error handler. An exception part way through leaves the
 			// rest of the bin in place.
 			List<EPuapDocumentSummary> docSummaries =
-				controller.GetEPuapDocumentSummaryFromFolder(Folder.BIN, applicationController.CurrentTaxPayer);
+				controller.GetEPuapDocumentSummaryFromFolder(Folder.Bin, applicationController.CurrentTaxPayer);
 
 			foreach (EPuapDocumentSummary docSummary in docSummaries)
 				controller.Delete(docSummary.Id);
 
 			// The selection is reset only when the bin is the folder on display, because only then
 			// do the listed rows disappear.
-			bool selectionChanged = this.currentFolder == Folder.BIN;
+			bool selectionChanged = this.currentFolder == Folder.Bin;
 
 			UpdateDocumentSummaries(selectionChanged, true);
 		}

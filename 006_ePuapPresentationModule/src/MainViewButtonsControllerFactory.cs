@@ -53,7 +53,7 @@ namespace ePuap.Presentation.Module
       {
         // Hiding a blocked action sets both flags, so the button is hidden and also reports itself
         // disabled if read on its own.
-        if (actionsToBlock.Contains(MainViewActionsEnum.ImportFile))
+        if (actionsToBlock.Contains(MainViewActionsEnum.ImportDeclarationButton))
         {
           controller.ImportBtnEnabled = false;
           controller.ImportBtnVisible = false;

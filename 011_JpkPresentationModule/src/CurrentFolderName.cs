@@ -15,12 +15,12 @@ namespace Jpk.Presentation.Module
             dictionary.Add(Folder.Archive, "Archiwum");
             dictionary.Add(Folder.Bin, "Kosz");
             dictionary.Add(Folder.Confirmed, "Potwierdzone");
-            dictionary.Add(Folder.ControlFilesCurrent, "Bieżące pliki kontrolne");
+            dictionary.Add(Folder.Current, "Bieżące pliki kontrolne");
             dictionary.Add(Folder.Error, "Błędne");
-            dictionary.Add(Folder.Entered, "Wprowadzone");
+            dictionary.Add(Folder.Imported, "Wprowadzone");
             dictionary.Add(Folder.Sent, "Wysłane");
-            dictionary.Add(Folder.Verified, "Podpisane");
-            dictionary.Add(Folder.ControlFilesOld, "Pliki kontrolne");
+            dictionary.Add(Folder.Signed, "Podpisane");
+            dictionary.Add(Folder.TaxDocuments, "Pliki kontrolne");
             dictionary.Add(Folder.Temporary, "Robocze");
         }
 

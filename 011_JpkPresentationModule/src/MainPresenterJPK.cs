@@ -57,7 +57,7 @@ namespace Jpk.Presentation.Module
             // The data set is created once and reused; every refresh clears and refills the same
             // table the view is bound to.
             this.DataSet = new JPKSummaryDataSet();
-            this.currentFolder = Folder.ImportedFolder;
+            this.currentFolder = Folder.Imported;
 
             // Attached last, once all fields are set, so the view can call back into the presenter
             // straight away.
@@ -202,10 +202,10 @@ namespace Jpk.Presentation.Module
             {
                 switch (jpkDocumentSummary.JpkDocumentType.Value)
                 {
-                    case JpkDocumentType.NormalneCykliczne:
+                    case JpkDocumentType.Normal:
                         row.JpkDocumentType = "Normalny / cykliczny";
                         break;
-                    case JpkDocumentType.Kontrola:
+                    case JpkDocumentType.InResponse:
                         row.JpkDocumentType = "Kontrola";
                         break;
                     default:
@@ -543,7 +543,7 @@ namespace Jpk.Presentation.Module
                             JpkDocument jpkDocument = controller.GetDeliveryNote(id);
                             // A document the service reports as erroneous counts only as an error;
                             // SuccessCount includes documents whose confirmation is not ready yet.
-                            if (jpkDocument.Folder == Folder.SentWithErrorFolder)
+                            if (jpkDocument.Folder == Folder.Error)
                             {
                                 confirmationResult.ErrorCount = confirmationResult.ErrorCount + 1;
                             }
@@ -799,14 +799,14 @@ namespace Jpk.Presentation.Module
         /// </summary>
         public void EmptyBinFolder()
         {
-            List<JpkDocumentSummary> summaries = controller.GetJpkDocumentSummariesFromFolder(Folder.RubbishFolder, applicationController.CurrentTaxPayer);
+            List<JpkDocumentSummary> summaries = controller.GetJpkDocumentSummariesFromFolder(Folder.Bin, applicationController.CurrentTaxPayer);
             foreach (JpkDocumentSummary jpkDocument in summaries)
             {
                 controller.Delete(jpkDocument.Id);
             }
             // Selection is reset only when the bin itself is shown, since its rows are gone; in
             // other folders the selection stays valid.
-            bool resetSelection = (this.currentFolder == Folder.RubbishFolder);
+            bool resetSelection = (this.currentFolder == Folder.Bin);
             UpdateJpkDocumentSummaries(resetSelection, true);
         }
 

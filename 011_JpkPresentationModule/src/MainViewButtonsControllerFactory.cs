@@ -51,7 +51,7 @@ namespace Jpk.Presentation.Module
 			// Import is checked; any other value in actionsToBlock currently has no effect.
 			if (actionsToBlock != null)
 			{
-				if(actionsToBlock.Contains(MainViewActionsEnum.Import))
+				if(actionsToBlock.Contains(MainViewActionsEnum.ImportDeclarationButton))
 				{
 					// Hidden as well as disabled, so a blocked import leaves no inactive button on
 					// the toolbar.

@@ -6,7 +6,7 @@ namespace System
 	/// Provides support for lazy initialization.
 	/// </summary>
 	/// <typeparam name="T">Specifies the type of object that is being lazily initialized.</typeparam>
-	public sealed class Lazy<T>
+	internal sealed class Lazy<T>
 	{
 		private readonly Func<T> createValue;
 		private bool isValueCreated;

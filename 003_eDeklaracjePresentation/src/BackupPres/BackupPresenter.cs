@@ -118,7 +118,7 @@ namespace eDeklaracje.Presentation.BackupPres {
                 return;
 
             }
-            view.ShowMessage("Kopia bazy danych wykonana poprawnie.", "Kopia bazy danych", MessageType.Valid);
+            view.ShowMessage("Kopia bazy danych wykonana poprawnie.", "Kopia bazy danych", MessageType.Information);
             // The dialog closes only after a successful backup; on failure it stays open so the
             // user can pick another folder.
             view.Close();
@@ -144,7 +144,7 @@ namespace eDeklaracje.Presentation.BackupPres {
             }
             else {
                 view.ShowMessage("Proszę prowadzić katalog, do którego będzie wykonana kopia bazy danych.",
-                        "Kopia bazy danych", MessageType.Hint);
+                        "Kopia bazy danych", MessageType.Information);
                 return false;
             }
             return true;

@@ -25,7 +25,7 @@ namespace eDeklaracje.Presentation.Controls
         {
             get
             {
-                if (DatabaseType == Entities.DatabaseConnectionType.BuiltInSqlCE)
+                if (DatabaseType == Entities.DatabaseConnectionType.SqlCE)
                 {
                     return configuration.SqlCEConnectionString;
                 }
@@ -276,7 +276,7 @@ namespace eDeklaracje.Presentation.Controls
 
             // Only the network SQL Server type stores the typed connection string. The other types
             // store the backup folder instead.
-            if (DatabaseType == Entities.DatabaseConnectionType.NetworkSqlServer)
+            if (DatabaseType == Entities.DatabaseConnectionType.SqlServer)
             {
                 configuration.ConnectionString = view.ConnetionString;
             }

@@ -110,7 +110,7 @@ namespace ePuap.Presentation.Module.DocumentDefaultsPres
 
         public void ShowFieldValidationError(TaxDeclarationFormFieldEx field)
         {
-            view.ShowMessage(string.Format("Podana wartość dla pola {0} nie jest poprawna. Proszę podać poprawną wartość lub anulować klawiszem \"Escape\" (Esc).", field.DisplayName), "Walidacja danych", MessageType.WARN);
+            view.ShowMessage(string.Format("Podana wartość dla pola {0} nie jest poprawna. Proszę podać poprawną wartość lub anulować klawiszem \"Escape\" (Esc).", field.DisplayName), "Walidacja danych", MessageType.Warning);
         }
 
         public bool Save()

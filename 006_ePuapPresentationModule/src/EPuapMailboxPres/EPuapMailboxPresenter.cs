@@ -169,7 +169,7 @@ namespace ePuap.Presentation.Module.EPuapMailboxPres
                 // Asks before deleting, and deletes only on Yes. The try covers just the
                 // repository work, so a failed delete shows the error dialog and leaves the list
                 // as it was.
-                System.Windows.Forms.DialogResult result = view.ShowMessage("Czy usunąć dane skrzynki ePUAP?", "Usuwanie skrzynki ePUAP", MessageType.YESNO);
+                System.Windows.Forms.DialogResult result = view.ShowMessage("Czy usunąć dane skrzynki ePUAP?", "Usuwanie skrzynki ePUAP", MessageType.YesNo);
                 if (result == System.Windows.Forms.DialogResult.Yes)
                 {
                     try

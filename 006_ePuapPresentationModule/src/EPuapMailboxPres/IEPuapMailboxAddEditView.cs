@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using eDeklaracje.Common;
 
 namespace ePuap.Presentation.Module.EPuapMailboxPres
 {

@@ -78,9 +78,9 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
         {
             // Documents in these three folders can still be edited. Any other folder is treated as
             // already signed and opened read-only.
-            if ((EPuapDocument.Folder == Folder.WorkInProgress) ||
-                (EPuapDocument.Folder == Folder.Prepared) ||
-                (EPuapDocument.Folder == Folder.Send))
+            if ((EPuapDocument.Folder == Folder.Temporary) ||
+                (EPuapDocument.Folder == Folder.Imported) ||
+                (EPuapDocument.Folder == Folder.OfflineImport))
             {
                 view.EditEnabled = true;
                 view.Comment = "Proszę wypełnić dokument a następnie wybrać opcje \"Zapisz\".";
@@ -136,7 +136,7 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
                     String answer = String.Join(Environment.NewLine, validationAnswer);
                     DialogResult setUpSaveResult = view.ShowMessage(string.Format("Wypełniona dokumentu zawiera następujące błędy: \n{0}\n" +
                                                               "Czy chesz zapisać zmiany mimo to?", answer),
-                                                              "Zapis dokumentu", MessageType.YESNO);
+                                                              "Zapis dokumentu", MessageType.YesNo);
                     // Any answer other than No, including closing the box, goes on to save despite
                     // the errors.
                     if (setUpSaveResult == System.Windows.Forms.DialogResult.No)
@@ -162,7 +162,7 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
                     // Replaced only after a successful write, so a second Save updates the same
                     // record instead of adding another.
                     EPuapDocument = epuapDocument;
-                    view.ShowMessage("Zmiany zostały zapisane.", "Zapis dokumentu", MessageType.INFORMATION);
+                    view.ShowMessage("Zmiany zostały zapisane.", "Zapis dokumentu", MessageType.Information);
                     retVal = true;
                 }
                 catch (Exception ex)
@@ -176,7 +176,7 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
             {
                 view.ShowMessage(
                     "Nie można zapisać zmian. Nie można odszukać danych o dokumencie. Upewnij się że zainstalowana wersja programu Adobe Reader to 8.0 lub nowsza.",
-                    "Zapis dokumentu", MessageType.WARNING);
+                    "Zapis dokumentu", MessageType.Warning);
             }
             return retVal;
         }

@@ -9,5 +9,13 @@ namespace eDeklaracje.Common
         Warning,
         Error,
         Question,
+        /// <summary>
+        /// A question answered with Yes or No.
+        /// </summary>
+        YesNo,
+        /// <summary>
+        /// A question answered with Yes, No or Cancel.
+        /// </summary>
+        YesNoCancel,
     }
 }

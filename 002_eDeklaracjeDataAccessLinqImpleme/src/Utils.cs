@@ -1,0 +1,4 @@
+// Holds the namespace FinancialStatementCompiledQuerries imports; it has no helpers yet.
+namespace eDeklaracje.DataAccess.LinqImplementation.Utils
+{
+}
