@@ -6,7 +6,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
     public interface IAddEditTaxPayerView
     {
         string TaxPayerName { get; set; }
-        void AttatchPresenter(IAddEditTaxPayerPresenter taxPayerPresenter);
+        void AttatchPresenter(IAddEditTaxPayerPresenter presenter);
         void ShowDialog();
         void Close();
     }

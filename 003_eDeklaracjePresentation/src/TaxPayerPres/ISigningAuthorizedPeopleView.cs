@@ -9,7 +9,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
     /// </summary>
     public interface ISigningAuthorizedPeopleView
     {
-        void AttachPresenter(ISigningAuthorizedPeoplePresenter taxPayerManagementPresenter);
+        void AttachPresenter(ISigningAuthorizedPeoplePresenter presenter);
         /// <summary>
         /// The selection is by person id.
         /// </summary>

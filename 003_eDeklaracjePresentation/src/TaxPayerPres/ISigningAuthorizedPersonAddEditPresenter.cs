@@ -13,6 +13,6 @@ namespace eDeklaracje.Presentation.TaxPayerPres
         /// <summary>
         /// Returns whether the user confirmed the dialog.
         /// </summary>
-        bool ShowView(IWin32Window parent);
+        bool ShowView(IWin32Window hWnd);
     }
 }

@@ -84,6 +84,7 @@ namespace eDeklaracje.Configurator
             EPuapDefaultSenderID = string.Empty;
             EPuapDefaultResponseAddress = string.Empty;
             AcrobatPath = string.Empty;
+            LicenseServerAddress = "http://127.0.0.1:8731/licencja/";
         }
 
         /// <summary>
@@ -126,5 +127,15 @@ namespace eDeklaracje.Configurator
         public string EPuapDefaultSenderID { get; set; }
         public string EPuapDefaultResponseAddress { get; set; }
         public string AcrobatPath { get; set; }
+
+        /// <summary>
+        /// Address of the licence server that registers product keys and renews licences.
+        /// </summary>
+        public string LicenseServerAddress { get; set; }
+
+        /// <summary>
+        /// The module opened at start: the one last chosen in the main window.
+        /// </summary>
+        public string LastUsedModule { get; set; }
     }
 }

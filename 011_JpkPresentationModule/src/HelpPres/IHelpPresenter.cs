@@ -1,0 +1,10 @@
+namespace Jpk.Presentation.Module.HelpPres
+{
+    /// <summary>
+    /// Opens the help.
+    /// </summary>
+    public interface IHelpPresenter
+    {
+        void ShowView();
+    }
+}
