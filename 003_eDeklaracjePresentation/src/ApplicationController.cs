@@ -49,6 +49,15 @@ namespace eDeklaracje.Presentation
                 jpkCertificateProvider, ePuapCertificateProvider, Configurator.Configurator.GetCurrentConfiguration(),
                 GetPresenter<ErrorPres.IErrorPresenter>(), GetPresenter<HelpPres.IHelpPresenter>()));
 
+            // Main window dialogs
+
+            // Modules, one presenter each: RegisterModule(Constants.ModuleX, () => ...)
+            // JPK module
+
+            // ePUAP module
+
+            // Declarations module
+
             // The main window, one for the program.
             var mainPresenter = new Lazy<IMainPresenter>(() => new MainPresenter(this, new MainView(), licenseManager.Value));
             Register(() => mainPresenter.Value);
@@ -67,6 +76,11 @@ namespace eDeklaracje.Presentation
         private void Register<T>(Func<T> factory) where T : class
         {
             factories[typeof(T)] = () => factory();
+        }
+
+        private void RegisterModule(string name, Func<IModulePresenter> factory)
+        {
+            modules[name] = new Lazy<IModulePresenter>(factory);
         }
 
         public T GetPresenter<T>() where T : class
