@@ -25,6 +25,17 @@ namespace eDeklaracje.Presentation
         /// </summary>
         public static SigningAuthorizedPerson SigningAuthorizedPerson { get; set; }
 
+        /// <summary>
+        /// The form types of the form plug-ins (*.Form.dll) in the running program's folder, loaded on
+        /// first use.
+        /// </summary>
+        public static ITaxDeclarationFormTypeCatalog TaxDeclarationFormTypeCatalog
+        {
+            get { return formTypeCatalog.Value; }
+        }
+
+        private static readonly Lazy<ITaxDeclarationFormTypeCatalog> formTypeCatalog = new Lazy<ITaxDeclarationFormTypeCatalog>(
+            () => new TaxDeclarationFormTypeCatalog(AppDomain.CurrentDomain.BaseDirectory));
         private static readonly Lazy<IExceptionLogger> exceptionLogger = new Lazy<IExceptionLogger>(() => new ExceptionLogger());
         private static readonly Lazy<ILicenseManager> licenseManager = new Lazy<ILicenseManager>(() => new LicenseManager());
         private static readonly DatabaseManager databaseManager = new DatabaseManager();
@@ -50,13 +61,91 @@ namespace eDeklaracje.Presentation
                 GetPresenter<ErrorPres.IErrorPresenter>(), GetPresenter<HelpPres.IHelpPresenter>()));
 
             // Main window dialogs
+            Register<AboutPres.IAboutPresenter>(() => new AboutPres.AboutPresenter(new AboutPres.AboutView(), new AboutPres.LicenseTermsView()));
+            Register<BackupPres.IBackupPresenter>(() => new BackupPres.BackupPresenter(databaseManager, new BackupPres.BackupView(),
+                GetPresenter<ErrorPres.IErrorPresenter>(), GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<RegisterPres.IRegisterPresenter>(() => new RegisterPres.RegisterPresenter(new RegisterPres.RegisterView(), licenseManager.Value,
+                GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<InstallCertificatePres.IInstallCertificatePresenter>(() => new InstallCertificatePres.InstallCertificatePresenter(
+                new InstallCertificatePres.InstallCertificateView(), jpkCertificateProvider));
+            Register<CertyficatePres.ICertyficatePrsenter>(() => new CertyficatePres.CertyficatePresenter(signatureProvider,
+                new CertyficatePres.CertificateView(), GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<MessageNotShowAgainPres.IMessageNotShowAgainPresenter>(() => new MessageNotShowAgainPres.MessageNotShowAgainPresenter(
+                new MessageNotShowAgainPres.MessageNotShowAgainView()));
 
             // Modules, one presenter each: RegisterModule(Constants.ModuleX, () => ...)
-            // JPK module
+            // JPK module (sends to Configuration.JpkGatewayAddress after MainPresenterJPK.Send checks the licence)
+            RegisterModule(Constants.ModuleJPK, () => new Jpk.Presentation.Module.MainPresenterJPK(this,
+                new Jpk.Model.JpkDocumentController(new DataAccess.LinqImplementation.JpkDocumentRepository(), new Jpk.Model.JpkDocumentGateway()), new Jpk.Model.JpkDocumentDataProvider(),
+                new Jpk.Presentation.Module.MainViewJPK(), new ProgramUsageLog(), licenseManager.Value));
+            Register<Jpk.Presentation.Module.ImportPres.IOpenFilePresenter>(() => new Jpk.Presentation.Module.ImportPres.OpenFilePresenter(
+                new Jpk.Model.JpkDocumentDataProvider(), new Jpk.Presentation.Module.ImportPres.OpenFileView()));
+            Register<Jpk.Presentation.Module.XmlPreviewPres.IXmlPreviewPresenter>(() => new Jpk.Presentation.Module.XmlPreviewPres.XmlPreviewPresenter(
+                new Jpk.Presentation.Module.XmlPreviewPres.XmlPreviewView(), licenseManager.Value, GetPresenter<Jpk.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<Jpk.Presentation.Module.PrintPres.IPrintPresenter>(() => new Jpk.Presentation.Module.PrintPres.PrintPresenter(
+                new Jpk.Presentation.Module.PrintPres.PrintView()));
+            Register<Jpk.Presentation.Module.RenamePres.IRenamePresenter>(() => new Jpk.Presentation.Module.RenamePres.RenamePresenter(
+                new Jpk.Presentation.Module.RenamePres.RenameView(), new DataAccess.LinqImplementation.JpkDocumentRepository(),
+                GetPresenter<Jpk.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<Jpk.Presentation.Module.SendPres.ISendPresenter>(() => new Jpk.Presentation.Module.SendPres.SendPresenter(jpkCertificateProvider,
+                new Jpk.Presentation.Module.SendPres.SendView(), licenseManager.Value, GetPresenter<Jpk.Presentation.Module.HelpPres.IHelpPresenter>()));
 
             // ePUAP module
+            RegisterModule(Constants.ModuleEPuap, () =>
+            {
+                var cfg = Configurator.Configurator.GetCurrentConfiguration();
+                return new ePuap.Presentation.Module.MainPresenterEPuap(this, new ePuap.Model.EPuapDocumentController(
+                    new DataAccess.LinqImplementation.EPuapDocumentRepository(), new ePuap.Model.EPuapDocumentConstructor(),
+                    new ePuap.Model.EPuapDocumentGateway(licenseManager.Value, new ePuap.Gateway.EPuapGateway(cfg.EPuapServiceAddress),
+                        new ePuap.Gateway.EPuapGateway(cfg.EPuapTestServiceAddress), exceptionLogger.Value), exceptionLogger.Value),
+                    new ePuap.Presentation.Module.MainViewEPuap(), new ProgramUsageLog(), licenseManager.Value, TaxDeclarationFormTypeCatalog);
+            });
+            Register<ePuap.Presentation.Module.ImportPres.IOpenFilePresenter>(() => new ePuap.Presentation.Module.ImportPres.OpenFilePresenter(
+                new ePuap.Presentation.Module.ImportPres.OpenFileView(), TaxDeclarationFormTypeCatalog));
+            Register<ePuap.Presentation.Module.ISendPresenter>(() => new ePuap.Presentation.Module.SendPresenter(this,
+                new DataAccess.LinqImplementation.EPuapMailboxRepository(), ePuapCertificateProvider, new ePuap.Presentation.Module.SendView(),
+                licenseManager.Value, GetPresenter<ePuap.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<ePuap.Presentation.Module.EPuapMailboxPres.IEPuapMailboxPresenter>(() => new ePuap.Presentation.Module.EPuapMailboxPres.EPuapMailboxPresenter(
+                this, new ePuap.Presentation.Module.EPuapMailboxPres.EPuapMailboxView(), new DataAccess.LinqImplementation.EPuapMailboxRepository()));
+            Register<ePuap.Presentation.Module.EPuapMailboxPres.IEPuapMailboxAddEditPresenter>(() => new ePuap.Presentation.Module.EPuapMailboxPres.EPuapMailboxAddEditPresenter(
+                new ePuap.Presentation.Module.EPuapMailboxPres.EPuapMailboxAddEditView()));
+            Register<ePuap.Presentation.Module.RenamePres.IRenamePresenter>(() => new ePuap.Presentation.Module.RenamePres.RenamePresenter(
+                new ePuap.Presentation.Module.RenamePres.RenameView(), new DataAccess.LinqImplementation.EPuapDocumentRepository(),
+                GetPresenter<ePuap.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<ePuap.Presentation.Module.XmlPreviewPres.IXmlPreviewPresenter>(() => new ePuap.Presentation.Module.XmlPreviewPres.XmlPreviewPresenter(
+                new ePuap.Presentation.Module.XmlPreviewPres.XmlPreviewView(), GetPresenter<ePuap.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<ePuap.Presentation.Module.TaxDeclarationFormPres.IFormManagementPresenter>(() => new ePuap.Presentation.Module.TaxDeclarationFormPres.FormManagementPresenter(
+                this, TaxDeclarationFormTypeCatalog, new ePuap.Presentation.Module.TaxDeclarationFormPres.FormManagementView(),
+                new DataAccess.LinqImplementation.TaxPayerRepository(), new ePuap.Model.EPuapDocumentConstructor(),
+                new DataAccess.LinqImplementation.TaxDeclarationFormDefaultsRepository(), licenseManager.Value, GetPresenter<ePuap.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<ePuap.Presentation.Module.DocumentDefaultsPres.IDocumentDefaultsPresenter>(() => new ePuap.Presentation.Module.DocumentDefaultsPres.DocumentDefaultsPresenter(
+                this, new ePuap.Presentation.Module.DocumentDefaultsPres.DocumentDefaultsView(), new DataAccess.LinqImplementation.TaxDeclarationFormDefaultsRepository(),
+                GetPresenter<ePuap.Presentation.Module.ErrorPres.IErrorPresenter>(), GetPresenter<ePuap.Presentation.Module.HelpPres.IHelpPresenter>()));
+            Register<ePuap.Presentation.Module.TaxDeclarationPreviewPres.ITaxDeclarationPreviewPresenter>(() => new ePuap.Presentation.Module.TaxDeclarationPreviewPres.TaxDeclarationPreviewAddEditPresenter(
+                this, new DataAccess.LinqImplementation.EPuapDocumentRepository(), new ePuap.Presentation.Module.TaxDeclarationPreviewPres.TaxDeclarationPreviewView(),
+                GetPresenter<ePuap.Presentation.Module.ErrorPres.IErrorPresenter>(), new XmlXFADataExtractor(), new ePuap.Model.EPuapDocumentConstructor(),
+                licenseManager.Value, new AdobeReaderHelper()));
 
             // Declarations module
+            RegisterModule(Constants.ModuleDeclarations, () => new MainPresenterDeclarations(this, new TaxDeclarationController(
+                new DataAccess.LinqImplementation.TaxDeclarationRepository(), new TaxDeclarationConstructor()), new MainViewDeclarations(),
+                TaxDeclarationFormTypeCatalog, licenseManager.Value));
+            Register<TaxDeclarationFormPres.IFormManagementPresenter>(() => new TaxDeclarationFormPres.FormManagementPresenter(this, TaxDeclarationFormTypeCatalog,
+                new TaxDeclarationFormPres.FormManagementView(), new DataAccess.LinqImplementation.TaxPayerRepository(), new TaxDeclarationConstructor(),
+                new DataAccess.LinqImplementation.TaxDeclarationFormDefaultsRepository(), licenseManager.Value, GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<TaxDeclarationDefaultsPres.ITaxDeclarationDefaultsPresenter>(() => new TaxDeclarationDefaultsPres.TaxDeclarationDefaultsPresenter(
+                new TaxDeclarationDefaultsPres.TaxDeclarationDefaultsView(), new DataAccess.LinqImplementation.TaxDeclarationFormDefaultsRepository(),
+                GetPresenter<ErrorPres.IErrorPresenter>(), GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<ImportPres.IOpenFilePresenter>(() => new Import.OpenFilePresenter(new TaxDeclarationDataProvider(TaxDeclarationFormTypeCatalog),
+                FileReaderFactory.GetFileReader(".txt"), new Import.OpenFileView(), new DataAccess.LinqImplementation.TaxDeclarationFormDefaultsRepository()));
+            Register<RenamePres.IRenamePresenter>(() => new RenamePres.RenamePresenter(new RenamePres.RenameView(),
+                new DataAccess.LinqImplementation.TaxDeclarationRepository(), GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<XmlPreviewPres.IXmlPreviewPresenter>(() => new XmlPreviewPres.XmlPreviewPresenter(new XmlPreviewPres.XmlPreviewView(),
+                GetPresenter<HelpPres.IHelpPresenter>()));
+            Register<PrintPres.IPrintPresenter>(() => new PrintPres.PrintPresenter(new PrintPres.PrintView(), new PrintManager(licenseManager.Value)));
+            Register<TaxDeclarationPreviewPres.ITaxDeclarationPreviewPresenter>(() => new TaxDeclarationPreviewPres.TaxDeclarationPreviewPresenter(this,
+                new DataAccess.LinqImplementation.TaxDeclarationRepository(), new TaxDeclarationPreviewPres.TaxDeclarationPreviewView(),
+                GetPresenter<ErrorPres.IErrorPresenter>(), new XmlXFADataExtractor(), new TaxDeclarationConstructor(), licenseManager.Value));
 
             // The main window, one for the program.
             var mainPresenter = new Lazy<IMainPresenter>(() => new MainPresenter(this, new MainView(), licenseManager.Value));

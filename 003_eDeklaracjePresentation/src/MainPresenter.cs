@@ -98,8 +98,22 @@ namespace eDeklaracje.Presentation
             }
         }
 
+        /// <summary>
+        /// The list of changes beside the program, opened in the desktop's viewer for its type.
+        /// </summary>
         public void ShowWhatsNew()
         {
+            try
+            {
+                string document = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CoNowego.txt");
+                if (!System.IO.File.Exists(document))
+                    throw new System.IO.FileNotFoundException(null, document);
+                Shell.Open(document);
+            }
+            catch (Exception ex)
+            {
+                ShowError(MainViewMessages.ERROR_VIEW_WHATS_NEW, ex);
+            }
         }
 
         public void ShowRegisterView()
@@ -108,8 +122,44 @@ namespace eDeklaracje.Presentation
                 UpdateLicenseState();
         }
 
+        /// <summary>
+        /// ClickOnce (System.Deployment) downloads the new version from the server the program was
+        /// installed from, with its progress in the window. Mono's System.Deployment has no
+        /// ApplicationDeployment: Update then fails when it is compiled, inside the try.
+        /// </summary>
         public void UpdateProgram()
         {
+            void ShowUpdateError(Exception ex)
+            {
+                string message = ex is System.IO.IOException || ex is UnauthorizedAccessException
+                    ? MainViewMessages.UPDATES_ERROR_IO : MainViewMessages.UPDATES_ERROR_GENERIC;
+                view.ShowMessage(message + Environment.NewLine + Environment.NewLine + MainViewMessages.UPDATES_ERROR_MORE_INFO + " " + ex.Message,
+                    MainViewMessages.UPDATES_NOT_UPDATED_CAPTION, MessageType.Error);
+            }
+
+            void Update()
+            {
+                var deployment = System.Deployment.Application.ApplicationDeployment.CurrentDeployment;
+                deployment.UpdateProgressChanged += (s, e) => view.ShowProgramUpdateProgress(e.ProgressPercentage);
+                deployment.UpdateCompleted += (s, e) =>
+                {
+                    view.ShowProgramUpdateCompleted();
+                    if (e.Cancelled)
+                        ShowProgramUpdateError();
+                    else if (e.Error != null)
+                        ShowUpdateError(e.Error);
+                };
+                deployment.UpdateAsync();
+            }
+
+            try
+            {
+                Update();
+            }
+            catch (Exception ex)
+            {
+                ShowUpdateError(ex);
+            }
         }
 
         public void ShowProgramUpdateError()
@@ -155,8 +205,22 @@ namespace eDeklaracje.Presentation
             }
         }
 
+        /// <summary>
+        /// After a Yes, the configured page with the UPL-1 form opens in the desktop's browser.
+        /// </summary>
         public void ShowAuthorizationForm()
         {
+            if (view.ShowMessage(MainViewMessages.HELP_AUTHORIZATION_FORM_QUESTION, MainViewMessages.HELP_AUTHORIZATION_FORM_QUESTION_CAPTION,
+                MessageType.YesNo) != DialogResult.Yes)
+                return;
+            try
+            {
+                Shell.Open(Configurator.Configurator.GetCurrentConfiguration().AuthorizationFormAddress);
+            }
+            catch (Exception ex)
+            {
+                ShowError(MainViewMessages.ERROR_VIEW_AUTHORIZATION_FORM, ex);
+            }
         }
 
         /// <summary>

@@ -683,6 +683,39 @@ namespace ePuap.Presentation.Module
 		}
 
 		/// <summary>
+		/// Przenosi wybrane <seealso cref="EPuapDocument"/> z <seealso cref="Folder.Error"/>
+		/// do <seealso cref="Folder.Imported"/>, aby można je było wysłać ponownie.
+		/// </summary>
+		public void MoveToImported()
+		{
+			try
+			{
+				List<int> selectedIds = view.SelectedDocumentSummaryIds;
+				if (selectedIds.Count > 0)
+				{
+					DialogResult result = view.ShowMessage(MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION,
+						MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION_CAPITON, MessageType.YesNo);
+					if (result == DialogResult.No)
+					{
+						return;
+					}
+
+					foreach (int id in selectedIds)
+					{
+						controller.MoveToImported(id);
+					}
+					UpdateDocumentSummaries(true, true);
+				}
+			}
+			catch (Exception ex)
+			{
+				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
+				errPres.SetError(MainViewMessages.ERROR_MOVE_TO_IMPORTED, "Błąd", ex);
+				errPres.ShowView();
+			}
+		}
+
+		/// <summary>
 		/// Kopiuje wybrane <seealso cref="EPuapDocument"/> do <seealso cref="Folder.Imported"/>.
 		/// </summary>
 		public void CopyToImported()

@@ -84,12 +84,18 @@ namespace ePuap.Presentation.Module
         public const string MOVE_TO_ARCHIVE_CONFIRM_QUESTION = "Przenieść wybrane dokumenty do archiwum?";
         public const string MOVE_TO_ARCHIVE_CONFIRM_QUESTION_CAPITON = "Przenoszenie do archiwum";
         
+        public const string MOVE_TO_IMPORTED_CONFIRM_QUESTION = "Przenieść wybrane dokumenty do wprowadzonych, aby wysłać je ponownie?";
+        public const string MOVE_TO_IMPORTED_CONFIRM_QUESTION_CAPITON = "Przenoszenie do wprowadzonych";
+
         public const string COPY_TO_IMPORTED_CONFIRM_QUESTION = "Utworzyć kopie wybranych dokumentów w folderze \"wprowadzone\"?";
         public const string COPY_TO_IMPORTED_CONFIRM_QUESTION_CAPITON = "Tworzenie kopii dokumentów";
         
         public const string RESTORE_FROM_BIN_CONFIRM_QUESTION = "Przywrócić wybrane dokumenty z kosza?";
         public const string RESTORE_FROM_BIN_CONFIRM_QUESTION_CAPITON = "Przywracanie z kosza";
         
+        public const string EMPTY_BIN_CONFIRM_QUESTION = "Usunąć wszystkie dokumenty z kosza?";
+        public const string EMPTY_BIN_CONFIRM_QUESTION_CAPITON = "Opróżnianie kosza";
+
         public const string DELETE_CONFIRM_QUESTION = "Usunąć wybrane dokumenty?";
         public const string DELETE_CONFIRM_QUESTION_CAPITON = "Usuwanie dokumentów";
 
@@ -109,6 +115,7 @@ namespace ePuap.Presentation.Module
         public const string ERROR_MOVE_TO_BIN = "Wystąpił błąd w trakcie przenoszenia dokumentów do kosza.";
         public const string ERROR_RESTORE_FROM_BIN = "Wystąpił błąd w trakcie przywracania dokumentów z kosza.";
         public const string ERROR_MOVE_TO_ARCHIVE = "Wystąpił błąd w trakcie przenoszenia dokumentów do archiwum.";
+        public const string ERROR_MOVE_TO_IMPORTED = "Wystąpił błąd w trakcie przenoszenia dokumentów do wprowadzonych.";
         public const string ERROR_COPY_TO_IMPORTED = "Wystąpił błąd w trakcie tworzenia kopii dokumentu.";
         public const string ERROR_GET_DELIVERY_NOTE = "Wystąpił błąd w trakcie pobierania urzędowego poświadczenia odbioru.";
         public const string ERROR_SEND = "Wystąpił błąd w trakcie wysyłania dokumentów.";

@@ -4,6 +4,7 @@ using eDeklaracje.Entities;
 using eDeklaracje.Common;
 using System.Security.Cryptography.X509Certificates;
 using Jpk.Gateway;
+using IProgressReporter = eDeklaracje.Common.IProgressReporter;
 
 namespace Jpk.Model
 {

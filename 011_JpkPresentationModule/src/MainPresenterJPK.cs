@@ -707,6 +707,37 @@ namespace Jpk.Presentation.Module
             }
         }
 
+        /// <summary>
+        /// Documents the gateway rejected (Error folder) go back to Imported to be sent again.
+        /// </summary>
+        public void MoveToImported()
+        {
+            try
+            {
+                List<int> ids = view.SelectedJpkDocumentSummaryIds;
+                if (ids.Count > 0)
+                {
+                    DialogResult logicResult = view.ShowMessage(MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION_CAPITON, MessageType.Question);
+                    if (logicResult == DialogResult.No)
+                    {
+                        return;
+                    }
+
+                    foreach (int id in ids)
+                    {
+                        controller.MoveToImported(id);
+                    }
+                    UpdateJpkDocumentSummaries(true, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
+                errorPresenter.SetError(MainViewMessages.ERROR_MOVE_TO_IMPORTED, "Błąd", ex);
+                errorPresenter.ShowView();
+            }
+        }
+
         public void Rename()
         {
             try

@@ -66,6 +66,9 @@ namespace Jpk.Presentation.Module
         public const string MOVE_TO_ARCHIVE_CONFIRM_QUESTION = "Przenieść wybrane pliki kontrolne do archiwum?";
         public const string MOVE_TO_ARCHIVE_CONFIRM_QUESTION_CAPITON = "Przenoszenie do archiwum";
 
+        public const string MOVE_TO_IMPORTED_CONFIRM_QUESTION = "Przenieść wybrane pliki kontrolne do wprowadzonych, aby wysłać je ponownie?";
+        public const string MOVE_TO_IMPORTED_CONFIRM_QUESTION_CAPITON = "Przenoszenie do wprowadzonych";
+
         public const string RESTORE_FROM_BIN_CONFIRM_QUESTION = "Przywrócić wybrane pliki kontrolne z kosza?";
         public const string RESTORE_FROM_BIN_CONFIRM_QUESTION_CAPITON = "Przywracanie z kosza";
 
@@ -78,6 +81,7 @@ namespace Jpk.Presentation.Module
         public const string ERROR_MOVE_TO_BIN = "Wystąpił błąd w trakcie przenoszenia plików kontrolnych do kosza.";
         public const string ERROR_RESTORE_FROM_BIN = "Wystąpił błąd w trakcie przywracania plików kontrolnych z kosza.";
         public const string ERROR_MOVE_TO_ARCHIVE = "Wystąpił błąd w trakcie przenoszenia plików kontrolnych do archiwum.";
+        public const string ERROR_MOVE_TO_IMPORTED = "Wystąpił błąd w trakcie przenoszenia plików kontrolnych do wprowadzonych.";
         public const string ERROR_GET_DELIVERY_NOTE = "Wystąpił błąd w trakcie pobierania urzędowego poświadczenia odbioru.";
         public const string ERROR_SEND = "Wystąpił błąd w trakcie wysyłania plików kontrolnych.";
         public const string ERROR_IMPORT = "Wystąpił błąd w trakcie importowania plików kontrolnych.";

@@ -170,8 +170,10 @@ namespace eDeklaracje.Presentation.Import
             // Groups declarations by type and resolved version so each group's defaults are loaded
             // once. When a type has exactly one version, the form type's own version is used;
             // otherwise the version is chosen from the declaration's fields.
+            // A type no form plug-in provides has no defaults (the import counts it as unknown).
             var aggregatesByFormTypeAndVersion =
                 from data in taxDeclarationDatas
+                where declarationTypeDefaultType[data.TaxDeclarationType] != null
                 select new { data, formType = declarationTypeDefaultType[data.TaxDeclarationType] }
                 into dataWithFormType
                 select new { dataWithFormType, versionCount = declarationTypeVersionCount[dataWithFormType.data.TaxDeclarationType] }

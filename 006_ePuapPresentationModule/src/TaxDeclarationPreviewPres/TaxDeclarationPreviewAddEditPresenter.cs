@@ -113,8 +113,10 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
         {
             Boolean retVal = false;
             // Finds the filled-in form data by the viewer's process id. Null means the data could
-            // not be found, which leads to the warning about the required viewer version.
-            XmlDocument xmlDocument = xmlDataExtractor.FindXmlData(acrobatProcessId);
+            // not be found, which leads to the warning about the required viewer version. Process id
+            // 0 stands for a viewer inside the program (the Acrobat stand-in), where nothing can be
+            // filled in: the data shown are the document's own, and those are stored.
+            XmlDocument xmlDocument = acrobatProcessId > 0 ? xmlDataExtractor.FindXmlData(acrobatProcessId) : EPuapDocument.DocumentFile_AsXML;
             if (xmlDocument != null)
             {
                 ITaxDeclarationForm taxDeclaration = TaxDeclarationFormType.CreateFromXML(xmlDocument);

@@ -45,12 +45,27 @@ namespace Jpk.Gateway.Internals
         #endregion
 
         private bool useTestGateway;
+        private string gatewayAddress;
 
         public JPKSender(int maxFilePartSize, bool useTestGateway)
         {
             _maxFilePartSize = maxFilePartSize;
 
             this.useTestGateway = useTestGateway;
+        }
+
+        /// <summary>
+        /// A gateway address (a setting, e.g. the loopback stand-in) replaces the scheme, host and
+        /// port of the fixed addresses above; null or empty keeps them.
+        /// </summary>
+        public JPKSender(int maxFilePartSize, bool useTestGateway, string gatewayAddress) : this(maxFilePartSize, useTestGateway)
+        {
+            this.gatewayAddress = gatewayAddress;
+        }
+
+        private string AtGatewayAddress(string url)
+        {
+            return string.IsNullOrEmpty(gatewayAddress) ? url : gatewayAddress.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
 
         #region Send JPK
@@ -298,7 +313,7 @@ namespace Jpk.Gateway.Internals
             var forceDoNotUseTLS12 = !IsWinVistaOrHigher();
             bool annonceOnlyTLS10 = useTestGateway || forceDoNotUseTLS12;
 
-            JPKProxy proxy = new JPKProxy(initUploadServiceURL, finishUploadServiceURL, statusServiceURL, annonceOnlyTLS10);
+            JPKProxy proxy = new JPKProxy(AtGatewayAddress(initUploadServiceURL), AtGatewayAddress(finishUploadServiceURL), AtGatewayAddress(statusServiceURL), annonceOnlyTLS10);
 
             return proxy;
         }

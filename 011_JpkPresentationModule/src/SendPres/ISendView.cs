@@ -18,6 +18,7 @@ namespace Jpk.Presentation.Module.SendPres
         void HighlihtJpkDocumentTypeControl();
 
         DialogResult ShowMessage(string message, string title, MessageType type);
+        DialogResult ShowMessage(string message, string title);
 
         DialogResult ShowDialog();
 

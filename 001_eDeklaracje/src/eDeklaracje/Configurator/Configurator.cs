@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using eDeklaracje.Entities;
@@ -85,6 +86,12 @@ namespace eDeklaracje.Configurator
             EPuapDefaultResponseAddress = string.Empty;
             AcrobatPath = string.Empty;
             LicenseServerAddress = "http://127.0.0.1:8731/licencja/";
+            EPuapServiceAddress = "http://127.0.0.1:8732/epuap/";
+            EPuapTestServiceAddress = "http://127.0.0.1:8732/epuap/test/";
+            JpkGatewayAddress = "https://localhost:8733/";
+            JpkTestGatewayAddress = "https://localhost:8733/test/";
+            MessagesNotShownAgain = new List<string>();
+            AuthorizationFormAddress = "https://www.biznes.gov.pl/pl/opisy-procedur/-/proc/1425";
         }
 
         /// <summary>
@@ -134,8 +141,34 @@ namespace eDeklaracje.Configurator
         public string LicenseServerAddress { get; set; }
 
         /// <summary>
+        /// Addresses of the ePUAP mailbox service (production and test); the defaults point at the
+        /// loopback stand-in stubs/EPuapServer.
+        /// </summary>
+        public string EPuapServiceAddress { get; set; }
+        public string EPuapTestServiceAddress { get; set; }
+
+        /// <summary>
+        /// Addresses of the ministry's JPK gateway (production and test) that replace the fixed ones
+        /// of the gateway client; empty keeps those. The defaults point at the loopback stand-in
+        /// stubs/JpkGateway.
+        /// </summary>
+        public string JpkGatewayAddress { get; set; }
+        public string JpkTestGatewayAddress { get; set; }
+
+        /// <summary>
         /// The module opened at start: the one last chosen in the main window.
         /// </summary>
         public string LastUsedModule { get; set; }
+
+        /// <summary>
+        /// Keys (IMessageNotShowAgainPresenter.ConfigurationKey) of the messages the user chose not
+        /// to see again.
+        /// </summary>
+        public List<string> MessagesNotShownAgain { get; set; }
+
+        /// <summary>
+        /// Page with the UPL-1 form (authorisation to sign declarations sent electronically).
+        /// </summary>
+        public string AuthorizationFormAddress { get; set; }
     }
 }

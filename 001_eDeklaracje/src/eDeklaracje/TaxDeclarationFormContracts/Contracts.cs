@@ -27,6 +27,10 @@ namespace eDeklaracje.TaxDeclarationFormContracts
         string Description { get; }
         DateTime ValidSince { get; }
         bool SupportedForOnlineProcessing { get; }
+        /// <summary>
+        /// The module the form type belongs to: Constants.ModuleDeclarations or Constants.ModuleEPuap.
+        /// </summary>
+        string Module { get; }
         IEnumerable<TaxDeclarationField> Fields { get; }
         IEnumerable<TaxDeclarationSection> Sections { get; }
 

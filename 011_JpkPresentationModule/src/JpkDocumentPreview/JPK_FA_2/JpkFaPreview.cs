@@ -221,9 +221,9 @@ namespace Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2
 			this.txtStawka3 = new System.Windows.Forms.TextBox();
 			this.txtStawka4 = new System.Windows.Forms.TextBox();
 			this.txtStawka5 = new System.Windows.Forms.TextBox();
-			this.jpkHeaderPreview1 = new Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2.JpkHeaderPreview();
-			this.jpkGridFaktura = new Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2.JpkGrid();
-			this.jpkGridFakturaWiersz = new Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2.JpkGrid();
+			this.jpkHeaderPreview1 = new Jpk.Presentation.Module.JpkDocumentPreview.JpkHeaderPreview();
+			this.jpkGridFaktura = new Jpk.Presentation.Module.JpkDocumentPreview.JpkGrid();
+			this.jpkGridFakturaWiersz = new Jpk.Presentation.Module.JpkDocumentPreview.JpkGrid();
 			this.txtFakturaOpisKolumny = new System.Windows.Forms.TextBox();
 			this.panel3 = new System.Windows.Forms.Panel();
 			this.panel4 = new System.Windows.Forms.Panel();

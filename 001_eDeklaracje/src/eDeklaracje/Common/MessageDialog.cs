@@ -1,7 +1,6 @@
 using System.Windows.Forms;
-using eDeklaracje.Common;
 
-namespace eDeklaracje.Presentation
+namespace eDeklaracje.Common
 {
     /// <summary>
     /// Shows a message box whose icon and buttons follow the message type.
