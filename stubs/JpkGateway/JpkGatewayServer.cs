@@ -57,7 +57,7 @@ namespace Stubs.JpkGateway
             Uri uri = new Uri(address);
             this.address = address.TrimEnd('/') + "/";
             listener = new TcpListener(IPAddress.Loopback, uri.Port);
-            tlsCertificate = IssueCertificate("CN=" + uri.Host + ", O=JPK gateway stand-in", uri.Host, out _);
+            tlsCertificate = IssueCertificate("CN=" + uri.Host + ", OU=" + uri.Port + ", O=JPK gateway stand-in", uri.Host, out _);
             KeyEncryptionCertificate = new X509Certificate2(IssueCertificate("CN=Ministerstwo Finansow - szyfrowanie JPK (stand-in)", null, out keyEncryptionKey).RawData);
         }
 
@@ -67,7 +67,8 @@ namespace Stubs.JpkGateway
         public X509Certificate2 KeyEncryptionCertificate { get; private set; }
 
         /// <summary>
-        /// Trusts the TLS certificate (replacing one of an earlier start) and starts listening.
+        /// Trusts the TLS certificate (replacing one of an earlier start on the same port) and
+        /// starts listening.
         /// </summary>
         public void Start()
         {
@@ -95,8 +96,8 @@ namespace Stubs.JpkGateway
         }
 
         /// <summary>
-        /// Removes the certificates made by this stand-in (the same subject) from the user's store,
-        /// then adds certificate unless it is null.
+        /// Removes the certificates made by this stand-in (the same subject, which names the port)
+        /// from the user's store, then adds certificate unless it is null.
         /// </summary>
         private void Install(StoreName storeName, X509Certificate2 certificate)
         {
