@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using eDeklaracje.Common;
 using eDeklaracje.Entities;
 using eDeklaracje.Model;
+using eDeklaracje.Presentation.CertyficatePres;
 using eDeklaracje.Presentation.ErrorPres;
 using eDeklaracje.Presentation.HelpPres;
 using eDeklaracje.Presentation.ImportPres;
@@ -27,12 +29,6 @@ namespace eDeklaracje.Presentation
     /// </summary>
     public class MainPresenterDeclarations : IMainPresenterDeclarations, IModulePresenter
     {
-        /// <summary>
-        /// Signing, sending and the receipt (UPO) need the ministry's gateway, which the program does
-        /// not talk to yet.
-        /// </summary>
-        private const string NOT_AVAILABLE_YET = "Ta funkcja nie jest jeszcze dostępna: program nie łączy się jeszcze z bramką Ministerstwa Finansów.";
-
         private readonly IApplicationController applicationController;
         private readonly ITaxDeclarationController controller;
         private readonly IMainViewDeclarations view;
@@ -265,35 +261,164 @@ namespace eDeklaracje.Presentation
         }
 
         /// <summary>
-        /// Left to the signing issue: needs the signing certificate and the signature format.
+        /// Signs the selected declarations with the certificate chosen in the certificate dialog,
+        /// after asking whether to sign those with errors.
         /// </summary>
         public void Sign()
         {
-            if (view.SelectedTaxDeclarationSummaryIds.Count > 0)
-                view.ShowMessage(NOT_AVAILABLE_YET, MainViewMessages.DOCUMENTS_SIGN_TITLE, MessageType.Information);
+            List<int> ids = view.SelectedTaxDeclarationSummaryIds;
+            if (ids.Count == 0)
+                return;
+            try
+            {
+                if (ids.Any(id => !controller.GetTaxDeclarationById(id).IsXmlValid)
+                    && view.ShowMessage(MainViewMessages.DOCUMENTS_INCLUDE_INVALID_QUESTION, MainViewMessages.DOCUMENTS_SIGN_TITLE, MessageType.YesNo) == DialogResult.No)
+                    return;
+                ICertyficatePrsenter certificatePres = applicationController.GetPresenter<ICertyficatePrsenter>();
+                if (!certificatePres.ShowView())
+                    return;
+                X509Certificate2 certificate = certificatePres.Certificate;
+                if (RunWithProgress(MainViewMessages.DOCUMENTS_SIGN_TITLE, MainViewMessages.DOCUMENTS_SIGN_SIGNING_START, MainViewMessages.DOCUMENTS_SIGN_SIGNING_PROGRESS,
+                    MainViewMessages.DOCUMENTS_SIGNING_CANCELLED, reporter =>
+                    {
+                        ForEach(ids, reporter, id => controller.Sign(id, certificate));
+                        return ids.Count;
+                    }) != null)
+                    view.ShowMessage(MainViewMessages.DOCUMENTS_SIGNED, MainViewMessages.DOCUMENTS_SIGN_TITLE, MessageType.Information);
+            }
+            catch (Exception ex)
+            {
+                ShowError(MainViewMessages.ERROR_SIGN, ex);
+            }
+            UpdateTaxDeclarationSummaries(true, true);
         }
 
         /// <summary>
-        /// Sending is for the registered version only; the sending itself is left to the gateway
-        /// issue.
+        /// Sending is for the registered version only, and of each declaration whose form type is
+        /// licensed; one whose form type no plug-in provides cannot go electronically. Both are
+        /// counted and skipped.
         /// </summary>
         public void Send()
         {
-            if (view.SelectedTaxDeclarationSummaryIds.Count == 0)
+            List<int> ids = view.SelectedTaxDeclarationSummaryIds;
+            if (ids.Count == 0)
                 return;
-            if (licenseManager.GetLicensee() == null)
+            Licensee licensee = licenseManager.GetLicensee();
+            if (licensee == null)
+            {
                 view.ShowMessage(MainViewMessages.ERROR_LICENSE_INVALID, MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE, MessageType.Warning);
-            else
-                view.ShowMessage(NOT_AVAILABLE_YET, MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE, MessageType.Information);
+                return;
+            }
+            if (view.ShowMessage(MainViewMessages.DOCUMENTS_SEND_CONFIRM_QUESTION, MainViewMessages.DOCUMENTS_SEND_CONFIRM_QUESTION_CAPITON, MessageType.YesNo) == DialogResult.No)
+                return;
+            try
+            {
+                int notElectronic = 0;
+                var result = (SendResult)RunWithProgress(MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE, MainViewMessages.DOCUMENTS_SEND_SENDING_START,
+                    MainViewMessages.DOCUMENTS_SEND_SENDING_PROGRESS, MainViewMessages.DOCUMENTS_SEND_CANCELLED, reporter =>
+                    {
+                        var sendResult = new SendResult();
+                        ForEach(ids, reporter, id =>
+                        {
+                            TaxDeclaration declaration = controller.GetTaxDeclarationById(id);
+                            if (formCatalog.GetFormType(declaration.TaxDeclarationType) == null)
+                                notElectronic++;
+                            else if (!licenseManager.IsFormTypeLicensed(declaration.TaxDeclarationType, licensee))
+                                sendResult.NoLicenseCount++;
+                            else
+                            {
+                                controller.Send(id);
+                                sendResult.SendCount++;
+                            }
+                        });
+                        return sendResult;
+                    });
+                if (result != null)
+                    view.ShowMessage(string.Format(MainViewMessages.DOCUMENTS_SEND_SUMMARY, result.SendCount, notElectronic, result.NoLicenseCount),
+                        MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE, MessageType.Information);
+            }
+            catch (Exception ex)
+            {
+                ShowError(MainViewMessages.ERROR_SEND, ex);
+            }
+            applicationController.SetLastUsedModule(Constants.ModuleDeclarations);
+            UpdateTaxDeclarationSummaries(true, true);
         }
 
         /// <summary>
-        /// Left to the gateway issue.
+        /// Asks the gateway for the status of the selected sent declarations: accepted ones move to
+        /// Confirmed with their receipt (UPO), rejected ones to Error.
         /// </summary>
         public void GetDeliveryNote()
         {
-            if (view.SelectedTaxDeclarationSummaryIds.Count > 0)
-                view.ShowMessage(NOT_AVAILABLE_YET, MainViewMessages.DELIVERY_NOTE_RECEIVING_TITLE, MessageType.Information);
+            List<int> ids = view.SelectedTaxDeclarationSummaryIds;
+            if (ids.Count == 0)
+                return;
+            try
+            {
+                var result = (ConfirmationResult)RunWithProgress(MainViewMessages.DELIVERY_NOTE_RECEIVING_TITLE, MainViewMessages.DELIVERY_NOTE_RECEIVING_START,
+                    MainViewMessages.DELIVERY_NOTE_RECEIVING_PROGRESS, MainViewMessages.DELIVERY_NOTE_CANCELLED, reporter =>
+                    {
+                        var confirmation = new ConfirmationResult();
+                        ForEach(ids, reporter, id =>
+                        {
+                            TaxDeclaration declaration = controller.GetDeliveryNote(id);
+                            if (declaration.Folder == Folder.Error)
+                                confirmation.ErrorCount++;
+                            else if (declaration.Folder == Folder.Sent)
+                                confirmation.ConfirmationNotReadyCount++;
+                            else
+                                confirmation.SuccessCount++;
+                        });
+                        return confirmation;
+                    });
+                if (result != null)
+                    view.ShowMessage(string.Format(MainViewMessages.DELIVERY_NOTE_SUCCESS_SUMMARY, result.SuccessCount + result.ErrorCount, result.SuccessCount, result.ErrorCount),
+                        MainViewMessages.DELIVERY_NOTE_RECEIVING_TITLE, MessageType.Information);
+            }
+            catch (Exception ex)
+            {
+                ShowError(MainViewMessages.ERROR_GET_DELIVERY_NOTE, ex);
+            }
+            applicationController.SetLastUsedModule(Constants.ModuleDeclarations);
+            UpdateTaxDeclarationSummaries(false, true);
+        }
+
+        /// <summary>
+        /// Runs the logic in the progress dialog and returns its result; null, after telling the
+        /// user, when it was cancelled. The logic's error is thrown again.
+        /// </summary>
+        private object RunWithProgress(string title, string start, string format, string cancelled, PracaZRaportem logic)
+        {
+            IProgressReportPresenter progressReportPres = applicationController.GetPresenter<IProgressReportPresenter>();
+            progressReportPres.AllowCancel = true;
+            progressReportPres.Text = title;
+            progressReportPres.InformationOnStart = start;
+            progressReportPres.InformationFormat = format;
+            progressReportPres.Logic = logic;
+            DialogResult result = progressReportPres.ShowView();
+            if (result == DialogResult.Abort)
+                throw progressReportPres.Error;
+            if (result != DialogResult.Cancel)
+                return progressReportPres.Result;
+            view.ShowMessage(cancelled, "Informacja", MessageType.Information);
+            return null;
+        }
+
+        /// <summary>
+        /// Acts on the declarations one after another, reporting each, until cancelled.
+        /// </summary>
+        private static void ForEach(List<int> ids, IProgressReporter reporter, Action<int> act)
+        {
+            reporter.ReportStartWork(ids.Count);
+            foreach (int id in ids)
+            {
+                if (reporter.IsCancellationPending())
+                    break;
+                reporter.ReportProgress(1);
+                act(id);
+            }
+            reporter.ReportEndWork();
         }
 
         public void Print()

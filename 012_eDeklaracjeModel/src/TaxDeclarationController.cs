@@ -1,14 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
+using System.Text;
+using System.Xml;
 using eDeklaracje.DataAccess.Contracts;
 using eDeklaracje.Entities;
 using eDeklaracje.TaxDeclarationFormContracts;
+using Microsoft.Xades;
 
 namespace eDeklaracje.Model
 {
     /// <summary>
-    /// The taxpayers' declarations: listed by folder and moved between folders. Each move throws
-    /// (with a message for the user) when the declaration is in a folder the move does not allow.
+    /// The taxpayers' declarations: listed by folder, moved between folders, signed, sent to the
+    /// ministry's gateway (DeclarationGateway) and confirmed. Each action throws (with a message for
+    /// the user) when the declaration is in a folder the action does not allow.
     /// </summary>
     public interface ITaxDeclarationController
     {
@@ -40,6 +46,21 @@ namespace eDeklaracje.Model
         /// Adds an unsigned copy to Imported; the declaration itself stays as it is.
         /// </summary>
         void CopyToImported(int id);
+        /// <summary>
+        /// Signs an imported declaration with the certificate's private key (enveloping XAdES-BES
+        /// over its XML); it moves to Signed with the signer and the date.
+        /// </summary>
+        void Sign(int id, X509Certificate2 certificate);
+        /// <summary>
+        /// Sends a signed declaration to the gateway; it moves to Sent with its reference number
+        /// (or to Error when the gateway rejects it at once).
+        /// </summary>
+        void Send(int id);
+        /// <summary>
+        /// Asks the gateway about a sent declaration: an accepted one moves to Confirmed with its
+        /// receipt (UPO), a rejected one to Error, one not yet decided stays in Sent.
+        /// </summary>
+        TaxDeclaration GetDeliveryNote(int id);
     }
 
     public class TaxDeclarationController : ITaxDeclarationController
@@ -51,6 +72,7 @@ namespace eDeklaracje.Model
 
         private readonly ITaxDeclarationRepository repository;
         private readonly ITaxDeclarationConstructor constructor;
+        private readonly DeclarationGateway gateway = new DeclarationGateway();
 
         public TaxDeclarationController(ITaxDeclarationRepository repository, ITaxDeclarationConstructor constructor)
         {
@@ -143,6 +165,84 @@ namespace eDeklaracje.Model
             declaration.CustomName += " - kopia";
             declaration.ImportDate = DateTime.Now;
             repository.AddTaxDeclaration(declaration);
+        }
+
+        public void Sign(int id, X509Certificate2 certificate)
+        {
+            TaxDeclaration declaration = Get(id, "Podpisać można tylko deklarację wprowadzoną.", Folder.Imported);
+            if (!certificate.HasPrivateKey)
+                throw new ApplicationException("Wybrany certyfikat nie ma klucza prywatnego, nie można nim podpisać deklaracji.");
+            declaration.SignTaxDeclaration = Encoding.UTF8.GetBytes(SignXades(declaration.XmlTaxDeclaration, certificate));
+            declaration.SignDate = DateTime.Now;
+            declaration.SignerFullName = certificate.GetNameInfo(X509NameType.SimpleName, false);
+            declaration.CertyficateSerialNumber = certificate.SerialNumber;
+            declaration.Folder = Folder.Signed;
+            repository.UpdateTaxDeclaration(declaration);
+        }
+
+        public void Send(int id)
+        {
+            TaxDeclaration declaration = Get(id, "Wysłać można tylko podpisaną deklarację.", Folder.Signed);
+            DeclarationGatewayAnswer answer = gateway.SendDocument(declaration.SignTaxDeclaration);
+            declaration.ReferenceNumber = answer.ReferenceNumber;
+            declaration.SendDate = DateTime.Now;
+            Update(declaration, answer);
+        }
+
+        public TaxDeclaration GetDeliveryNote(int id)
+        {
+            TaxDeclaration declaration = Get(id, "Potwierdzenie można pobrać tylko dla wysłanej deklaracji.", Folder.Sent);
+            Update(declaration, gateway.RequestUpo(declaration.ReferenceNumber));
+            return declaration;
+        }
+
+        /// <summary>
+        /// Stores the gateway's status and moves the declaration by it: 200 to Confirmed with the
+        /// UPO, 400 and above to Error, any other to Sent.
+        /// </summary>
+        private void Update(TaxDeclaration declaration, DeclarationGatewayAnswer answer)
+        {
+            declaration.StatusNumber = answer.Status;
+            declaration.StatusDescription = answer.StatusDescription;
+            declaration.Folder = answer.Status == 200 ? Folder.Confirmed : answer.Status >= 400 ? Folder.Error : Folder.Sent;
+            if (answer.Status == 200)
+            {
+                declaration.DeliveryNote = answer.Upo;
+                declaration.ConfirmDate = DateTime.Now;
+            }
+            repository.UpdateTaxDeclaration(declaration);
+        }
+
+        /// <summary>
+        /// A ds:Signature holding the declaration's root element in a ds:Object, the certificate and
+        /// the XAdES signed properties (signing time, the certificate's SHA-1 digest and serial
+        /// number), signing both the object and the properties.
+        /// </summary>
+        private static string SignXades(XmlDocument xml, X509Certificate2 certificate)
+        {
+            var document = new XmlDocument();
+            document.LoadXml(xml.OuterXml);
+            string id = Guid.NewGuid().ToString("N");
+            var signedXml = new XadesSignedXml(document) { SigningKey = certificate.PrivateKey, SignatureValueId = "value-" + id };
+            signedXml.Signature.Id = "signature-" + id;
+            signedXml.AddObject(new DataObject { Id = "object-" + id, Data = document.SelectNodes("/*") });
+            signedXml.AddReference(new Reference("#object-" + id) { Type = "http://www.w3.org/2000/09/xmldsig#Object" });
+            signedXml.KeyInfo = new KeyInfo();
+            signedXml.KeyInfo.AddClause(new KeyInfoX509Data(certificate));
+
+            var xades = new XadesObject();
+            xades.QualifyingProperties.Target = "#signature-" + id;
+            xades.QualifyingProperties.SignedProperties.Id = "properties-" + id;
+            xades.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningTime = DateTime.Now;
+            var cert = new Cert();
+            cert.IssuerSerial.X509IssuerName = certificate.IssuerName.Name;
+            cert.IssuerSerial.X509SerialNumber = certificate.SerialNumber;
+            cert.CertDigest.DigestMethod.Algorithm = SignedXml.XmlDsigSHA1Url;
+            cert.CertDigest.DigestValue = certificate.GetCertHash();
+            xades.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningCertificate.CertCollection.Add(cert);
+            signedXml.AddXadesObject(xades);
+            signedXml.ComputeSignature();
+            return signedXml.GetXml().OuterXml;
         }
 
         /// <summary>

@@ -90,6 +90,7 @@ namespace eDeklaracje.Configurator
             EPuapTestServiceAddress = "http://127.0.0.1:8732/epuap/test/";
             JpkGatewayAddress = "https://localhost:8733/";
             JpkTestGatewayAddress = "https://localhost:8733/test/";
+            DeclarationGatewayAddress = "http://127.0.0.1:8734/bramka/";
             MessagesNotShownAgain = new List<string>();
             AuthorizationFormAddress = "https://www.biznes.gov.pl/pl/opisy-procedur/-/proc/1425";
         }
@@ -154,6 +155,13 @@ namespace eDeklaracje.Configurator
         /// </summary>
         public string JpkGatewayAddress { get; set; }
         public string JpkTestGatewayAddress { get; set; }
+
+        /// <summary>
+        /// Address of the ministry's declaration gateway that signed declarations are sent to and
+        /// their receipts (UPO) asked from; the default points at the loopback stand-in
+        /// stubs/DeclarationGateway.
+        /// </summary>
+        public string DeclarationGatewayAddress { get; set; }
 
         /// <summary>
         /// The module opened at start: the one last chosen in the main window.
