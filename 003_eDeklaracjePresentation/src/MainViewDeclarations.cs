@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using eDeklaracje.Common;
+using eDeklaracje.Common.Controls;
 using eDeklaracje.Entities;
 using eDeklaracje.TaxDeclarationFormContracts;
 
@@ -16,12 +17,8 @@ namespace eDeklaracje.Presentation
     /// the left; the current folder's declarations (of the form chosen in the filter) with the
     /// selected one's details on the right; the module's buttons on the main window's tool strip.
     /// </summary>
-    public class MainViewDeclarations : UserControl, IMainViewDeclarations
+    public class MainViewDeclarations : FolderListView, IMainViewDeclarations
     {
-        private static readonly Folder[] workingFolders = { Folder.Imported, Folder.Signed, Folder.Sent, Folder.Confirmed, Folder.Error };
-
-        private readonly TreeView folders = new TreeView { Dock = DockStyle.Left, Width = 220, HideSelection = false };
-        private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = true };
         private readonly Label folderName = new Label { Dock = DockStyle.Left, AutoSize = true, TextAlign = ContentAlignment.MiddleLeft, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
         private readonly ComboBox filter = new ComboBox { Dock = DockStyle.Right, Width = 300, DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly TextBox details = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
@@ -29,12 +26,11 @@ namespace eDeklaracje.Presentation
         private readonly ToolStripButton newDeclaration, import, sign, send, deliveryNote, revokeSignature, open, print, rename, xml,
             toDrafts, fromDrafts, toArchive, toImported, copy, toBin, restore, delete, emptyBin, help;
         private IMainPresenterDeclarations presenter;
-        private List<int> selectedIds = new List<int>();
-        private int topRow;
         private int? summaryId;
-        private bool refreshing;
 
         public MainViewDeclarations()
+            : base(folder => Presentation.CurrentFolderName.dictionary[folder], 220,
+                new[] { Folder.Imported, Folder.Signed, Folder.Sent, Folder.Confirmed, Folder.Error }, Folder.Temporary, Folder.Archive, Folder.Bin)
         {
             newDeclaration = Button("Nowa deklaracja...", () => presenter.ShowTaxDeclarationFormManager());
             import = Button("Importuj...", () => presenter.ImportData());
@@ -57,23 +53,10 @@ namespace eDeklaracje.Presentation
             emptyBin = Button("Opróżnij kosz", () => presenter.EmptyBinFolder());
             help = Button("Pomoc", () => presenter.ShowHelp());
 
-            TreeNode current = Node(Folder.Current);
-            foreach (Folder folder in workingFolders)
-                current.Nodes.Add(Node(folder));
-            folders.Nodes.AddRange(new[] { current, Node(Folder.Temporary), Node(Folder.Archive), Node(Folder.Bin) });
-            folders.ExpandAll();
-            folders.AfterSelect += (s, e) =>
-            {
-                if (!refreshing && e.Node != null)
-                    presenter.ChangeCurrentFolder((Folder)e.Node.Tag);
-            };
-
             foreach (var column in new[] { Tuple.Create("Nazwa", 220), Tuple.Create("Formularz", 80), Tuple.Create("Folder", 110), Tuple.Create("Wprowadzona", 115),
                 Tuple.Create("Podpisana", 115), Tuple.Create("Wysłana", 115), Tuple.Create("Numer referencyjny", 150), Tuple.Create("Status", 150), Tuple.Create("Poprawna", 65) })
                 list.Columns.Add(column.Item1, column.Item2);
-            list.SelectedIndexChanged += (s, e) => SelectionChanged();
             list.DoubleClick += (s, e) => presenter.ShowTaxDeclaration();
-            list.HandleCreated += (s, e) => ApplySelection();
             filter.SelectedIndexChanged += (s, e) => UpdateAfterDataRefresh();
             showErrors.LinkClicked += (s, e) =>
             {
@@ -87,55 +70,17 @@ namespace eDeklaracje.Presentation
             detailsPanel.Controls.AddRange(new Control[] { details, showErrors });
             var declarations = new Panel { Dock = DockStyle.Fill };
             declarations.Controls.AddRange(new Control[] { list, header, new Splitter { Dock = DockStyle.Bottom }, detailsPanel });
-            Controls.AddRange(new Control[] { declarations, new Splitter { Dock = DockStyle.Left }, folders });
+            AddBesideFolders(declarations);
         }
 
-        private static TreeNode Node(Folder folder)
+        protected override void FolderSelected(Folder folder)
         {
-            return new TreeNode(Presentation.CurrentFolderName.dictionary[folder]) { Tag = folder };
+            presenter.ChangeCurrentFolder(folder);
         }
 
-        private static ToolStripButton Button(string text, Action click)
+        protected override void SummarySelected(int? id)
         {
-            var button = new ToolStripButton(text) { DisplayStyle = ToolStripItemDisplayStyle.Text };
-            button.Click += (s, e) => click();
-            return button;
-        }
-
-        private IEnumerable<TreeNode> AllNodes()
-        {
-            return folders.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()));
-        }
-
-        private static string Date(DateTime? date)
-        {
-            return date.HasValue ? date.Value.ToString("yyyy-MM-dd HH:mm") : string.Empty;
-        }
-
-        private void SelectionChanged()
-        {
-            if (refreshing)
-                return;
-            List<int> ids = SelectedTaxDeclarationSummaryIds;
-            presenter.SetTaxDeclarationSummary(ids.Count > 0 ? ids[ids.Count - 1] : (int?)null);
-        }
-
-        /// <summary>
-        /// Selects the list items of the remembered ids without telling the presenter.
-        /// </summary>
-        private void ApplySelection()
-        {
-            refreshing = true;
-            foreach (ListViewItem item in list.Items)
-            {
-                item.Selected = selectedIds.Contains((int)item.Tag);
-                if (item.Selected && list.IsHandleCreated)
-                {
-                    item.Focused = true;
-                    item.EnsureVisible();
-                }
-            }
-            refreshing = false;
+            presenter.SetTaxDeclarationSummary(id);
         }
 
         #region IMainViewDeclarations Members
@@ -156,25 +101,13 @@ namespace eDeklaracje.Presentation
             set
             {
                 folderName.Text = value;
-                refreshing = true;
-                folders.SelectedNode = AllNodes().FirstOrDefault(n => Presentation.CurrentFolderName.dictionary[(Folder)n.Tag] == value);
-                refreshing = false;
+                SelectFolder(value);
             }
         }
 
         public int TopVisibleRow
         {
-            get
-            {
-                try
-                {
-                    return list.TopItem != null ? list.TopItem.Index : 0;
-                }
-                catch (Exception)
-                {
-                    return 0;
-                }
-            }
+            get { return TopItemIndex(); }
             set { topRow = value; }
         }
 
@@ -183,17 +116,8 @@ namespace eDeklaracje.Presentation
         /// </summary>
         public List<int> SelectedTaxDeclarationSummaryIds
         {
-            get
-            {
-                if (list.IsHandleCreated)
-                    selectedIds = list.SelectedItems.Cast<ListViewItem>().Select(i => (int)i.Tag).ToList();
-                return new List<int>(selectedIds);
-            }
-            set
-            {
-                selectedIds = new List<int>(value ?? new List<int>());
-                ApplySelection();
-            }
+            get { return SelectedIds; }
+            set { SelectedIds = value; }
         }
 
         /// <summary>
@@ -201,13 +125,7 @@ namespace eDeklaracje.Presentation
         /// </summary>
         public void UpdateTaxDeclarationCountInFolders(Dictionary<Folder, int> taxDeclarationCountInFolders)
         {
-            Func<Folder, int> countIn = f => taxDeclarationCountInFolders.ContainsKey(f) ? taxDeclarationCountInFolders[f] : 0;
-            foreach (TreeNode node in AllNodes())
-            {
-                var folder = (Folder)node.Tag;
-                int count = folder == Folder.Current ? workingFolders.Sum(countIn) : countIn(folder);
-                node.Text = Presentation.CurrentFolderName.dictionary[folder] + (count > 0 ? " (" + count + ")" : string.Empty);
-            }
+            ShowCountInFolders(taxDeclarationCountInFolders);
         }
 
         public TaxDeclarationSummary TaxDeclarationSummary
@@ -268,12 +186,6 @@ namespace eDeklaracje.Presentation
             }
         }
 
-        private static void Set(ToolStripItem button, bool visible, bool enabled)
-        {
-            button.Visible = visible;
-            button.Enabled = enabled;
-        }
-
         /// <summary>
         /// Captions of the New and Import buttons.
         /// </summary>
@@ -331,20 +243,11 @@ namespace eDeklaracje.Presentation
             var formType = filter.SelectedItem as FormTypeItem;
             var rows = new DataView(presenter.DataSet.TaxDeclaration, formType == null ? string.Empty : "TaxDeclarationType = '" + formType.Type.Replace("'", "''") + "'",
                 string.Empty, DataViewRowState.CurrentRows);
-            refreshing = true;
-            list.BeginUpdate();
-            list.Items.Clear();
-            foreach (DataRowView rowView in rows)
+            FillList(rows.Cast<DataRowView>().Select(rowView => (TaxDeclarationSummaryDataSet.TaxDeclarationRow)rowView.Row).Select(row => new ListViewItem(new[]
             {
-                var row = (TaxDeclarationSummaryDataSet.TaxDeclarationRow)rowView.Row;
-                list.Items.Add(new ListViewItem(new[]
-                {
-                    row.CustomName, row.TaxDeclarationType, Presentation.CurrentFolderName.dictionary[(Folder)Enum.Parse(typeof(Folder), row.Folder)],
-                    Date(row.ImportDate), Date(row.SignDate), Date(row.SendDate), row.ReferenceNumber, row.StatusDescription, row.IsXmlValid ? "tak" : "nie"
-                }) { Tag = row.Id, ForeColor = row.IsXmlValid ? list.ForeColor : Color.DarkRed });
-            }
-            list.EndUpdate();
-            refreshing = false;
+                row.CustomName, row.TaxDeclarationType, Presentation.CurrentFolderName.dictionary[(Folder)Enum.Parse(typeof(Folder), row.Folder)],
+                Date(row.ImportDate), Date(row.SignDate), Date(row.SendDate), row.ReferenceNumber, row.StatusDescription, row.IsXmlValid ? "tak" : "nie"
+            }) { Tag = row.Id, ForeColor = row.IsXmlValid ? list.ForeColor : Color.DarkRed }));
             // A selection the filter hides moves to the first declaration shown.
             List<int> shown = list.Items.Cast<ListViewItem>().Select(i => (int)i.Tag).ToList();
             bool hidden = selectedIds.Count > 0 && !selectedIds.Any(shown.Contains);
@@ -353,16 +256,7 @@ namespace eDeklaracje.Presentation
             ApplySelection();
             if (hidden)
                 SelectionChanged();
-            if (topRow > 0 && topRow < list.Items.Count && list.IsHandleCreated)
-            {
-                try
-                {
-                    list.TopItem = list.Items[topRow];
-                }
-                catch (Exception)
-                {
-                }
-            }
+            ScrollToTopRow();
         }
 
         /// <summary>

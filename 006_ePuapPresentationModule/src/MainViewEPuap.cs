@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using eDeklaracje.Common;
+using eDeklaracje.Common.Controls;
 using eDeklaracje.Entities;
 
 namespace ePuap.Presentation.Module
@@ -14,22 +15,16 @@ namespace ePuap.Presentation.Module
     /// the current folder's documents with the selected one's details on the right, and the
     /// module's buttons on the main window's tool strip.
     /// </summary>
-    public class MainViewEPuap : UserControl, IMainViewEPuap
+    public class MainViewEPuap : FolderListView, IMainViewEPuap
     {
-        private static readonly Folder[] currentFolders = { Folder.Imported, Folder.Sent, Folder.Confirmed, Folder.Error };
-
-        private readonly TreeView folders = new TreeView { Dock = DockStyle.Left, Width = 200, HideSelection = false };
-        private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = true };
         private readonly Label folderName = new Label { Dock = DockStyle.Top, Height = 24, TextAlign = ContentAlignment.MiddleLeft, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
         private readonly TextBox details = new TextBox { Dock = DockStyle.Bottom, Height = 150, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
         private readonly ToolStripItem[] buttons;
         private readonly ToolStripItem import, send, deliveryNote, show, print, rename, xml, saveAs, toArchive, toImported, copyToImported, toBin, restore, delete, emptyBin;
         private IMainPresenterEPuap presenter;
-        private List<int> selectedIds = new List<int>();
-        private int topRow;
-        private bool refreshing;
 
         public MainViewEPuap()
+            : base(folder => Module.CurrentFolderName.dictionary[folder], 200, new[] { Folder.Imported, Folder.Sent, Folder.Confirmed, Folder.Error }, Folder.Archive, Folder.Bin)
         {
             var more = new ToolStripDropDownButton("Więcej") { DisplayStyle = ToolStripItemDisplayStyle.Text };
             more.DropDownItems.AddRange(new[]
@@ -65,38 +60,24 @@ namespace ePuap.Presentation.Module
                 more,
             };
 
-            TreeNode current = Node(Folder.Current);
-            foreach (Folder folder in currentFolders)
-                current.Nodes.Add(Node(folder));
-            folders.Nodes.AddRange(new[] { current, Node(Folder.Archive), Node(Folder.Bin) });
-            folders.ExpandAll();
-            folders.AfterSelect += (s, e) =>
-            {
-                if (!refreshing && e.Node != null)
-                    presenter.ChangeCurrentFolder((Folder)e.Node.Tag);
-            };
-
             foreach (var column in new[] { Tuple.Create("Nazwa", 220), Tuple.Create("Typ dokumentu", 120), Tuple.Create("Folder", 90), Tuple.Create("Wprowadzono", 115),
                 Tuple.Create("Wysłano", 115), Tuple.Create("Adresat", 170), Tuple.Create("Status", 160) })
                 list.Columns.Add(column.Item1, column.Item2);
-            list.SelectedIndexChanged += (s, e) =>
-            {
-                if (refreshing)
-                    return;
-                List<int> ids = SelectedDocumentSummaryIds;
-                presenter.SetDocumentSummary(ids.Count > 0 ? ids[ids.Count - 1] : (int?)null);
-            };
             list.DoubleClick += (s, e) => presenter.ShowDocument();
-            list.HandleCreated += (s, e) => ApplySelection();
 
             var documents = new Panel { Dock = DockStyle.Fill };
             documents.Controls.AddRange(new Control[] { list, folderName, new Splitter { Dock = DockStyle.Bottom }, details });
-            Controls.AddRange(new Control[] { documents, new Splitter { Dock = DockStyle.Left }, folders });
+            AddBesideFolders(documents);
         }
 
-        private static TreeNode Node(Folder folder)
+        protected override void FolderSelected(Folder folder)
         {
-            return new TreeNode(Module.CurrentFolderName.dictionary[folder]) { Tag = folder };
+            presenter.ChangeCurrentFolder(folder);
+        }
+
+        protected override void SummarySelected(int? id)
+        {
+            presenter.SetDocumentSummary(id);
         }
 
         private static string FolderName(string folder)
@@ -110,34 +91,6 @@ namespace ePuap.Presentation.Module
             var button = new T { Text = text, DisplayStyle = ToolStripItemDisplayStyle.Text };
             button.Click += (s, e) => click();
             return button;
-        }
-
-        private static string Date(DateTime? date)
-        {
-            return date.HasValue ? date.Value.ToString("yyyy-MM-dd HH:mm") : string.Empty;
-        }
-
-        private IEnumerable<TreeNode> AllNodes()
-        {
-            return folders.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()));
-        }
-
-        /// <summary>
-        /// Selects the list items of the remembered ids without telling the presenter.
-        /// </summary>
-        private void ApplySelection()
-        {
-            refreshing = true;
-            foreach (ListViewItem item in list.Items)
-            {
-                item.Selected = selectedIds.Contains((int)item.Tag);
-                if (item.Selected && list.IsHandleCreated)
-                {
-                    item.Focused = true;
-                    item.EnsureVisible();
-                }
-            }
-            refreshing = false;
         }
 
         public void AttachPresenter(IMainPresenterEPuap presenter)
@@ -155,9 +108,7 @@ namespace ePuap.Presentation.Module
             set
             {
                 folderName.Text = value;
-                refreshing = true;
-                folders.SelectedNode = AllNodes().FirstOrDefault(n => Module.CurrentFolderName.dictionary[(Folder)n.Tag] == value);
-                refreshing = false;
+                SelectFolder(value);
             }
         }
 
@@ -169,17 +120,8 @@ namespace ePuap.Presentation.Module
 
         public List<int> SelectedDocumentSummaryIds
         {
-            get
-            {
-                if (list.IsHandleCreated)
-                    selectedIds = list.SelectedItems.Cast<ListViewItem>().Select(i => (int)i.Tag).ToList();
-                return new List<int>(selectedIds);
-            }
-            set
-            {
-                selectedIds = new List<int>(value ?? new List<int>());
-                ApplySelection();
-            }
+            get { return SelectedIds; }
+            set { SelectedIds = value; }
         }
 
         /// <summary>
@@ -187,13 +129,7 @@ namespace ePuap.Presentation.Module
         /// </summary>
         public void UpdateDocumentCountInFolders(Dictionary<Folder, int> documentCountInFolders)
         {
-            Func<Folder, int> countIn = f => documentCountInFolders.ContainsKey(f) ? documentCountInFolders[f] : 0;
-            foreach (TreeNode node in AllNodes())
-            {
-                var folder = (Folder)node.Tag;
-                int count = folder == Folder.Current ? currentFolders.Sum(countIn) : countIn(folder);
-                node.Text = Module.CurrentFolderName.dictionary[folder] + (count > 0 ? " (" + count + ")" : string.Empty);
-            }
+            ShowCountInFolders(documentCountInFolders);
         }
 
         public EPuapDocumentSummary EPuapDocumentSummary
@@ -244,30 +180,18 @@ namespace ePuap.Presentation.Module
             }
         }
 
-        private static void Set(ToolStripItem button, bool visible, bool enabled)
-        {
-            button.Visible = visible;
-            button.Enabled = enabled;
-        }
-
         /// <summary>
         /// Refills the list from the presenter's data set, keeping the selection and scroll
         /// position the presenter set.
         /// </summary>
         public void UpdateAfterDataRefresh()
         {
-            refreshing = true;
-            list.BeginUpdate();
-            list.Items.Clear();
-            foreach (EPuapDocumentDataSet.EPuapDocumentRow row in presenter.DataSet.EPuapDocument)
-                list.Items.Add(new ListViewItem(new[]
-                {
-                    row.CustomName, row.DocumentType, FolderName(row.Folder), Date(row.ImportDate),
-                    row.IsNull("SendDate") ? string.Empty : Date(row.SendDate), row.DestinationAddress,
-                    row.IsNull("StatusNumber") ? string.Empty : row.StatusNumber + " " + row.StatusDescription
-                }) { Tag = row.Id });
-            list.EndUpdate();
-            refreshing = false;
+            FillList(presenter.DataSet.EPuapDocument.Cast<EPuapDocumentDataSet.EPuapDocumentRow>().Select(row => new ListViewItem(new[]
+            {
+                row.CustomName, row.DocumentType, FolderName(row.Folder), Date(row.ImportDate),
+                row.IsNull("SendDate") ? string.Empty : Date(row.SendDate), row.DestinationAddress,
+                row.IsNull("StatusNumber") ? string.Empty : row.StatusNumber + " " + row.StatusDescription
+            }) { Tag = row.Id }));
             ApplySelection();
             if (topRow > 0 && topRow < list.Items.Count && list.IsHandleCreated)
                 list.TopItem = list.Items[topRow];

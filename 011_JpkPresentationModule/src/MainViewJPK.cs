@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using eDeklaracje.Common;
+using eDeklaracje.Common.Controls;
 using eDeklaracje.Entities;
 
 namespace Jpk.Presentation.Module
@@ -14,23 +15,17 @@ namespace Jpk.Presentation.Module
     /// the current folder's documents with the selected one's details on the right, and the
     /// module's buttons on the main window's tool strip.
     /// </summary>
-    public class MainViewJPK : UserControl, IMainViewJPK
+    public class MainViewJPK : FolderListView, IMainViewJPK
     {
-        private static readonly Folder[] workingFolders = { Folder.Imported, Folder.Sent, Folder.Confirmed, Folder.Error };
-
-        private readonly TreeView folders = new TreeView { HideSelection = false };
-        private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = true };
         private readonly Label folderName = new Label { Dock = DockStyle.Top, Height = 24, TextAlign = ContentAlignment.MiddleLeft, Font = new Font(SystemFonts.DefaultFont, FontStyle.Bold) };
         private readonly TextBox details = new TextBox { Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
         private readonly LinkLabel showErrors = new LinkLabel { Dock = DockStyle.Bottom, Height = 22, Text = "Pokaż błędy pliku kontrolnego", Visible = false };
         private readonly ToolStripButton import, send, deliveryNote, preview, print, rename, toArchive, toImported, toBin, restore, delete, emptyBin, help;
         private IMainPresenterJPK presenter;
-        private List<int> selectedIds = new List<int>();
-        private int topRow;
         private int? summaryId;
-        private bool refreshing;
 
         public MainViewJPK()
+            : base(folder => Module.CurrentFolderName.dictionary[folder], 210, new[] { Folder.Imported, Folder.Sent, Folder.Confirmed, Folder.Error }, Folder.Archive, Folder.Bin)
         {
             import = Button("Importuj", () => presenter.ImportData());
             send = Button("Wyślij", () => presenter.Send());
@@ -50,29 +45,10 @@ namespace Jpk.Presentation.Module
             });
             help = Button("Pomoc", () => presenter.ShowHelp());
 
-            TreeNode current = Node(Folder.Current);
-            foreach (Folder folder in workingFolders)
-                current.Nodes.Add(Node(folder));
-            folders.Nodes.AddRange(new[] { current, Node(Folder.Archive), Node(Folder.Bin) });
-            folders.ExpandAll();
-            folders.AfterSelect += (s, e) =>
-            {
-                if (!refreshing && e.Node != null)
-                    presenter.ChangeCurrentFolder((Folder)e.Node.Tag);
-            };
-
             foreach (var column in new[] { Tuple.Create("Nazwa pliku", 220), Tuple.Create("Formularz", 100), Tuple.Create("Folder", 90),
                 Tuple.Create("Zaimportowano", 120), Tuple.Create("Wysłano", 120), Tuple.Create("Numer referencyjny", 160), Tuple.Create("Status", 160), Tuple.Create("Poprawny", 70) })
                 list.Columns.Add(column.Item1, column.Item2);
-            list.SelectedIndexChanged += (s, e) =>
-            {
-                if (refreshing)
-                    return;
-                List<int> ids = SelectedJpkDocumentSummaryIds;
-                presenter.SetJpkDocumentSummary(ids.Count > 0 ? ids[ids.Count - 1] : (int?)null);
-            };
             list.DoubleClick += (s, e) => presenter.ShowJpkDocument();
-            list.HandleCreated += (s, e) => ApplySelection();
             showErrors.LinkClicked += (s, e) =>
             {
                 if (summaryId.HasValue)
@@ -84,44 +60,17 @@ namespace Jpk.Presentation.Module
             detailsPanel.Controls.Add(showErrors);
             var documents = new Panel { Dock = DockStyle.Fill };
             documents.Controls.AddRange(new Control[] { list, folderName, new Splitter { Dock = DockStyle.Bottom }, detailsPanel });
-            folders.Dock = DockStyle.Left;
-            folders.Width = 210;
-            Controls.AddRange(new Control[] { documents, new Splitter { Dock = DockStyle.Left }, folders });
+            AddBesideFolders(documents);
         }
 
-        private static TreeNode Node(Folder folder)
+        protected override void FolderSelected(Folder folder)
         {
-            return new TreeNode(Module.CurrentFolderName.dictionary[folder]) { Tag = folder };
+            presenter.ChangeCurrentFolder(folder);
         }
 
-        private static ToolStripButton Button(string text, Action click)
+        protected override void SummarySelected(int? id)
         {
-            var button = new ToolStripButton(text) { DisplayStyle = ToolStripItemDisplayStyle.Text };
-            button.Click += (s, e) => click();
-            return button;
-        }
-
-        private IEnumerable<TreeNode> AllNodes()
-        {
-            return folders.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()));
-        }
-
-        /// <summary>
-        /// Selects the list items of the remembered ids without telling the presenter.
-        /// </summary>
-        private void ApplySelection()
-        {
-            refreshing = true;
-            foreach (ListViewItem item in list.Items)
-            {
-                item.Selected = selectedIds.Contains((int)item.Tag);
-                if (item.Selected && list.IsHandleCreated)
-                {
-                    item.Focused = true;
-                    item.EnsureVisible();
-                }
-            }
-            refreshing = false;
+            presenter.SetJpkDocumentSummary(id);
         }
 
         #region IMainViewJPK Members
@@ -141,41 +90,20 @@ namespace Jpk.Presentation.Module
             set
             {
                 folderName.Text = value;
-                refreshing = true;
-                folders.SelectedNode = AllNodes().FirstOrDefault(n => Module.CurrentFolderName.dictionary[(Folder)n.Tag] == value);
-                refreshing = false;
+                SelectFolder(value);
             }
         }
 
         public int TopVisibleRow
         {
-            get
-            {
-                try
-                {
-                    return list.TopItem != null ? list.TopItem.Index : 0;
-                }
-                catch (Exception)
-                {
-                    return 0;
-                }
-            }
+            get { return TopItemIndex(); }
             set { topRow = value; }
         }
 
         public List<int> SelectedJpkDocumentSummaryIds
         {
-            get
-            {
-                if (list.IsHandleCreated)
-                    selectedIds = list.SelectedItems.Cast<ListViewItem>().Select(i => (int)i.Tag).ToList();
-                return new List<int>(selectedIds);
-            }
-            set
-            {
-                selectedIds = new List<int>(value ?? new List<int>());
-                ApplySelection();
-            }
+            get { return SelectedIds; }
+            set { SelectedIds = value; }
         }
 
         /// <summary>
@@ -183,13 +111,7 @@ namespace Jpk.Presentation.Module
         /// </summary>
         public void UpdateJpkDocumentCountInFolders(Dictionary<Folder, int> jpkDocumentCountInFolders)
         {
-            foreach (TreeNode node in AllNodes())
-            {
-                var folder = (Folder)node.Tag;
-                Func<Folder, int> countIn = f => jpkDocumentCountInFolders.ContainsKey(f) ? jpkDocumentCountInFolders[f] : 0;
-                int count = folder == Folder.Current ? workingFolders.Sum(countIn) : countIn(folder);
-                node.Text = Module.CurrentFolderName.dictionary[folder] + (count > 0 ? " (" + count + ")" : string.Empty);
-            }
+            ShowCountInFolders(jpkDocumentCountInFolders);
         }
 
         public JpkDocumentSummary JpkDocumentSummary
@@ -240,43 +162,20 @@ namespace Jpk.Presentation.Module
             }
         }
 
-        private static void Set(ToolStripItem button, bool visible, bool enabled)
-        {
-            button.Visible = visible;
-            button.Enabled = enabled;
-        }
-
         /// <summary>
         /// Refills the list from the presenter's data set, keeping the selection and scroll
         /// position the presenter set.
         /// </summary>
         public void UpdateAfterDataRefresh()
         {
-            refreshing = true;
-            list.BeginUpdate();
-            list.Items.Clear();
-            foreach (JPKSummaryDataSet.JpkDocumentRow row in presenter.DataSet.JpkDocument)
+            FillList(presenter.DataSet.JpkDocument.Cast<JPKSummaryDataSet.JpkDocumentRow>().Select(row => new ListViewItem(new[]
             {
-                list.Items.Add(new ListViewItem(new[]
-                {
-                    row.CustomName, row.JpkFormCode, Module.CurrentFolderName.dictionary[(Folder)Enum.Parse(typeof(Folder), row.Folder)],
-                    row.ImportDate.ToString("yyyy-MM-dd HH:mm"), row.IsNull("SendDate") ? string.Empty : row.SendDate.ToString("yyyy-MM-dd HH:mm"),
-                    row.ReferenceNumber, row.StatusDescription, row.IsXmlValid ? "tak" : "nie"
-                }) { Tag = row.Id, ForeColor = row.IsXmlValid ? list.ForeColor : Color.DarkRed });
-            }
-            list.EndUpdate();
-            refreshing = false;
+                row.CustomName, row.JpkFormCode, Module.CurrentFolderName.dictionary[(Folder)Enum.Parse(typeof(Folder), row.Folder)],
+                row.ImportDate.ToString("yyyy-MM-dd HH:mm"), row.IsNull("SendDate") ? string.Empty : row.SendDate.ToString("yyyy-MM-dd HH:mm"),
+                row.ReferenceNumber, row.StatusDescription, row.IsXmlValid ? "tak" : "nie"
+            }) { Tag = row.Id, ForeColor = row.IsXmlValid ? list.ForeColor : Color.DarkRed }));
             ApplySelection();
-            if (topRow > 0 && topRow < list.Items.Count && list.IsHandleCreated)
-            {
-                try
-                {
-                    list.TopItem = list.Items[topRow];
-                }
-                catch (Exception)
-                {
-                }
-            }
+            ScrollToTopRow();
         }
 
         public DialogResult ShowMessage(string message, string title, MessageType type)

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
+using eDeklaracje.Common.Controls;
 
 namespace eDeklaracje.Presentation.XmlPreviewPres
 {
@@ -8,39 +8,16 @@ namespace eDeklaracje.Presentation.XmlPreviewPres
     /// The presenter's XmlText in a read-only text box, with copying to the clipboard; shown
     /// modeless and disposed when closed.
     /// </summary>
-    public class XmlPreviewView : Form, IXmlPreviewView
+    public class XmlPreviewView : XmlPreviewViewBase, IXmlPreviewView
     {
-        private readonly TextBox text = new TextBox
-        {
-            Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both, Font = new Font(FontFamily.GenericMonospace, 9),
-        };
         private IXmlPreviewPresenter presenter;
 
         public XmlPreviewView()
+            : base("Podgląd XML deklaracji", new Size(900, 600))
         {
-            Text = "Podgląd XML deklaracji";
-            ClientSize = new Size(900, 600);
-            StartPosition = FormStartPosition.CenterScreen;
-
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 38, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(4) };
-            CancelButton = AddButton(buttons, "Zamknij", Close);
-            AddButton(buttons, "Pomoc", () => presenter.ShowHelp());
-            AddButton(buttons, "Kopiuj", () => presenter.CopyToClipboard());
-            Controls.Add(text);
-            Controls.Add(buttons);
-            Shown += (s, e) =>
-            {
-                text.Text = presenter.XmlText;
-                text.Select(0, 0);
-            };
-        }
-
-        private static Button AddButton(Control parent, string caption, Action click)
-        {
-            var button = new Button { Text = caption, Size = new Size(110, 27) };
-            button.Click += (s, e) => click();
-            parent.Controls.Add(button);
-            return button;
+            AddButton("Pomoc", () => presenter.ShowHelp());
+            AddButton("Kopiuj", () => presenter.CopyToClipboard());
+            Shown += (s, e) => ShowXml(presenter.XmlText);
         }
 
         public void AttachPresenter(IXmlPreviewPresenter presenter)

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using eDeklaracje.Common;
+using eDeklaracje.Common.Controls;
 
 namespace Jpk.Presentation.Module.PrintPres
 {
@@ -14,43 +15,17 @@ namespace Jpk.Presentation.Module.PrintPres
     /// Print dialog: the printer and the two printouts. A document is printed as text: header,
     /// details, then its indented XML, a fixed number of lines per page.
     /// </summary>
-    public class PrintView : Form, IPrintView
+    public class PrintView : PrintViewBase, IPrintView
     {
         private const int LinesPerPage = 70;
         private const int LineLength = 90;
-        private readonly ComboBox printers = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-        private readonly Button printDeliveryNote;
         private IPrintPresenter presenter;
         private string header, documentDetails;
         private XmlDocument xml;
 
         public PrintView()
+            : base("Wydruk pliku kontrolnego", "Drukuj plik kontrolny")
         {
-            Text = "Wydruk pliku kontrolnego";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterScreen;
-            ClientSize = new Size(440, 130);
-
-            var label = new Label { Text = "Drukarka:", Location = new Point(12, 16), AutoSize = true };
-            printers.SetBounds(90, 12, 338, 23);
-            try
-            {
-                foreach (string printer in PrinterSettings.InstalledPrinters)
-                    printers.Items.Add(printer);
-                printers.SelectedItem = new PrinterSettings().PrinterName;
-            }
-            catch (Exception)
-            {
-                // no printing system: the list stays empty
-            }
-            if (printers.SelectedIndex < 0 && printers.Items.Count > 0)
-                printers.SelectedIndex = 0;
-
-            var printDocument = new Button { Text = "Drukuj plik kontrolny" };
-            printDocument.SetBounds(12, 52, 200, 27);
             printDocument.Click += (s, e) =>
             {
                 try
@@ -62,14 +37,7 @@ namespace Jpk.Presentation.Module.PrintPres
                     ShowMessage(MainViewMessages.ERROR_PRINT_JPK_DOCUMENT_OR_UPO + Environment.NewLine + ex.Message, "Błąd wydruku", MessageType.Error);
                 }
             };
-            printDeliveryNote = new Button { Text = "Drukuj UPO" };
-            printDeliveryNote.SetBounds(228, 52, 200, 27);
             printDeliveryNote.Click += (s, e) => presenter.PrintDeliveryNote();
-            var close = new Button { Text = "Zamknij", DialogResult = DialogResult.Cancel };
-            close.SetBounds(338, 92, 90, 27);
-
-            Controls.AddRange(new Control[] { label, printers, printDocument, printDeliveryNote, close });
-            CancelButton = close;
         }
 
         public void AttachPresenter(IPrintPresenter presenter)
@@ -83,7 +51,6 @@ namespace Jpk.Presentation.Module.PrintPres
         public string DocumentHeader { set { header = value; } }
         public string DocumentDetails { set { documentDetails = value; } }
         public XmlDocument XmlDocument { set { xml = value; } }
-        public string PrinterName { get { return printers.SelectedItem as string ?? string.Empty; } }
 
         /// <summary>
         /// The XML's lines plus room for the header and details.
@@ -91,11 +58,6 @@ namespace Jpk.Presentation.Module.PrintPres
         public int EstimatePageCount(XmlDocument document)
         {
             return (XmlLines(document).Count + 12 + LinesPerPage - 1) / LinesPerPage;
-        }
-
-        public DialogResult ShowMessage(string message, string title, MessageType type)
-        {
-            return MessageDialog.Show(this, message, title, type);
         }
 
         public void PrintDocument()
