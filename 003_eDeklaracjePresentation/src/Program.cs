@@ -50,6 +50,7 @@ namespace eDeklaracje.Presentation
             }
 
             var mainPresenter = applicationController.GetPresenter<IMainPresenter>();
+            mainPresenter.UpdateLicense(false);
             mainPresenter.ShowDefaultModule();
             CloseSplash(splash);
             mainPresenter.ShowView();

@@ -13,19 +13,20 @@ namespace eDeklaracje.Model
 {
     /// <summary>
     /// The program's licence, granted only by the licence server (Configuration.LicenseServerAddress).
-    /// The server's answer is kept in license.xml in the data folder; without it nothing is licensed.
+    /// The licensee the server grants is held by the running program alone; the data folder keeps
+    /// only the registered product key (productkey.txt), so that the licence can be asked for again.
     /// </summary>
     public class LicenseManager : ILicenseManager
     {
         private static readonly XmlSerializer serializer = new XmlSerializer(typeof(Licensee));
+        private static Licensee grantedLicensee;
 
         /// <summary>
         /// The licensee the server granted; null when none was granted.
         /// </summary>
         public Licensee GetLicensee()
         {
-            XElement license = ReadLicenseFile();
-            return license == null ? null : ToLicensee(license.Element("Licensee"));
+            return grantedLicensee;
         }
 
         public bool IsFormTypeLicensed(string taxDeclarationFormType)
@@ -78,8 +79,8 @@ namespace eDeklaracje.Model
         /// </summary>
         public bool UpdateLicense()
         {
-            XElement license = ReadLicenseFile();
-            return license != null && Ask("update", (string)license.Element("ProductKey"));
+            string productKey = File.Exists(ProductKeyFile()) ? File.ReadAllText(ProductKeyFile()).Trim() : string.Empty;
+            return productKey.Length > 0 && Ask("update", productKey);
         }
 
         private static bool IsCovered(Licensee licensee, params DateTime[] dates)
@@ -89,8 +90,8 @@ namespace eDeklaracje.Model
         }
 
         /// <summary>
-        /// Posts the key to the server's operation address. Only an answer holding a licensee is
-        /// written to the licence file; 403 Forbidden is a refusal.
+        /// Posts the key to the server's operation address. Only an answer holding a licensee
+        /// licenses the program, and only then is the key kept; 403 Forbidden is a refusal.
         /// </summary>
         private static bool Ask(string operation, string productKey)
         {
@@ -107,19 +108,20 @@ namespace eDeklaracje.Model
                     return false;
                 }
             }
-            XElement licensee;
+            Licensee licensee;
             try
             {
-                licensee = XElement.Load(new MemoryStream(answer));
+                licensee = ToLicensee(XElement.Load(new MemoryStream(answer)));
             }
             catch (XmlException)
             {
                 return false;
             }
-            if (ToLicensee(licensee) == null)
+            if (licensee == null)
                 return false;
-            Directory.CreateDirectory(Path.GetDirectoryName(LicenseFile()));
-            new XElement("License", new XElement("ProductKey", productKey), licensee).Save(LicenseFile());
+            grantedLicensee = licensee;
+            Directory.CreateDirectory(Path.GetDirectoryName(ProductKeyFile()));
+            File.WriteAllText(ProductKeyFile(), productKey);
             return true;
         }
 
@@ -141,24 +143,9 @@ namespace eDeklaracje.Model
             }
         }
 
-        /// <summary>
-        /// The licence file's root; null when there is none or it cannot be read.
-        /// </summary>
-        private static XElement ReadLicenseFile()
+        private static string ProductKeyFile()
         {
-            try
-            {
-                return File.Exists(LicenseFile()) ? XElement.Load(LicenseFile()) : null;
-            }
-            catch (XmlException)
-            {
-                return null;
-            }
-        }
-
-        private static string LicenseFile()
-        {
-            return Path.Combine(Configurator.Configurator.GetCurrentConfiguration().DataFolder, "license.xml");
+            return Path.Combine(Configurator.Configurator.GetCurrentConfiguration().DataFolder, "productkey.txt");
         }
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using eDeklaracje.Model;
-using Stubs.LicenseServer;
 using Xunit;
 using Cfg = eDeklaracje.Configurator;
 
@@ -33,22 +32,15 @@ namespace eDeklaracje.Tests
         }
 
         [Fact]
-        public void RefusedRegistrationLeavesEveryGateClosed()
+        public void AHandWrittenLicenceFileLicensesNothing()
         {
-            var server = new RefusingLicenseServer(address);
-            server.Start();
-            try
-            {
-                var manager = new LicenseManager();
-                Assert.False(manager.Register("ABCDE-12345-FGHIJ"));
-                Assert.Null(manager.GetLicensee());
-                Assert.False(manager.IsFormTypeLicensed("PIT-11"));
-                Assert.False(manager.IsJpkDocumentLicensed("JPK_VAT", new DateTime(2020, 1, 1), new DateTime(2020, 1, 31)));
-            }
-            finally
-            {
-                server.Stop();
-            }
+            string data = Cfg.Configurator.GetCurrentConfiguration().DataFolder;
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "license.xml"), "<License><ProductKey>ABCDE-12345-FGHIJ-67890-KLMNO</ProductKey>"
+                + "<Licensee><Name>Kowalski</Name><LicensedFormTypes><string>PIT-11</string></LicensedFormTypes></Licensee></License>");
+            var manager = new LicenseManager();
+            Assert.Null(manager.GetLicensee());
+            Assert.False(manager.IsFormTypeLicensed("PIT-11"));
         }
 
         [Fact]
