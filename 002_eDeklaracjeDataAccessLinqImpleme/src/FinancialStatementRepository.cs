@@ -145,7 +145,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             var db = Helper.GetDataContext(connectionType, this.connectionString);
             List<FinancialStatementSummary> financialStatements = new List<FinancialStatementSummary>();
 
-            // The UPO folder uses a separate query; every other folder is matched by the enum name
+            // The Current folder uses a separate query; every other folder is matched by the enum name
             // stored in the Folder column.
             if (folder == Folder.Current)
                 financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();

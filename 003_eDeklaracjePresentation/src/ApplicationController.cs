@@ -147,6 +147,9 @@ namespace eDeklaracje.Presentation
                 new DataAccess.LinqImplementation.TaxDeclarationRepository(), new TaxDeclarationPreviewPres.TaxDeclarationPreviewView(),
                 GetPresenter<ErrorPres.IErrorPresenter>(), new XmlXFADataExtractor(), new TaxDeclarationConstructor(), licenseManager.Value));
 
+            // KRS module (financial statements: import, signatures, folders; no sending)
+            RegisterModule(Constants.ModuleKRS, () => new MainPresenterKRS(this, new DataAccess.LinqImplementation.FinancialStatementRepository(), new MainViewKRS()));
+
             // The main window, one for the program.
             var mainPresenter = new Lazy<IMainPresenter>(() => new MainPresenter(this, new MainView(), licenseManager.Value));
             Register(() => mainPresenter.Value);

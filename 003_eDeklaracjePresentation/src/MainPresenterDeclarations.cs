@@ -554,7 +554,7 @@ namespace eDeklaracje.Presentation
             }
         }
 
-        private static string Indented(XmlDocument xml)
+        internal static string Indented(XmlDocument xml)
         {
             using (var text = new StringWriter())
             {

@@ -218,7 +218,7 @@ namespace eDeklaracje.Model
         /// the XAdES signed properties (signing time, the certificate's SHA-1 digest and serial
         /// number), signing both the object and the properties.
         /// </summary>
-        private static string SignXades(XmlDocument xml, X509Certificate2 certificate)
+        public static string SignXades(XmlDocument xml, X509Certificate2 certificate)
         {
             var document = new XmlDocument();
             document.LoadXml(xml.OuterXml);
