@@ -156,7 +156,7 @@ namespace eDeklaracje.Presentation
                 signatures.Items.Add(new ListViewItem(new[] { signature.SignerFullName, signature.CertificateSerialNumber, Date(signature.SignDate), signature.SignatureDescription }) { Tag = signature.Id });
 
             Folder? folder = statement == null ? (Folder?)null : statement.Folder;
-            bool inBin = folder == Folder.Bin;
+            bool inBin = (folder ?? currentFolder) == Folder.Bin;
             Set(sign, true, folder == Folder.Imported || folder == Folder.Signed);
             Set(removeSignature, true, false);
             Set(rename, true, folder.HasValue);
