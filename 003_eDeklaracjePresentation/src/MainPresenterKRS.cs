@@ -93,8 +93,8 @@ namespace eDeklaracje.Presentation
 
         public void SetFinancialStatement(int? id)
         {
-            view.ShowFinancialStatement(id.HasValue ? repository.GetFinancialStatementSummaryById(id.Value) : null,
-                id.HasValue ? repository.GetFinancialStatementSignatures(id.Value).OrderBy(s => s.Id).ToList() : new List<FinancialStatementSignature>());
+            FinancialStatementSummary statement = id.HasValue ? repository.GetFinancialStatementSummaryById(id.Value) : null;
+            view.ShowFinancialStatement(statement, statement == null ? new List<FinancialStatementSignature>() : statement.Signatures.OrderBy(s => s.Id).ToList());
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace eDeklaracje.Presentation
                 return;
             try
             {
-                List<FinancialStatementSignature> signatures = repository.GetFinancialStatementSignatures(statement.Id).OrderBy(s => s.Id).ToList();
+                List<FinancialStatementSignature> signatures = statement.Signatures.OrderBy(s => s.Id).ToList();
                 FinancialStatementSignature removed = signatures.Single(s => s.Id == signatureId.Value);
                 XmlElement element = statement.SignedXmlFile.DocumentElement.ChildNodes.OfType<XmlElement>().FirstOrDefault(e => e.GetAttribute("Id") == removed.SignatureId);
                 if (element != null)

@@ -13,7 +13,7 @@ namespace eDeklaracje.Presentation
     /// <summary>
     /// View of the KRS module; it keeps the selection across data refreshes.
     /// </summary>
-    public interface IMainViewKRS : IView
+    public interface IMainViewKRS
     {
         void AttachPresenter(IMainPresenterKRS presenter);
         string CurrentFolderName { get; set; }
@@ -222,29 +222,5 @@ namespace eDeklaracje.Presentation
                 rename, xml, new ToolStripSeparator(), toArchive, toBin, restore, delete, emptyBin, new ToolStripSeparator(), help });
             container.SetModuleContent(this);
         }
-
-        #region IView Members: the module is shown inside the main window (IntsallInContainer).
-
-        void IView.Show(IWin32Window parent)
-        {
-            Show();
-        }
-
-        void IView.ShowDialog()
-        {
-            Show();
-        }
-
-        void IView.ShowDialog(IWin32Window parent)
-        {
-            Show();
-        }
-
-        public void Close()
-        {
-            Hide();
-        }
-
-        #endregion
     }
 }
