@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Infra.Formy;
 using Teldavex.Controls;
@@ -38,6 +39,106 @@ namespace eDeklaracje.Tests
                 grid.HideFilter();
                 Assert.Equal(4, grid._LiczbaRekordow);
             }
+        }
+
+        [Fact]
+        public void FilterRowFiltersAPlainTableAndRestoresItsFilter()
+        {
+            DataTable table = Table();
+            table.DefaultView.RowFilter = "Kwota > 50";
+            using (var grid = new InfraFlexGrid { AutoGenerateColumns = true })
+            {
+                grid.DataSource = table;
+                grid.ShowFilter();
+
+                TypeIntoFilter(grid, "Nazwa", "Kow");
+                Assert.Equal(new[] { "Kowalski", "Kowalczyk" }, Names(grid));
+
+                grid.HideFilter();
+                Assert.Equal("Kwota > 50", table.DefaultView.RowFilter);
+                Assert.Equal(3, grid._LiczbaRekordow);
+            }
+        }
+
+        [Fact]
+        public void HiddenFilterRowNoLongerFilters()
+        {
+            var source = new BindingSource(Table(), null);
+            using (var grid = new InfraFlexGrid { AutoGenerateColumns = true })
+            {
+                grid.DataSource = source;
+                grid.ShowFilter();
+                TypeIntoFilter(grid, "Nazwa", "Kow");
+
+                grid.filterRow.Visible = false;
+                Assert.Equal(4, grid._LiczbaRekordow);
+                Assert.True(string.IsNullOrEmpty(source.Filter));
+            }
+        }
+
+        [Fact]
+        public void EditorHelperEditsTheCellValue()
+        {
+            using (var grid = new InfraFlexGrid { AutoGenerateColumns = true })
+            {
+                grid.DataSource = new BindingSource(Table(), null);
+                grid.Cols["Nazwa"].Editor = new FlexGridEditorHelper();
+
+                Assert.True(grid.StartEditing(grid.Rows.Fixed, grid.Cols["Nazwa"].Index));
+                Assert.Equal("Kowalski", grid.Editor.Text);
+                grid.FinishEditing(false);
+                Assert.Equal("Kowalski", grid[grid.Rows.Fixed, "Nazwa"]);
+            }
+        }
+
+        [Fact]
+        public void SortingAGroupedGridKeepsTheCurrentRecord()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Rok", typeof(int));
+            table.Columns.Add("Nazwa", typeof(string));
+            table.Columns.Add("Uwagi", typeof(string));
+            table.Rows.Add(2020, "Kowalski", "y");
+            table.Rows.Add(2020, "Zielinski", "y");
+            table.Rows.Add(2021, "Nowak", null);
+            table.Rows.Add(2021, "Adamski", "x");
+            var source = new BindingSource(table, null);
+            using (var grid = new InfraFlexGrid { AutoGenerateColumns = true })
+            {
+                grid.DataSource = source;
+                grid.Subtotal(C1.Win.C1FlexGrid.AggregateEnum.Count, 0, grid.Cols["Rok"].Index, grid.Cols["Nazwa"].Index);
+                grid._BiezacyRekordIndeks = 3;
+                Assert.Equal(3, grid._BiezacyRekordIndeks);
+                Assert.Equal("Nowak", grid[grid.Row, "Nazwa"]);
+
+                // a click on the Nazwa header: Adamski, Kowalski, Nowak, Zielinski; the cursor stays on the 4th row
+                typeof(C1.Win.C1FlexGrid.C1FlexGrid).GetMethod("Sort", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(grid, new object[] { grid.Cols["Nazwa"].Index });
+                Assert.Equal("Rok ASC, Nazwa ASC", source.Sort);
+                Assert.Equal("Zielinski", grid[grid.Row, "Nazwa"]);
+            }
+        }
+
+        [Fact]
+        public void DisposedTextBoxDisposesItsProviders()
+        {
+            var box = new InfraTextBox();
+            var components = (IContainer)typeof(InfraTextBox).GetField("components", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            Assert.NotEmpty(components.Components);
+            box.Dispose();
+            Assert.Empty(components.Components);
+        }
+
+        private static DataTable Table()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Nazwa", typeof(string));
+            table.Columns.Add("Kwota", typeof(decimal));
+            table.Rows.Add("Kowalski", 100m);
+            table.Rows.Add("Nowak", 2500m);
+            table.Rows.Add("Kowalczyk", 3000m);
+            table.Rows.Add("Zielinski", 40m);
+            return table;
         }
 
         private static void TypeIntoFilter(InfraFlexGrid grid, string column, string text)

@@ -266,10 +266,10 @@ namespace Infra.Formy
     [Obsolete("Proszę używać właściwości Raport lub C1ReportRaport")]
     public object Document
     {
-      // Goes straight to the preview and bypasses Raport, so btnZapisz_Click does not see a report
-      // set through this property.
+      // Goes straight to the preview; a report set here is also kept as Raport, so btnZapisz_Click
+      // can save it.
       get { return ppv.Document; }
-      set { ppv.Document = value; }
+      set { ppv.Document = value; this.Raport = value as C1Report; }
     }
 
     public C1Report Raport

@@ -156,10 +156,9 @@ namespace Infra.Formy
                     }
                 }
                 
-                if (value)
-                {
-                    UpdateFilter();
-                }
+                // Hidden, the row's conditions no longer apply: UpdateFilter puts the original
+                // filter back.
+                UpdateFilter();
                 ret = false;
             }
         }
@@ -233,9 +232,9 @@ namespace Infra.Formy
 
             try
             {
-                // Tab on row 1 moves right along the filter row; past the last column Select
+                // Tab in the filter row moves right along it; past the last column Select
                 // throws and focus drops to the first data row instead.
-                if (e.KeyCode == Keys.Tab && _flex.Row == 1)
+                if (e.KeyCode == Keys.Tab && _flex.Row == _row)
                 {
                     try
                     {
@@ -380,14 +379,12 @@ namespace Infra.Formy
                 var ds = _flex.DataSource;
                 if (ds != null)
                 {
-                    // IsSubclassOf is false for the exact DataTable or DataSet type, so only
-                    // derived (typed) tables and sets give a DataView here; a plain DataTable
-                    // returns null.
-                    if (ds.GetType().IsSubclassOf(typeof(DataTable)))
+                    // Plain and typed (derived) tables and sets give their DataView here.
+                    if (ds is DataTable)
                     {
                         return ((DataTable)ds).DefaultView;
                     }
-                    else if (ds.GetType().IsSubclassOf(typeof(DataSet)))
+                    else if (ds is DataSet)
                     {
                         return ((DataSet)ds).Tables[_flex.DataMember].DefaultView;
                     }
@@ -411,13 +408,15 @@ namespace Infra.Formy
                 //Ukryty wiersz filtra - przywrócenie filtra pierwotnego
                 if (!Visible)
                 {
-                    // While hidden, only a BindingSource source is reset to originalFilter; a
-                    // DataView keeps its filter.
+                    // While hidden, a BindingSource source or a DataView is reset to originalFilter.
                     BindingSource zrodlo = _flex.DataSource as BindingSource;
                     if (zrodlo != null && zrodlo.Filter != originalFilter)
                     {
                         zrodlo.Filter = originalFilter;
                     }
+                    DataView widok = GetFlexDataView();
+                    if (widok != null && widok.RowFilter != originalFilter)
+                        widok.RowFilter = originalFilter;
                     return;
                 }
                 if (_row < 0) return;
@@ -501,7 +500,8 @@ namespace Infra.Formy
             }
             catch
             {
-
+                // e.g. a failed DataMap lookup while building the filter: flagged as a bad filter
+                _flex[_row, 0] = "";
             }
         }
         /// <summary>

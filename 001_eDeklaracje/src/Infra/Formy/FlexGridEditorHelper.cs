@@ -85,7 +85,7 @@ namespace Infra.Formy
         {
             // Throws if Edytor has been set to null.
             get {return edytor.Text;}
-            set {base.Text = value;}
+            set {edytor.Text = value;}
         }
 
         [DefaultValue(true)]

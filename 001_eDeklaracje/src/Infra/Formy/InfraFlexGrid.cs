@@ -362,10 +362,9 @@ namespace Infra.Formy
 					// pobranie menadżera binda
 					currencyManager = GetCurrencyManager();
 
-					// Only sources whose current item is a DataRowView produce a row. The earlier
-					// null or fixed-row checks are overwritten here, and any exception returns
-					// null.
-					if (currencyManager.Current.GetType().ToString() == "System.Data.DataRowView")
+					// Only sources whose current item is a DataRowView produce a row, and only when
+					// the earlier null or fixed-row checks passed; any exception returns null.
+					if (!coNieTak && currencyManager.Current.GetType().ToString() == "System.Data.DataRowView")
 						coNieTak = false;
 					else
 						coNieTak = true;
@@ -383,12 +382,12 @@ namespace Infra.Formy
 			try
 			{
 				//tu wzięty jest standardowy menadżer
-				if (DataSource.GetType().IsSubclassOf(typeof(DataTable)))
+				if (DataSource is DataTable)
 				{
 					return (CurrencyManager)BindingContext[DataSource];
 				}
 
-				if (DataSource.GetType().IsSubclassOf(typeof(DataSet)))
+				if (DataSource is DataSet)
 				{
 					return (CurrencyManager)BindingContext[DataSource, DataMember];
 				}
@@ -427,7 +426,7 @@ namespace Infra.Formy
 			set
 			{
 				if (LicenseManager.UsageMode == LicenseUsageMode.Designtime || DesignMode) { }
-				else Select(value, 0);
+				else Select(value + Rows.Fixed, Col);
 			}
 		}
 
@@ -441,9 +440,9 @@ namespace Infra.Formy
 			{
 				try
 				{
-					if (DataSource != null && DataSource.GetType().IsSubclassOf(typeof(DataTable)))
+					if (DataSource is DataTable)
 						return ((DataTable)DataSource).DefaultView;
-					if (DataSource != null && DataSource.GetType().IsSubclassOf(typeof(DataSet)))
+					if (DataSource is DataSet)
 						return ((DataSet)DataSource).Tables[DataMember].DefaultView;
 
 					return null;
@@ -728,7 +727,7 @@ namespace Infra.Formy
 			int[] indeksyKolumn = DajIndeksyKolumnZNazwy(pozycja.kolumnyPK);
 
 			// ustaw wiersz górny na miejsce
-			if (pozycja.indeksWieszGorny > Rows.Fixed && pozycja.wartosciKolumnWierszGorny != null)
+			if (pozycja.indeksWieszGorny >= Rows.Fixed && pozycja.wartosciKolumnWierszGorny != null)
 			{
 				int indeksGorny = -1;
 				// jeżeli nie ma już tyle wierszy w gridzie - szukaj dalej
@@ -759,7 +758,7 @@ namespace Infra.Formy
 			}
 
 			// ustaw to samo dla wiersza wybranego
-			if (pozycja.indeksWierszWybrany > Rows.Fixed && pozycja.wartosciKolumnWierszWybrany != null)
+			if (pozycja.indeksWierszWybrany >= Rows.Fixed && pozycja.wartosciKolumnWierszWybrany != null)
 			{
 				int indeksWybrany = -1;
 				// jeżeli nie ma już tyle wierszy w gridzie - szukaj dalej
@@ -1034,7 +1033,7 @@ namespace Infra.Formy
 				// rebuild the columns, and the caller's setting is restored afterwards.
 				try
 				{
-					if (DataSource != null && DataSource.GetType().IsSubclassOf(typeof(DataSet)))
+					if (DataSource is DataSet)
 					{
 						BindingSource data = new BindingSource(DataSource, DataMember);
 						bool autoGenerateCol = AutoGenerateColumns;
@@ -1178,7 +1177,7 @@ namespace Infra.Formy
 			{
 				try
 				{
-					if (DataSource != null && DataSource.GetType().IsSubclassOf(typeof(DataTable)))
+					if (DataSource is DataTable)
 					{
 						// The position is synchronised through a manager keyed by the table's
 						// DataSet and TableName. _BiezacyRekord may be null, so IndexOf can return
@@ -1338,11 +1337,11 @@ namespace Infra.Formy
 				string zapamietana = "";
 				if (Row >= Rows.Fixed && Row < Rows.Count)
 				{
-					// This keeps only the last column's text. That value is the one used later to
-					// find the row again after sorting.
+					// The text of all the row's cells, empty ones too, is used later to find the
+					// row again after sorting.
 					for (int j = 0; j < Cols.Count; j++)
 					{
-						zapamietana = Rows[Row][j].ToString();
+						zapamietana += Convert.ToString(Rows[Row][j]) + "\t";
 					}
 				}
 				string sorting = "";
@@ -1377,9 +1376,10 @@ namespace Infra.Formy
 					string aktualna = "";
 					for (int i = Rows.Fixed; i < Rows.Count; i++)
 					{
+						aktualna = "";
 						for (int j = 0; j < Cols.Count; j++)
 						{
-							aktualna = Rows[i][j].ToString();
+							aktualna += Convert.ToString(Rows[i][j]) + "\t";
 						}
 						if (zapamietana == aktualna)
 						{
@@ -1645,7 +1645,7 @@ namespace Infra.Formy
 
 			// Without focus, one wheel notch is turned into repeated line-scroll messages: the
 			// system lines per notch, times 2, or 3 * 2 = 6 if that value cannot be read. The sign
-			// of WParam gives the direction.
+			// of WParam's high word (the wheel delta) gives the direction.
 			if (
 				m.Msg == WM_MOUSEWHEEL && !Focused && _WlaczScrollJezeliNieMaFocusa
 				)
@@ -1653,7 +1653,7 @@ namespace Infra.Formy
 				try
 				{
 					IntPtr direction;
-					if (m.WParam.ToInt64() > 0)
+					if ((short)(m.WParam.ToInt64() >> 16) > 0)
 						direction = (IntPtr)SB_LINEUP;
 					else
 						direction = (IntPtr)SB_LINEDOWN;

@@ -40,6 +40,7 @@ namespace Infra.Formy
       // Unregistering happens only when auto validation is on, which matches the registration done
       // in VisibleChanged.
       if (walidacjaAuto) WyrejestrujKontrolke();
+      if (disposing && components != null) components.Dispose();
       base.Dispose(disposing);
     }
 
