@@ -156,8 +156,8 @@ namespace Infra.Formy
                     }
                 }
                 
-                // Hidden, the row's conditions no longer apply: UpdateFilter puts the original
-                // filter back.
+                // Shown, the typed conditions apply; hidden, UpdateFilter puts the original filter
+                // back.
                 UpdateFilter();
                 ret = false;
             }
