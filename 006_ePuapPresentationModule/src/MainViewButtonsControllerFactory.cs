@@ -41,7 +41,7 @@ namespace ePuap.Presentation.Module
            controller = GetControllerForFolderImported(isDocumentSelected);
           break;
         case Folder.Sent:
-          controller = GetControllerForFolderConfirmed(isDocumentSelected);
+          controller = GetControllerForFolderSent(isDocumentSelected);
           break;
         default:
           throw new Exception("invalid folder");

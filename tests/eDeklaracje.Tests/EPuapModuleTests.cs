@@ -270,6 +270,15 @@ namespace eDeklaracje.Tests
         }
 
         [Fact]
+        public void SentFolderOffersTheDeliveryNoteInsteadOfTheArchive()
+        {
+            var sent = ePuap.Presentation.Module.MainViewButtonsControllerFactory.GetMainViewButtonsController(Folder.Sent, true);
+
+            Assert.True(sent.DeliveryNoteBtnVisible && sent.DeliveryNoteBtnEnabled);
+            Assert.False(sent.MoveToArchiveBtnVisible);
+        }
+
+        [Fact]
         public void RenameDialogChangesTheStoredName()
         {
             int id = Import("stara", Letter("X")).Id;
