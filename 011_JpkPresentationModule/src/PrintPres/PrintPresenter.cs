@@ -111,7 +111,7 @@ namespace Jpk.Presentation.Module.PrintPres
                         {
                             printer.Print();
                         }
-                        catch
+                        catch when (!String.IsNullOrEmpty(PdfFilePrinter.AdobeReaderPath))
                         {
                             throw new ArgumentException("Niepoprawnie zdefiniowana ścieżka do programu Acrobat");
                         }

@@ -389,6 +389,7 @@ namespace Jpk.Presentation.Module.XmlPreviewPres
                 Process proc = (Process)sender;
 
                 string tempPath = proc.StartInfo.Arguments;
+                proc.Dispose();
                 // The length check stops Substring from failing on a bare quote.
                 if (tempPath.StartsWith("\"") && tempPath.Length > 2)
                 {
