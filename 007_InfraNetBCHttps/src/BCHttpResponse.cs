@@ -51,7 +51,7 @@ namespace Infra.Net.BCHttps
     public override bool IsMutuallyAuthenticated { get { return false; } }
 
     /// <summary>
-    /// Closing the response ends the TLS session for the whole request.
+    /// Closing the response ends the TLS session and the connection of the whole request.
     /// </summary>
     public override void Close()
     {
@@ -67,8 +67,8 @@ namespace Infra.Net.BCHttps
         isChunked = true;
       }
       long? contentLength = null;
-      // A Content-Length of 0 is treated as unknown, so the body stream gets no length limit.
-      if (this.ContentLength != 0)
+      // A body without a Content-Length header has no length limit; one of 0 is empty.
+      if (this.Headers.Get("Content-Length") != null)
       {
         contentLength = this.ContentLength;
       }
@@ -109,13 +109,12 @@ namespace Infra.Net.BCHttps
             string key = line.Substring(0, idx).TrimEnd();
             string val = line.Substring(idx + 1).TrimStart();
             this.Headers.Add(key, val);
-            // The names are compared case-sensitively, so "content-length" stays in Headers but
-            // does not set ContentLength.
-            if (key == "Content-Type")
+            // Header names are case-insensitive, so "content-length" sets ContentLength too.
+            if (string.Equals(key, "Content-Type", StringComparison.OrdinalIgnoreCase))
             {
               this.ContentType = val;
             }
-            else if (key == "Content-Length")
+            else if (string.Equals(key, "Content-Length", StringComparison.OrdinalIgnoreCase))
             {
               long len = 0;
               // NumberStyles.None rejects signs and whitespace; a value that cannot be parsed

@@ -172,11 +172,14 @@ namespace Infra.Net.BCHttps
       IPAddress ipAddress = Dns.GetHostAddresses(destinationUri.Host)[0];
       IPEndPoint ipEndPoint = new IPEndPoint(ipAddress, destinationUri.Port);
       socket = new Socket(ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+      // Timeout bounds each send and receive (handshake and response included); the connect itself
+      // is bounded by the system.
+      socket.SendTimeout = socket.ReceiveTimeout = Timeout;
       socket.Connect(ipEndPoint);
-      // Separate write and read streams over one socket, neither owning it, are handed to the TLS
-      // layer as its output and input.
-      NetworkStream networkStream = new NetworkStream(socket, FileAccess.Write, false);
-      NetworkStream networkReadStream = new NetworkStream(socket, FileAccess.Read, false);
+      // Separate write and read streams over one socket, both owning it, are handed to the TLS
+      // layer as its output and input; closing the TLS layer (or its failing) closes the socket.
+      NetworkStream networkStream = new NetworkStream(socket, FileAccess.Write, true);
+      NetworkStream networkReadStream = new NetworkStream(socket, FileAccess.Read, true);
 
       if (isUsingProxy)
       {
@@ -198,6 +201,7 @@ namespace Infra.Net.BCHttps
         string[] lines = responseString.Split(new string[] { newLine }, StringSplitOptions.RemoveEmptyEntries);
         if (lines.Length == 0)
         {
+          socket.Close();
           throw new WebException("Bad response received from proxy server", WebExceptionStatus.ReceiveFailure);
         }
 
@@ -211,6 +215,7 @@ namespace Infra.Net.BCHttps
         // authentication, abort the connection.
         if (code != HttpStatusCode.OK && code != HttpStatusCode.Created && code != HttpStatusCode.Accepted)
         {
+          socket.Close();
           throw new WebException("Proxy server rejected request: " + ((int)code).ToString() + " " + statusDescription,
            WebExceptionStatus.ReceiveFailure);
         }

@@ -21,6 +21,7 @@ namespace Infra.Net.BCHttps
 		// into the client buffer and the chunk trailer is skipped once the full chunk was read.
 		private int internalChunkBufferLen = 0;
 		private int internalChunkBufferOffset = 0;
+		private bool lastChunkRead = false;
 
 		public NonCloseableHttpStream(Stream baseStream)
 			: this(baseStream, false) { }
@@ -80,13 +81,13 @@ namespace Infra.Net.BCHttps
 			int ret = 0;
 			if (!chunked)
 			{
-				// With a declared length, reading stops once that many bytes were counted, leaving
-				// any following response on the shared connection unread. Without one, reads go
-				// until the connection ends.
+				// With a declared length, no read goes past that many bytes, leaving any following
+				// response on the shared connection unread. Without one, reads go until the
+				// connection ends.
 				if (!contentLengthToRead.HasValue ||
 					(bytesReadFromStream < contentLengthToRead.Value))
 				{
-					ret = stream.Read(buffer, offset, count);
+					ret = stream.Read(buffer, offset, contentLengthToRead.HasValue ? (int)Math.Min(count, contentLengthToRead.Value - bytesReadFromStream) : count);
 					// number of bytes read may be LESS than requested, so count number of bytes actually read
 					bytesReadFromStream += ret;
 				}
@@ -94,7 +95,7 @@ namespace Infra.Net.BCHttps
 			else
 			{
 				int bytesLeft = internalChunkBufferLen - internalChunkBufferOffset;
-				if (bytesLeft == 0)
+				if (bytesLeft == 0 && !lastChunkRead)
 				{
 					// read another chunk
 					// read chunk header
@@ -116,12 +117,12 @@ namespace Infra.Net.BCHttps
 					internalChunkBufferOffset = 0;
 
 					// A zero-length chunk ends the body; the two reads consume the CRLF after it,
-					// assuming no trailer headers follow. Later reads return 0 because bytesLeft
-					// stays 0 with a zero-length chunk.
+					// assuming no trailer headers follow. Later reads return 0 without reading on.
 					if (chunkLen == 0)
 					{
 						stream.ReadByte(); // skip \r
 						stream.ReadByte(); // skip \n
+						lastChunkRead = true;
 					}
 
 					bytesLeft = chunkLen;
@@ -167,7 +168,7 @@ namespace Infra.Net.BCHttps
 			{
 				stream.Write(buffer, offset, count);
 			}
-			else //chunked
+			else if (count > 0) //chunked; a zero-length chunk would end the body
 			{
 				// write chunk header (length)
 				byte[] chunkSizeBytes = Encoding.ASCII.GetBytes(count.ToString("X"));

@@ -2,15 +2,20 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
+using System.Text;
+using System.Threading.Tasks;
 using System.Xml;
 using eDeklaracje.DataAccess.LinqImplementation;
 using eDeklaracje.Entities;
 using ICSharpCode.SharpZipLib.Zip;
+using Infra.Net.BCHttps;
 using Jpk.Gateway;
 using Jpk.Gateway.Internals;
 using Jpk.Model;
@@ -209,6 +214,124 @@ namespace eDeklaracje.Tests
             signedXml = new SignedXml(signed);
             signedXml.LoadXml(signed.DocumentElement);
             Assert.False(signedXml.CheckSignature(gateway.Signer, true));
+        }
+
+        [Fact]
+        public void ZipJustOverTwoPartsIsSplitIntoThreeWithAllItsBytes()
+        {
+            string zip = Path.GetTempFileName();
+            using (FileStream file = File.OpenWrite(zip))
+                file.SetLength((1 << 24) + 1);
+            var parts = (string[])typeof(JPKSender).GetMethod("SplitFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new JPKSender(1 << 23, false), new object[] { zip, 1 << 23 });
+            try
+            {
+                Assert.Equal(new long[] { 1 << 23, 1 << 23, 1 }, parts.Select(part => new FileInfo(part).Length));
+            }
+            finally
+            {
+                foreach (string part in parts)
+                    File.Delete(part);
+                File.Delete(zip);
+            }
+        }
+
+        /// <summary>
+        /// A loopback HTTPS server (with the stand-in's certificate) for one request: it answers with
+        /// answer (null: never) and waits until the client has closed the connection. The task
+        /// gives the request it read.
+        /// </summary>
+        private Task<string> Serve(string answer, out Uri address)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            address = new Uri("https://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+            var certificate = (X509Certificate2)typeof(JpkGatewayServer).GetField("tlsCertificate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gateway.Server);
+            return Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (var tls = new SslStream(client.GetStream()))
+                {
+                    listener.Stop();
+                    client.ReceiveTimeout = 20000;
+                    tls.AuthenticateAsServer(certificate, false, SslProtocols.Tls12, false);
+                    string request = "";
+                    for (int b; !request.EndsWith("\r\n\r\n") || request.Contains("chunked") && !request.EndsWith("0\r\n\r\n"); request += (char)b)
+                        if ((b = tls.ReadByte()) < 0)
+                            break;
+                    if (answer != null)
+                        tls.Write(Encoding.ASCII.GetBytes(answer), 0, answer.Length);
+                    while (client.GetStream().Read(new byte[256], 0, 256) > 0)
+                    {
+                    }
+                    return request;
+                }
+            });
+        }
+
+        private static T Within<T>(Func<T> run)
+        {
+            Task<T> task = Task.Run(run);
+            Assert.True(task.Wait(10000), "no end in 10 s");
+            return task.Result;
+        }
+
+        /// <summary>
+        /// Bodies read through the gateway's HTTPS client on a connection the server keeps open:
+        /// each ends where its length (in any letter case) or its last chunk says, and the client
+        /// closes the connection with the response.
+        /// </summary>
+        [Fact]
+        public void ResponseBodyEndsWhereItsLengthOrLastChunkSays()
+        {
+            Func<string, string> body = answer =>
+            {
+                Uri address;
+                Task<string> server = Serve(answer, out address);
+                string text = Within(() =>
+                {
+                    using (WebResponse response = new BCHttpsRequest(address).GetResponse())
+                    using (Stream stream = response.GetResponseStream())
+                    {
+                        string read = new StreamReader(stream).ReadToEnd();
+                        Assert.Equal(0, stream.Read(new byte[1], 0, 1));
+                        return read;
+                    }
+                });
+                Assert.True(server.Wait(10000));
+                return text;
+            };
+            Assert.Equal("ok", body("HTTP/1.1 200 OK\r\ncontent-length: 2\r\n\r\nokHTTP/1.1 204 No Content\r\n\r\n"));
+            Assert.Equal("", body("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"));
+            Assert.Equal("ok", body("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n2\r\nok\r\n0\r\n\r\n"));
+        }
+
+        [Fact]
+        public void ChunkedRequestBodyKeepsItsDataAfterAnEmptyWrite()
+        {
+            Uri address;
+            Task<string> server = Serve("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n", out address);
+            var request = new BCHttpsRequest(address) { Method = "POST", ContentType = "text/plain" };
+            Within(() =>
+            {
+                using (Stream body = request.GetRequestStream())
+                {
+                    body.Write(new byte[0], 0, 0);
+                    body.Write(Encoding.ASCII.GetBytes("abc"), 0, 3);
+                }
+                request.GetResponse().Close();
+                return 0;
+            });
+            Assert.True(server.Wait(10000));
+            Assert.EndsWith("\r\n\r\n3\r\nabc\r\n0\r\n\r\n", server.Result);
+        }
+
+        [Fact]
+        public void RequestToAServerThatDoesNotAnswerEndsAfterItsTimeout()
+        {
+            Uri address;
+            Serve(null, out address);
+            var request = new BCHttpsRequest(address) { Timeout = 1000 };
+            Assert.IsAssignableFrom<IOException>(Assert.Throws<AggregateException>(() => Within(() => request.GetResponse())).InnerException);
         }
 
         [Fact]

@@ -415,10 +415,9 @@ namespace Jpk.Gateway.Internals
             FileInfo fileToSplitFileInfo = new FileInfo(fileToSplit);
             long fileSize = fileToSplitFileInfo.Length;
 
-            // The part count is rounded up, so 2.5 MB with a 1 MB limit gives 3 parts. The float
-            // division can misround very large sizes, and an empty zip gives 0 parts, which leaves
-            // an empty array.
-            int numberOfPartsToCreate = (int)Math.Ceiling( ((float)fileSize) / ((float)maxFilePartSize) );
+            // The part count is rounded up, so 2.5 MB with a 1 MB limit gives 3 parts; an empty zip
+            // gives 0 parts, which leaves an empty array.
+            int numberOfPartsToCreate = (int)((fileSize + maxFilePartSize - 1) / maxFilePartSize);
             string[] resultPaths = new string[numberOfPartsToCreate];
 
             if (numberOfPartsToCreate == 1)

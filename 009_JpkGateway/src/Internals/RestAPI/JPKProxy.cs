@@ -65,7 +65,7 @@ namespace Jpk.Gateway.Internals.RestAPI
                     ret = js.Deserialize<InitUploadResponse>(responseData);
                 }
             }
-            catch (WebException wex)
+            catch (WebException wex) when (wex.Response != null)
             {
                 using (var resp = wex.Response)
                 {
@@ -121,7 +121,7 @@ namespace Jpk.Gateway.Internals.RestAPI
 
                 }
             }
-            catch (WebException wex)
+            catch (WebException wex) when (wex.Response != null)
             {
                 using (var resp = wex.Response)
                 {
@@ -160,7 +160,7 @@ namespace Jpk.Gateway.Internals.RestAPI
                     ret = js.Deserialize<StatusResponse>(responseData);
                 }
             }
-            catch (WebException wex)
+            catch (WebException wex) when (wex.Response != null)
             {
                 using (var resp = wex.Response)
                 {
@@ -233,7 +233,7 @@ namespace Jpk.Gateway.Internals.RestAPI
                     return GetStatusCode(resp);
                 }
             }
-            catch (WebException wex)
+            catch (WebException wex) when (wex.Response != null)
             {
                 using (var resp = wex.Response)
                 {
@@ -292,6 +292,7 @@ namespace Jpk.Gateway.Internals.RestAPI
                     if (remaining <= 0) throw new InvalidOperationException("Za mały bufor do odczytania odpowiedzi serwera");
 
                     nowRead = stream.Read(respBuffer, totalRead, remaining);
+                    if (nowRead <= 0) throw new EndOfStreamException("Odpowiedź serwera urwała się przed jej końcem");
                     totalRead += nowRead;
                 }
             }
