@@ -227,6 +227,7 @@ namespace ePodatnikKopiowanieWartosciDomyslnych
             var deklaracjeUporzadkowane = deklaracjeWyboru.OrderBy(d => d.Type).ThenBy(d => d.Version);
 
             // Dodaj pustą deklarację
+            dSWartosci.Deklaracje.Clear();
             dSWartosci.Deklaracje.AddDeklaracjeRow("(proszę wybrać deklaracje)", 0, "(proszę wybrać deklaracje)");
 
             // Both combos share this table, and the placeholder row with version 0 is always first

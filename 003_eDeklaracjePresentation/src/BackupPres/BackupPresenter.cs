@@ -136,7 +136,7 @@ namespace eDeklaracje.Presentation.BackupPres {
                 System.IO.DirectoryInfo di = null;
                 try {
                     di = new System.IO.DirectoryInfo(path);                    
-                } catch (System.ArgumentException) {
+                } catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException || ex is System.IO.PathTooLongException) {
                     view.ShowMessage("Wybrany katalog kopii bacy danych zawiera niedozwolone znaki (np. : * ? < > | \").",
                         "Kopia bazy danych", MessageType.Warning);
                     return false;

@@ -536,8 +536,8 @@ namespace eDeklaracje.Presentation.Controls
 
         /// <summary>
         /// Constructing DirectoryInfo checks only the path's syntax and does not require the folder
-        /// to exist. Only an ArgumentException counts as an invalid path. An empty or null path
-        /// skips the check and passes.
+        /// to exist. An ArgumentException, NotSupportedException or PathTooLongException counts as an
+        /// invalid path. An empty or null path skips the check and passes.
         /// </summary>
         private bool TestBackupBuiltInDefaultPath()
         {
@@ -549,7 +549,7 @@ namespace eDeklaracje.Presentation.Controls
                 {
                     System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(BackupBuiltInDefaultPath);
                 }
-                catch (ArgumentException)
+                catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException || ex is System.IO.PathTooLongException)
                 {
                     view.ShowMessage("Domyślny katalog kopii wbudowanej bazy danych zawiera niedozwolone znaki. Popraw dane lub anuluj operaję.", "Informacja");
 

@@ -55,8 +55,7 @@ namespace eDeklaracje.Presentation.Import
         }
 
         /// <summary>
-        /// If reading the file fails, a message is shown but execution continues with both path and
-        /// lines null, so the import step below is still called with null lines.
+        /// If reading the file fails, a message is shown and nothing is imported.
         /// </summary>
         public void ImportTaxDeclarationData()
         {
@@ -83,18 +82,22 @@ namespace eDeklaracje.Presentation.Import
             catch (FileNotFoundException)
             {
                 view.ShowMessage("Nie znaleziono pliku", "Błąd");
+                return;
             }
             catch (DirectoryNotFoundException)
             {
                 view.ShowMessage("Nie znaleziono pliku", "Błąd");
+                return;
             }
             catch (SecurityException)
             {
                 view.ShowMessage("Błąd zabezpieczeń", "Błąd");
+                return;
             }
             catch (Exception)
             {
                 view.ShowMessage("Wystapił błąd podczas odczytu pliku", "Błąd");
+                return;
             }
 
             List<TaxDeclarationData> declarations;
