@@ -37,22 +37,24 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void AddEPuapDocument(EPuapDocument ePuapDocument)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapDocumentDto ePuapDocumentDto = GetEPuapDocumentDto(ePuapDocument);
+                dataContext.EPuapDocumentDtos.InsertOnSubmit(ePuapDocumentDto);
+                dataContext.SubmitChanges();
 
-            EPuapDocumentDto ePuapDocumentDto = GetEPuapDocumentDto(ePuapDocument);
-            dataContext.EPuapDocumentDtos.InsertOnSubmit(ePuapDocumentDto);
-            dataContext.SubmitChanges();
-
-            ePuapDocument.Id = ePuapDocumentDto.Id;
+                ePuapDocument.Id = ePuapDocumentDto.Id;
+            }
         }
 
         public EPuapDocument GetEPuapDocumentById(int id)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapDocumentDto ePuapDocumentDto = EPuapDocumentCompiledQuerries.GetEPuapDocumentById(this.connectionType, dataContext, id);
 
-            EPuapDocumentDto ePuapDocumentDto = EPuapDocumentCompiledQuerries.GetEPuapDocumentById(this.connectionType, dataContext, id);
-
-            return GetEPuapDocument(ePuapDocumentDto);
+                return GetEPuapDocument(ePuapDocumentDto);
+            }
         }
 
         /// <summary>
@@ -63,12 +65,13 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void UpdateEPuapDocument(EPuapDocument ePuapDocument)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-
-            EPuapDocumentDto ePuapDocumentDto = GetEPuapDocumentDto(ePuapDocument);
-            dataContext.EPuapDocumentDtos.Attach(ePuapDocumentDto);
-            dataContext.Refresh(RefreshMode.KeepCurrentValues, ePuapDocumentDto);
-            dataContext.SubmitChanges();
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapDocumentDto ePuapDocumentDto = GetEPuapDocumentDto(ePuapDocument);
+                dataContext.EPuapDocumentDtos.Attach(ePuapDocumentDto);
+                dataContext.Refresh(RefreshMode.KeepCurrentValues, ePuapDocumentDto);
+                dataContext.SubmitChanges();
+            }
         }
 
         /// <summary>
@@ -76,18 +79,20 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void DeleteEPuapDocument(int id)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-
-            EPuapDocumentDto ePuapDocumentDto = EPuapDocumentCompiledQuerries.GetEPuapDocumentById(this.connectionType, dataContext, id);
-            dataContext.EPuapDocumentDtos.DeleteOnSubmit(ePuapDocumentDto);
-            dataContext.SubmitChanges();
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapDocumentDto ePuapDocumentDto = EPuapDocumentCompiledQuerries.GetEPuapDocumentById(this.connectionType, dataContext, id);
+                dataContext.EPuapDocumentDtos.DeleteOnSubmit(ePuapDocumentDto);
+                dataContext.SubmitChanges();
+            }
         }
 
         public int GetEPuapDocumentCountForTaxPayer(int taxPayerId)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-
-            return EPuapDocumentCompiledQuerries.GetEPuapDocumentCountForTaxPayer(this.connectionType, dataContext, taxPayerId);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                return EPuapDocumentCompiledQuerries.GetEPuapDocumentCountForTaxPayer(this.connectionType, dataContext, taxPayerId);
+            }
         }
 
         /// <summary>
@@ -97,19 +102,21 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public List<EPuapDocumentSummary> GetEPuapDocumentsFromFolder(Folder folder, TaxPayer taxPayer)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-            List<EPuapDocumentSummary> ePuapDocuments = new List<EPuapDocumentSummary>();
-
-            if (folder == Folder.Current)
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
             {
-                ePuapDocuments = EPuapDocumentCompiledQuerries.GetEPuapDocumentSummariesForFolderCurrent(this.connectionType, dataContext, taxPayer.Id).ToList();
-            }
-            else
-            {
-                ePuapDocuments = EPuapDocumentCompiledQuerries.GetEPuapDocumentSummariesForFolder(this.connectionType, dataContext, taxPayer.Id, folder.ToString()).ToList();
-            }
+                List<EPuapDocumentSummary> ePuapDocuments = new List<EPuapDocumentSummary>();
 
-            return ePuapDocuments;
+                if (folder == Folder.Current)
+                {
+                    ePuapDocuments = EPuapDocumentCompiledQuerries.GetEPuapDocumentSummariesForFolderCurrent(this.connectionType, dataContext, taxPayer.Id).ToList();
+                }
+                else
+                {
+                    ePuapDocuments = EPuapDocumentCompiledQuerries.GetEPuapDocumentSummariesForFolder(this.connectionType, dataContext, taxPayer.Id, folder.ToString()).ToList();
+                }
+
+                return ePuapDocuments;
+            }
         }
 
         /// <summary>
@@ -119,11 +126,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public Dictionary<Folder, int> GetEPuapDocumentCountInFolders(TaxPayer taxPayer)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                var documentsCount = EPuapDocumentCompiledQuerries.GetEPuapDocumentCountInFolders(this.connectionType, dataContext, taxPayer.Id);
 
-            var documentsCount = EPuapDocumentCompiledQuerries.GetEPuapDocumentCountInFolders(this.connectionType, dataContext, taxPayer.Id);
-
-            return documentsCount.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+                return documentsCount.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+            }
         }
         #endregion
 

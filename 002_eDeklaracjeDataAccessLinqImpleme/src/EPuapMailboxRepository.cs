@@ -30,13 +30,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void AddEPuapMailbox(EPuapMailbox ePuapMailbox)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapMailboxDto ePuapMailboxDto = GetEPuapMailboxDto(ePuapMailbox);
+                dataContext.EPuapMailboxDtos.InsertOnSubmit(ePuapMailboxDto);
+                dataContext.SubmitChanges();
 
-            EPuapMailboxDto ePuapMailboxDto = GetEPuapMailboxDto(ePuapMailbox);
-            dataContext.EPuapMailboxDtos.InsertOnSubmit(ePuapMailboxDto);
-            dataContext.SubmitChanges();
-
-            ePuapMailbox.Id = ePuapMailboxDto.Id;
+                ePuapMailbox.Id = ePuapMailboxDto.Id;
+            }
         }
 
         /// <summary>
@@ -45,48 +46,52 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void UpdateEPuapMailbox(EPuapMailbox ePuapMailbox)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-
-            EPuapMailboxDto ePuapMailboxDto = GetEPuapMailboxDto(ePuapMailbox);
-            dataContext.EPuapMailboxDtos.Attach(ePuapMailboxDto);
-            dataContext.Refresh(RefreshMode.KeepCurrentValues, ePuapMailboxDto);
-            dataContext.SubmitChanges();
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapMailboxDto ePuapMailboxDto = GetEPuapMailboxDto(ePuapMailbox);
+                dataContext.EPuapMailboxDtos.Attach(ePuapMailboxDto);
+                dataContext.Refresh(RefreshMode.KeepCurrentValues, ePuapMailboxDto);
+                dataContext.SubmitChanges();
+            }
         }
 
         public void DeleteEPuapMailbox(int id)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-
-            // SingleOrDefault returns null for an unknown id, and that null is passed to
-            // DeleteOnSubmit.
-            EPuapMailboxDto ePuapMailboxDto = dataContext.EPuapMailboxDtos.Where(x => x.Id == id).SingleOrDefault();
-            dataContext.EPuapMailboxDtos.DeleteOnSubmit(ePuapMailboxDto);
-            dataContext.SubmitChanges();
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                // SingleOrDefault returns null for an unknown id, and then nothing is deleted.
+                EPuapMailboxDto ePuapMailboxDto = dataContext.EPuapMailboxDtos.Where(x => x.Id == id).SingleOrDefault();
+                if (ePuapMailboxDto != null)
+                    dataContext.EPuapMailboxDtos.DeleteOnSubmit(ePuapMailboxDto);
+                dataContext.SubmitChanges();
+            }
         }
 
         public List<EPuapMailbox> GetAllEPuapMailbox()
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
-
-            List<EPuapMailbox> ePuapMailboxList = new List<EPuapMailbox>();
-
-            // Mailboxes are ordered by owner name, then by mailbox name.
-            List<EPuapMailboxDto> ePuapMailboxDtoList = dataContext.EPuapMailboxDtos.OrderBy(p => p.MailboxOwnerName).ThenBy(p => p.MailboxName).ToList();
-            foreach (EPuapMailboxDto ePuapMailboxDto in ePuapMailboxDtoList)
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
             {
-                ePuapMailboxList.Add(GetEPuapMailbox(ePuapMailboxDto));
-            }
+                List<EPuapMailbox> ePuapMailboxList = new List<EPuapMailbox>();
 
-            return ePuapMailboxList;
+                // Mailboxes are ordered by owner name, then by mailbox name.
+                List<EPuapMailboxDto> ePuapMailboxDtoList = dataContext.EPuapMailboxDtos.OrderBy(p => p.MailboxOwnerName).ThenBy(p => p.MailboxName).ToList();
+                foreach (EPuapMailboxDto ePuapMailboxDto in ePuapMailboxDtoList)
+                {
+                    ePuapMailboxList.Add(GetEPuapMailbox(ePuapMailboxDto));
+                }
+
+                return ePuapMailboxList;
+            }
         }
 
         public EPuapMailbox GetEPuapMailboxById(int id)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapMailboxDto ePuapMailboxDto = dataContext.EPuapMailboxDtos.Where(x => x.Id == id).SingleOrDefault();
 
-            EPuapMailboxDto ePuapMailboxDto = dataContext.EPuapMailboxDtos.Where(x => x.Id == id).SingleOrDefault();
-
-            return GetEPuapMailbox(ePuapMailboxDto);
+                return GetEPuapMailbox(ePuapMailboxDto);
+            }
         }
 
         /// <summary>
@@ -95,11 +100,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public EPuapMailbox GetEPuapMailboxByAddress(string address)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(this.connectionType, this.connectionString))
+            {
+                EPuapMailboxDto ePuapMailboxDto = dataContext.EPuapMailboxDtos.Where(x => x.MailboxAddress == address).FirstOrDefault();
 
-            EPuapMailboxDto ePuapMailboxDto = dataContext.EPuapMailboxDtos.Where(x => x.MailboxAddress == address).FirstOrDefault();
-
-            return GetEPuapMailbox(ePuapMailboxDto);
+                return GetEPuapMailbox(ePuapMailboxDto);
+            }
         }
         #endregion
 

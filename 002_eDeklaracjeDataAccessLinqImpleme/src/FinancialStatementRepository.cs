@@ -77,11 +77,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Odczytane z bazy danych podstawowe dane ( bez XMLs ) sprawozdania finansowego.</returns>
         public FinancialStatementSummary GetFinancialStatementSummaryById(int id)
         {
-            // This context is not disposed, unlike in the write methods; the summary is returned
-            // directly from the compiled query.
-            var db = Helper.GetDataContext(connectionType, this.connectionString);
-            FinancialStatementSummary financialStatement = FinancialStatementCompiledQuerries.GetFinancialStatementSummaryById(connectionType, db, id);
-            return financialStatement;
+            // The summary is returned directly from the compiled query.
+            using (var db = Helper.GetDataContext(connectionType, this.connectionString))
+            {
+                FinancialStatementSummary financialStatement = FinancialStatementCompiledQuerries.GetFinancialStatementSummaryById(connectionType, db, id);
+                return financialStatement;
+            }
         }
 
         /// <summary>
@@ -129,9 +130,11 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Ilość sprawozdań finansowych dla podatnika.</returns>
         public int GetFinancialStatementCountForTaxPayer(int taxPayerId)
         {
-            var db = Helper.GetDataContext(connectionType, this.connectionString);
-            int count = FinancialStatementCompiledQuerries.GetFinancialStatementCountForTaxPayer(connectionType, db, taxPayerId);
-            return count;
+            using (var db = Helper.GetDataContext(connectionType, this.connectionString))
+            {
+                int count = FinancialStatementCompiledQuerries.GetFinancialStatementCountForTaxPayer(connectionType, db, taxPayerId);
+                return count;
+            }
         }
 
         /// <summary>
@@ -142,17 +145,19 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Lista ze sprawozdaniami finansowymi.</returns>
         public List<FinancialStatementSummary> GetFinancialStatementsFromFolder(Folder folder, TaxPayer taxPayer)
         {
-            var db = Helper.GetDataContext(connectionType, this.connectionString);
-            List<FinancialStatementSummary> financialStatements = new List<FinancialStatementSummary>();
+            using (var db = Helper.GetDataContext(connectionType, this.connectionString))
+            {
+                List<FinancialStatementSummary> financialStatements = new List<FinancialStatementSummary>();
 
-            // The Current folder uses a separate query; every other folder is matched by the enum name
-            // stored in the Folder column.
-            if (folder == Folder.Current)
-                financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();
-            else
-                financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolder(connectionType, db, taxPayer.Id, folder.ToString()).ToList();
+                // The Current folder uses a separate query; every other folder is matched by the enum name
+                // stored in the Folder column.
+                if (folder == Folder.Current)
+                    financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();
+                else
+                    financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementSummariesForFolder(connectionType, db, taxPayer.Id, folder.ToString()).ToList();
 
-            return financialStatements;
+                return financialStatements;
+            }
         }
 
         /// <summary>
@@ -162,12 +167,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Słownik ilości sprawozdań finansowych w folderach dla podatnika.</returns>
         public Dictionary<Folder, int> GetFinancialStatementCountInFolders(TaxPayer taxPayer)
         {
-            var db = Helper.GetDataContext(connectionType, this.connectionString);
-            // Each returned folder name becomes a dictionary key, so a name that is not a Folder
-            // member throws, and a folder with no statements simply has no entry rather than a
-            // zero count.
-            Dictionary<Folder, int> financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementCountInFolders(connectionType, db, taxPayer.Id).ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
-            return financialStatements;
+            using (var db = Helper.GetDataContext(connectionType, this.connectionString))
+            {
+                // Each returned folder name becomes a dictionary key, so a name that is not a Folder
+                // member throws, and a folder with no statements simply has no entry rather than a
+                // zero count.
+                Dictionary<Folder, int> financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementCountInFolders(connectionType, db, taxPayer.Id).ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+                return financialStatements;
+            }
         }
 
         /// <summary>
@@ -177,9 +184,11 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Lista podpisów sprawozdania finansowego.</returns>
         public List<FinancialStatementSignature> GetFinancialStatementSignatures(int financialStatementId)
         {
-            var db = Helper.GetDataContext(connectionType, this.connectionString);
-            List<FinancialStatementSignature> signatures = FinancialStatementCompiledQuerries.GetFinancialStatementSignatures(connectionType, db, financialStatementId).ToList();
-            return signatures;
+            using (var db = Helper.GetDataContext(connectionType, this.connectionString))
+            {
+                List<FinancialStatementSignature> signatures = FinancialStatementCompiledQuerries.GetFinancialStatementSignatures(connectionType, db, financialStatementId).ToList();
+                return signatures;
+            }
         }
 
         /// <summary>

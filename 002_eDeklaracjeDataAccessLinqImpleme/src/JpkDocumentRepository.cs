@@ -69,9 +69,11 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public JpkDocumentSummary GetJpkDocumentSummaryById(int id)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-            JpkDocumentSummary result = JpkDocumentCompiledQuerries.GetJpkDocumentSummaryById(connectionType, db, id);
-            return result;
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
+            {
+                JpkDocumentSummary result = JpkDocumentCompiledQuerries.GetJpkDocumentSummaryById(connectionType, db, id);
+                return result;
+            }
         }
 
         /// <summary>
@@ -111,8 +113,10 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
         public int GetJpkDocumentCountForTaxPayer(int taxPayerId)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-            return JpkDocumentCompiledQuerries.GetJpkDocumentCountForTaxPayer(connectionType, db, taxPayerId);
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
+            {
+                return JpkDocumentCompiledQuerries.GetJpkDocumentCountForTaxPayer(connectionType, db, taxPayerId);
+            }
         }
 
         /// <summary>
@@ -121,15 +125,17 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public List<JpkDocumentSummary> GetJpkDocumentsFromFolder(Folder folder, TaxPayer taxPayer)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-            List<JpkDocumentSummary> result = new List<JpkDocumentSummary>();
-            if (folder == Folder.Current)
-                result = JpkDocumentCompiledQuerries.GetJpkDocumentSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();
-            else
-                result = JpkDocumentCompiledQuerries.GetJpkDocumentSummariesForFolder(connectionType, db,taxPayer.Id, folder.ToString()).ToList();
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
+            {
+                List<JpkDocumentSummary> result = new List<JpkDocumentSummary>();
+                if (folder == Folder.Current)
+                    result = JpkDocumentCompiledQuerries.GetJpkDocumentSummariesForFolderCurrent(connectionType, db, taxPayer.Id).ToList();
+                else
+                    result = JpkDocumentCompiledQuerries.GetJpkDocumentSummariesForFolder(connectionType, db,taxPayer.Id, folder.ToString()).ToList();
 
 
-            return result;
+                return result;
+            }
         }
 
         /// <summary>
@@ -139,13 +145,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public Dictionary<Folder, int> GetJpkDocumentCountInFolders(TaxPayer taxPayer)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
+            {
+                //We are getting all possible pairs
+                var list = JpkDocumentCompiledQuerries.GetJpkDocumentCountInFolders(connectionType, db, taxPayer.Id);
 
-            //We are getting all possible pairs
-            var list = JpkDocumentCompiledQuerries.GetJpkDocumentCountInFolders(connectionType, db, taxPayer.Id);
-
-            //we are parsing to dictionary, counts of single foldes
-            return list.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+                //we are parsing to dictionary, counts of single foldes
+                return list.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+            }
         }
 
         /// <summary>

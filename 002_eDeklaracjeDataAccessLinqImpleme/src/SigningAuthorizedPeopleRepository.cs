@@ -30,43 +30,45 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void Add(SigningAuthorizedPerson person)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-
-            // The count is taken before the insert, so zero means that this person is the first
-            // one.
-            int count = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == person.TaxPayerId).Count();
-
-            //Jesli to pierwszy mediator, to go ustawiamy jako domyslnie wybrany
-            if (count == 0)
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
-                person.IsSelected = true;
+                // The count is taken before the insert, so zero means that this person is the first
+                // one.
+                int count = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == person.TaxPayerId).Count();
+
+                //Jesli to pierwszy mediator, to go ustawiamy jako domyslnie wybrany
+                if (count == 0)
+                {
+                    person.IsSelected = true;
+                }
+
+
+                var personDto = GetSigningAuthorizedPersonDto(person);
+                db.SigningAuthorizedPeapleDtos.InsertOnSubmit(personDto);
+                db.SubmitChanges();
+                // The identity key exists only after SubmitChanges, so it is copied back after the
+                // submit.
+                person.Id = personDto.Id;
             }
-
-
-            var personDto = GetSigningAuthorizedPersonDto(person);
-            db.SigningAuthorizedPeapleDtos.InsertOnSubmit(personDto);
-            db.SubmitChanges();
-            // The identity key exists only after SubmitChanges, so it is copied back after the
-            // submit.
-            person.Id = personDto.Id;
         }
 
         public void Edit(SigningAuthorizedPerson person)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
+            {
+                // Single throws when no row has this id.
+                SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.Where(x => x.Id == person.Id).Single();
 
-            // Single throws when no row has this id.
-            SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.Where(x => x.Id == person.Id).Single();
-
-            personDto.Name = person.Name;
-            personDto.Surname = person.Surname;
-            personDto.Telephone = person.Telephone;
-            personDto.PESEL = person.PESEL;
-            // Moves the signer to another taxpayer if the id changes. IsSelected is left
-            // untouched, so the old taxpayer may lose its selection and the new one may end up
-            // with two.
-            personDto.TaxPayerId = person.TaxPayerId;
-            db.SubmitChanges();
+                personDto.Name = person.Name;
+                personDto.Surname = person.Surname;
+                personDto.Telephone = person.Telephone;
+                personDto.PESEL = person.PESEL;
+                // Moves the signer to another taxpayer if the id changes. IsSelected is left
+                // untouched, so the old taxpayer may lose its selection and the new one may end up
+                // with two.
+                personDto.TaxPayerId = person.TaxPayerId;
+                db.SubmitChanges();
+            }
         }
 
         /// <summary>
@@ -75,34 +77,35 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public void SetSelected(int taxPayerId, SigningAuthorizedPerson person)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-
-            //Odznaczenie wszystkich mediatorow
-            var oldSelectedMediators = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == taxPayerId && p.IsSelected);
-            // The change is not saved yet; every change is saved together by the single
-            // SubmitChanges below.
-            foreach (SigningAuthorizedPeapleDto oldSelectedMediator in oldSelectedMediators)
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
-                oldSelectedMediator.IsSelected = false;
-            }
+                //Odznaczenie wszystkich mediatorow
+                var oldSelectedMediators = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == taxPayerId && p.IsSelected);
+                // The change is not saved yet; every change is saved together by the single
+                // SubmitChanges below.
+                foreach (SigningAuthorizedPeapleDto oldSelectedMediator in oldSelectedMediators)
+                {
+                    oldSelectedMediator.IsSelected = false;
+                }
 
-            //Jesli null to odznaczylismy wszystkich i nie ma sensu nic dalej robic
-            if (person != null)
-            {
-                //Zaznaczenie mediatora
-                var personDto = db.SigningAuthorizedPeapleDtos.Where(p => p.Id == person.Id).FirstOrDefault();
-                // The person is looked up by id only, so a person who belongs to a different
-                // taxpayer still gets selected. A missing id makes personDto null and throws here.
-                personDto.IsSelected = true;
-                person.IsSelected = true;
-            }
+                //Jesli null to odznaczylismy wszystkich i nie ma sensu nic dalej robic
+                if (person != null)
+                {
+                    //Zaznaczenie mediatora
+                    var personDto = db.SigningAuthorizedPeapleDtos.Where(p => p.Id == person.Id).FirstOrDefault();
+                    // The person is looked up by id only, so a person who belongs to a different
+                    // taxpayer still gets selected. A missing id makes personDto null and throws here.
+                    personDto.IsSelected = true;
+                    person.IsSelected = true;
+                }
 
-            // The clearing and the selecting are submitted together so that the taxpayer never
-            // ends up with none or two selected signers.
-            using (TransactionScope scope = new TransactionScope())
-            {
-                db.SubmitChanges();
-                scope.Complete();
+                // The clearing and the selecting are submitted together so that the taxpayer never
+                // ends up with none or two selected signers.
+                using (TransactionScope scope = new TransactionScope())
+                {
+                    db.SubmitChanges();
+                    scope.Complete();
+                }
             }
         }
 
@@ -111,64 +114,69 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public SigningAuthorizedPerson GetSelected(int taxPayerId)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-
-            SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == taxPayerId && p.IsSelected).FirstOrDefault();
-
-            SigningAuthorizedPerson person = null;
-
-            if (personDto != null)
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
-                person = GetSigningAuthorizedPerson(personDto);
-            }
+                SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == taxPayerId && p.IsSelected).FirstOrDefault();
 
-            return person;
+                SigningAuthorizedPerson person = null;
+
+                if (personDto != null)
+                {
+                    person = GetSigningAuthorizedPerson(personDto);
+                }
+
+                return person;
+            }
         }
 
         public SigningAuthorizedPerson GetSigningAuthorizedPersonById(int id)
         {
-            eDeklaracjeDataContext db= Helper.GetDataContext(connectionType, connectionString);
-            SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.SingleOrDefault(x => x.Id == id);
-            // When the id is missing, personDto is null and the mapper throws.
-            return GetSigningAuthorizedPerson(personDto);
+            using (eDeklaracjeDataContext db= Helper.GetDataContext(connectionType, connectionString))
+            {
+                SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.SingleOrDefault(x => x.Id == id);
+                // When the id is missing, personDto is null and the mapper throws.
+                return GetSigningAuthorizedPerson(personDto);
+            }
         }
 
         public void Delete(int id)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-
-            SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.SingleOrDefault(x => x.Id == id);
-
-            //jeśli to był wybrany mediator to ustawiamy jako aktywny następnego
-            if (personDto.IsSelected)
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
-                // Without an OrderBy, which signer takes over depends on the order the database
-                // returns.
-                SigningAuthorizedPeapleDto mediatorDb = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == personDto.TaxPayerId && p.Id != personDto.Id).FirstOrDefault();
-                if (mediatorDb != null)
-                {
-                    mediatorDb.IsSelected = true;
-                }
-            }
+                SigningAuthorizedPeapleDto personDto = db.SigningAuthorizedPeapleDtos.SingleOrDefault(x => x.Id == id);
 
-            // The hand-over and the delete are saved by the same SubmitChanges call.
-            db.SigningAuthorizedPeapleDtos.DeleteOnSubmit(personDto);
-            db.SubmitChanges();
+                //jeśli to był wybrany mediator to ustawiamy jako aktywny następnego
+                if (personDto.IsSelected)
+                {
+                    // Without an OrderBy, which signer takes over depends on the order the database
+                    // returns.
+                    SigningAuthorizedPeapleDto mediatorDb = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == personDto.TaxPayerId && p.Id != personDto.Id).FirstOrDefault();
+                    if (mediatorDb != null)
+                    {
+                        mediatorDb.IsSelected = true;
+                    }
+                }
+
+                // The hand-over and the delete are saved by the same SubmitChanges call.
+                db.SigningAuthorizedPeapleDtos.DeleteOnSubmit(personDto);
+                db.SubmitChanges();
+            }
         }
 
         public List<SigningAuthorizedPerson> GetAll(int taxPayerId)
         {
-            eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString);
-
-            List<SigningAuthorizedPerson> result = new List<SigningAuthorizedPerson>();
-            // Sorted by surname and then by name, so that lists come out in a stable order.
-            var personDtos = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == taxPayerId).OrderBy(p => p.Surname).ThenBy(p => p.Name).ToList();
-            foreach (SigningAuthorizedPeapleDto mediatorDb in personDtos)
+            using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
-                result.Add(GetSigningAuthorizedPerson(mediatorDb));
-            }
+                List<SigningAuthorizedPerson> result = new List<SigningAuthorizedPerson>();
+                // Sorted by surname and then by name, so that lists come out in a stable order.
+                var personDtos = db.SigningAuthorizedPeapleDtos.Where(p => p.TaxPayerId == taxPayerId).OrderBy(p => p.Surname).ThenBy(p => p.Name).ToList();
+                foreach (SigningAuthorizedPeapleDto mediatorDb in personDtos)
+                {
+                    result.Add(GetSigningAuthorizedPerson(mediatorDb));
+                }
 
-            return result;
+                return result;
+            }
         }
 
         private static SigningAuthorizedPerson GetSigningAuthorizedPerson(SigningAuthorizedPeapleDto personDto)

@@ -39,14 +39,16 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             // Each method opens its own data context, so no tracked objects are shared between
             // calls.
-            eDeklaracjeDataContext dataContext = eDeklaracje.DataAccess.
-                LinqImplementation.Helper.GetDataContext(connectionType, connectionString);
-            TaxDeclarationDto taxDeclarationDto = GetTaxDeclarationDto(taxDeclaration);
-            dataContext.TaxDeclarationDtos.InsertOnSubmit(taxDeclarationDto);
-            dataContext.SubmitChanges();
-            // The database assigns the Id during SubmitChanges. Copying it back lets the caller
-            // update or delete this declaration later.
-            taxDeclaration.Id = taxDeclarationDto.Id;
+            using (eDeklaracjeDataContext dataContext = eDeklaracje.DataAccess.
+                LinqImplementation.Helper.GetDataContext(connectionType, connectionString))
+            {
+                TaxDeclarationDto taxDeclarationDto = GetTaxDeclarationDto(taxDeclaration);
+                dataContext.TaxDeclarationDtos.InsertOnSubmit(taxDeclarationDto);
+                dataContext.SubmitChanges();
+                // The database assigns the Id during SubmitChanges. Copying it back lets the caller
+                // update or delete this declaration later.
+                taxDeclaration.Id = taxDeclarationDto.Id;
+            }
         }
 
         /// <summary>
@@ -56,9 +58,11 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Deklaracja</returns>
         public TaxDeclaration GetTaxDeclarationById(int id)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString);
-            TaxDeclarationDto taxDeclarationDto = TaxDeclarationCompiledQuerries.GetTaxDeclarationById(connectionType, dataContext, id);
-            return GetTaxDeclaration(taxDeclarationDto);
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                TaxDeclarationDto taxDeclarationDto = TaxDeclarationCompiledQuerries.GetTaxDeclarationById(connectionType, dataContext, id);
+                return GetTaxDeclaration(taxDeclarationDto);
+            }
         }
       
         /// <summary>
@@ -67,16 +71,18 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <param name="taxDeclaration">Deklaracja</param>
         public void UpdateTaxDeclaration(TaxDeclaration taxDeclaration)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString);
-            TaxDeclarationDto taxDeclarationDto = GetTaxDeclarationDto(taxDeclaration);
-            // The DTO's Id must match an existing row, because Attach and Refresh work against
-            // that key.
-            dataContext.TaxDeclarationDtos.Attach(taxDeclarationDto);
-            // Attach registers the DTO as unchanged. Refresh with KeepCurrentValues loads the
-            // stored row as the original while keeping the mapped values, so SubmitChanges writes
-            // the differences. Without it, nothing is updated.
-            dataContext.Refresh(System.Data.Linq.RefreshMode.KeepCurrentValues, taxDeclarationDto);
-            dataContext.SubmitChanges();
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                TaxDeclarationDto taxDeclarationDto = GetTaxDeclarationDto(taxDeclaration);
+                // The DTO's Id must match an existing row, because Attach and Refresh work against
+                // that key.
+                dataContext.TaxDeclarationDtos.Attach(taxDeclarationDto);
+                // Attach registers the DTO as unchanged. Refresh with KeepCurrentValues loads the
+                // stored row as the original while keeping the mapped values, so SubmitChanges writes
+                // the differences. Without it, nothing is updated.
+                dataContext.Refresh(System.Data.Linq.RefreshMode.KeepCurrentValues, taxDeclarationDto);
+                dataContext.SubmitChanges();
+            }
         }
      
         /// <summary>
@@ -85,12 +91,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <param name="id">Identyfikator deklaracji</param>
         public void DeleteTaxDeclaration(int id)
         {
-            eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString);
-            // The row is loaded into this context first, because DeleteOnSubmit only accepts an
-            // object the context tracks.
-            TaxDeclarationDto taxDeclaration = TaxDeclarationCompiledQuerries.GetTaxDeclarationById(connectionType, dataContext, id);
-            dataContext.TaxDeclarationDtos.DeleteOnSubmit(taxDeclaration);
-            dataContext.SubmitChanges();
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                // The row is loaded into this context first, because DeleteOnSubmit only accepts an
+                // object the context tracks.
+                TaxDeclarationDto taxDeclaration = TaxDeclarationCompiledQuerries.GetTaxDeclarationById(connectionType, dataContext, id);
+                dataContext.TaxDeclarationDtos.DeleteOnSubmit(taxDeclaration);
+                dataContext.SubmitChanges();
+            }
         }
 
         /// <summary>
@@ -100,10 +108,10 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Ilość deklaracji</returns>
         public int GetTaxDeclarationCountForTaxPayer(int taxPayerId)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-
-            return TaxDeclarationCompiledQuerries.GetTaxDeclarationCountForTaxPayer(connectionType, dataContext, taxPayerId);
-            
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                return TaxDeclarationCompiledQuerries.GetTaxDeclarationCountForTaxPayer(connectionType, dataContext, taxPayerId);
+            }
         }
 
         /// <summary>
@@ -114,28 +122,30 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Lista deklaracji</returns>
         public List<TaxDeclarationSummary> GetTaxDeclarationsFromFolder(Folder folder, TaxPayer taxPayer)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            var declarations = new List<TaxDeclarationSummary>();
-
-            // Current has its own query instead of matching the folder name as text.
-            if (folder == eDeklaracje.Entities.Folder.Current)
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
             {
-                declarations = TaxDeclarationCompiledQuerries.
-                    GetTaxDeclarationSummariesForFolderCurrent(connectionType, dataContext, taxPayer.Id)
-                    .ToList();
+                var declarations = new List<TaxDeclarationSummary>();
+
+                // Current has its own query instead of matching the folder name as text.
+                if (folder == eDeklaracje.Entities.Folder.Current)
+                {
+                    declarations = TaxDeclarationCompiledQuerries.
+                        GetTaxDeclarationSummariesForFolderCurrent(connectionType, dataContext, taxPayer.Id)
+                        .ToList();
+                }
+                else
+                {
+                    // Folders are stored as enum names, so this text must match what
+                    // GetTaxDeclarationDto writes into Folder.
+                    declarations = TaxDeclarationCompiledQuerries.
+                        GetTaxDeclarationSummariesForFolder(connectionType, dataContext, taxPayer.Id, folder.ToString())
+                        .ToList();
+                }
+
+
+
+                return declarations;
             }
-            else
-            {
-                // Folders are stored as enum names, so this text must match what
-                // GetTaxDeclarationDto writes into Folder.
-                declarations = TaxDeclarationCompiledQuerries.
-                    GetTaxDeclarationSummariesForFolder(connectionType, dataContext, taxPayer.Id, folder.ToString())
-                    .ToList();
-            }
-
-
-
-            return declarations;
         }
 
         /// <summary>
@@ -145,14 +155,15 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Ilości deklaracji</returns>
         public Dictionary<Folder, int> GetTaxDeclarationCountInFolders(TaxPayer taxPayer)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                var declarations = TaxDeclarationCompiledQuerries.
+                    GetTaxDeclarationCountInFolders(connectionType, dataContext, taxPayer.Id);
 
-            var declarations = TaxDeclarationCompiledQuerries.
-                GetTaxDeclarationCountInFolders(connectionType, dataContext, taxPayer.Id);
-
-            // Stored folder names are parsed back to Folder. A name that is not a Folder member
-            // makes Enum.Parse throw. A folder appearing twice makes ToDictionary throw.
-            return declarations.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+                // Stored folder names are parsed back to Folder. A name that is not a Folder member
+                // makes Enum.Parse throw. A folder appearing twice makes ToDictionary throw.
+                return declarations.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+            }
         }
       
         /*Mapping*/
@@ -237,7 +248,9 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             if (taxDeclarationDto.SignTaxDeclarations != null)
                 declaration.SignTaxDeclaration = taxDeclarationDto.SignTaxDeclarations.ToArray();
 
-            declaration.TaxDeclarationData = new TaxDeclarationData();
+            // Null is stored for a declaration without data (Serialize), and maps back to null.
+            if (taxDeclarationDto.TaxDeclarationData != null)
+                declaration.TaxDeclarationData = (TaxDeclarationData)Deserialize(taxDeclarationDto.TaxDeclarationData.ToArray());
 
             declaration.XmlTaxDeclaration = new XmlDocument();
             // The column must hold well-formed XML, because LoadXml throws XmlException otherwise.

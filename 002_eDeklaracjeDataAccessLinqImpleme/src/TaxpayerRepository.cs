@@ -60,11 +60,13 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <param name="taxPayer">Podatnik</param>
         public void Add(TaxPayer taxPayer)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            TaxPayerDto taxPayerDto = GetTaxPayerDto(taxPayer);
-            dataContext.TaxPayerDtos.InsertOnSubmit(taxPayerDto);
-            dataContext.SubmitChanges();
-            taxPayer.Id = taxPayerDto.Id;
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                TaxPayerDto taxPayerDto = GetTaxPayerDto(taxPayer);
+                dataContext.TaxPayerDtos.InsertOnSubmit(taxPayerDto);
+                dataContext.SubmitChanges();
+                taxPayer.Id = taxPayerDto.Id;
+            }
         }
 
         /// <summary>
@@ -73,12 +75,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <param name="taxPayer">Podatnik</param>
         public void Edit(TaxPayer taxPayer)
         { 
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            // Single throws InvalidOperationException when no taxpayer has this Id. Only Name is
-            // copied, and every other column keeps its stored value.
-            TaxPayerDto taxPayerDto = dataContext.TaxPayerDtos.Where(x => x.Id == taxPayer.Id).Single();
-            taxPayerDto.Name = taxPayer.Name;            
-            dataContext.SubmitChanges();
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                // Single throws InvalidOperationException when no taxpayer has this Id. Only Name is
+                // copied, and every other column keeps its stored value.
+                TaxPayerDto taxPayerDto = dataContext.TaxPayerDtos.Where(x => x.Id == taxPayer.Id).Single();
+                taxPayerDto.Name = taxPayer.Name;            
+                dataContext.SubmitChanges();
+            }
         }
 
         /// <summary>
@@ -88,9 +92,11 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Podatnik</returns>
         public TaxPayer GetTaxPayerById(int id)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            TaxPayerDto taxPayerDto = dataContext.TaxPayerDtos.Where(x => x.Id == id).SingleOrDefault();
-            return GetTaxPayer(taxPayerDto);
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                TaxPayerDto taxPayerDto = dataContext.TaxPayerDtos.Where(x => x.Id == id).SingleOrDefault();
+                return taxPayerDto == null ? null : GetTaxPayer(taxPayerDto);
+            }
         }
 
         /// <summary>
@@ -100,13 +106,15 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Lista pobranych  podatników</returns>
         public TaxPayer[] GetTaxPayerByName(string name)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            var dtoQuery = dataContext.TaxPayerDtos.Where(x => x.Name == name);
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                var dtoQuery = dataContext.TaxPayerDtos.Where(x => x.Name == name);
 
-            // The Where filter runs in the database. GetTaxPayer cannot be translated, so LINQ to
-            // SQL runs it on the client for each returned row.
-            TaxPayer[] returnQuery = dtoQuery.Select(x => GetTaxPayer(x)).ToArray();
-            return returnQuery;
+                // The Where filter runs in the database. GetTaxPayer cannot be translated, so LINQ to
+                // SQL runs it on the client for each returned row.
+                TaxPayer[] returnQuery = dtoQuery.Select(x => GetTaxPayer(x)).ToArray();
+                return returnQuery;
+            }
         }
         
         /// <summary>
@@ -115,13 +123,15 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <param name="taxPayer">Podatnik</param>
         public void Update(TaxPayer taxPayer)
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            var taxPayerDto = GetTaxPayerDto(taxPayer);
-            dataContext.TaxPayerDtos.Attach(taxPayerDto);
-            // Attach alone marks the DTO unchanged. Refresh with KeepCurrentValues takes the
-            // stored row as the original, so SubmitChanges writes what differs.
-            dataContext.Refresh(System.Data.Linq.RefreshMode.KeepCurrentValues, taxPayerDto); 
-            dataContext.SubmitChanges();
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                var taxPayerDto = GetTaxPayerDto(taxPayer);
+                dataContext.TaxPayerDtos.Attach(taxPayerDto);
+                // Attach alone marks the DTO unchanged. Refresh with KeepCurrentValues takes the
+                // stored row as the original, so SubmitChanges writes what differs.
+                dataContext.Refresh(System.Data.Linq.RefreshMode.KeepCurrentValues, taxPayerDto); 
+                dataContext.SubmitChanges();
+            }
         }
 
         /// <summary>
@@ -150,10 +160,13 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 signingAuthorizedPeopleRepository.Delete(person.Id);
             }
              
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            TaxPayerDto taxPayerDto = dataContext.TaxPayerDtos.Where(x => x.Id == id).SingleOrDefault();
-            dataContext.TaxPayerDtos.DeleteOnSubmit(taxPayerDto);
-            dataContext.SubmitChanges();
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                TaxPayerDto taxPayerDto = dataContext.TaxPayerDtos.Where(x => x.Id == id).SingleOrDefault();
+                if (taxPayerDto != null)
+                    dataContext.TaxPayerDtos.DeleteOnSubmit(taxPayerDto);
+                dataContext.SubmitChanges();
+            }
         }
 
         /// <summary>
@@ -162,23 +175,27 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Lista pobranych podatników</returns>
         public List<TaxPayer> GetAll()
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            List<TaxPayer> retListOfTaxPayer = new List<TaxPayer>();
-            // ToList runs the query once, ordered by name, before mapping happens in memory.
-            var dtoQuery = dataContext.TaxPayerDtos.OrderBy(p => p.Name).ToList();
-
-            foreach (TaxPayerDto t in dtoQuery)
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
             {
-                retListOfTaxPayer.Add(GetTaxPayer(t));
-            }
+                List<TaxPayer> retListOfTaxPayer = new List<TaxPayer>();
+                // ToList runs the query once, ordered by name, before mapping happens in memory.
+                var dtoQuery = dataContext.TaxPayerDtos.OrderBy(p => p.Name).ToList();
 
-            return retListOfTaxPayer;
+                foreach (TaxPayerDto t in dtoQuery)
+                {
+                    retListOfTaxPayer.Add(GetTaxPayer(t));
+                }
+
+                return retListOfTaxPayer;
+            }
         }
 
         public int GetTaxPayerCount()
         {
-            var dataContext = Helper.GetDataContext(connectionType, connectionString);
-            return dataContext.TaxPayerDtos.Count();
+            using (var dataContext = Helper.GetDataContext(connectionType, connectionString))
+            {
+                return dataContext.TaxPayerDtos.Count();
+            }
         }
         #endregion
 

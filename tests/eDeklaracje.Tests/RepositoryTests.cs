@@ -53,6 +53,16 @@ namespace eDeklaracje.Tests
         }
 
         [Fact]
+        public void DeletedTaxPayerIsNotFound()
+        {
+            var repository = new TaxPayerRepository();
+            var taxPayer = NewTaxPayer("Usunięty");
+            repository.Delete(taxPayer.Id);
+
+            Assert.Null(repository.GetTaxPayerById(taxPayer.Id));
+        }
+
+        [Fact]
         public void SelectionPassesToAnotherSignerWhenTheSelectedOneIsDeleted()
         {
             var taxPayer = NewTaxPayer("Signers");
@@ -107,6 +117,23 @@ namespace eDeklaracje.Tests
             Assert.Equal(1, counts[Folder.Bin]);
             Assert.Equal(1, counts[Folder.Archive]);
             Assert.False(counts.ContainsKey(Folder.Imported));
+        }
+
+        [Fact]
+        public void DeclarationDataIsKeptThroughLoadAndUpdate()
+        {
+            var repository = new TaxDeclarationRepository();
+            var declaration = NewDeclaration(NewTaxPayer("Data"), Folder.Imported);
+            declaration.TaxDeclarationData.TaxDeclarationFields["P_4"] = "2";
+            repository.AddTaxDeclaration(declaration);
+
+            var stored = repository.GetTaxDeclarationById(declaration.Id);
+            stored.CustomName = "PIT zmieniony";
+            repository.UpdateTaxDeclaration(stored);
+
+            var updated = repository.GetTaxDeclarationById(declaration.Id);
+            Assert.Equal("PIT zmieniony", updated.CustomName);
+            Assert.Equal("2", updated.TaxDeclarationData.TaxDeclarationFields["P_4"]);
         }
 
         [Fact]
