@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Linq;
@@ -18,8 +19,8 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Separate caches per database type, because a compiled query is bound to the provider it
         /// was first run against and cannot be shared between SQL Server Compact and SQL Server.
         /// </summary>
-        private static Dictionary<string, object> querriesSqlCE = new Dictionary<string, object>();
-        private static Dictionary<string, object> querriesSqlServer = new Dictionary<string, object>();
+        private static ConcurrentDictionary<string, object> querriesSqlCE = new ConcurrentDictionary<string, object>();
+        private static ConcurrentDictionary<string, object> querriesSqlServer = new ConcurrentDictionary<string, object>();
 
         /// <summary>
         /// The trailing space is part of the key. It is harmless because the constant is used for
@@ -45,7 +46,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Throws ArgumentException for any connection type other than SqlCE or SQLSERVER, so every
         /// public query rejects an unsupported database before touching the cache.
         /// </summary>
-        private static Dictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
+        private static ConcurrentDictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
         {
             if (connType == DatabaseConnectionType.SqlCE) return querriesSqlCE;
             else if (connType == DatabaseConnectionType.SqlServer) return querriesSqlServer;
@@ -54,12 +55,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
         public static int GetEPuapDocumentCountForTaxPayer(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            Dictionary<string, object> pCache = GetQueryCacheForDB(connType);
-            // Check-then-add on a shared static Dictionary with no lock. If two threads compile
-            // the same query at once, the second Add throws ArgumentException for a duplicate key.
+            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            // Check-then-add on a shared static ConcurrentDictionary. If two threads compile the
+            // same query at once, the second TryAdd keeps the first one's query.
             if (!pCache.ContainsKey(QueryGetEPuapDocumentCountForTaxPayer))
             {
-                pCache.Add(QueryGetEPuapDocumentCountForTaxPayer, CompiledQuery.Compile(
+                pCache.TryAdd(QueryGetEPuapDocumentCountForTaxPayer, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) => pContext.EPuapDocumentDtos.Where(x => x.TaxPayerId == pTaxPayerId).Count()));
             }
 
@@ -77,12 +78,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static EPuapDocumentDto GetEPuapDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context ,int declarationId)
         {
-            Dictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
 
             // The parameter is named declarationId, but it is compared against the document's Id.
             if (!pCache.ContainsKey(QueryGetEPuapDocumentById))
             {
-                pCache.Add(QueryGetEPuapDocumentById, CompiledQuery.Compile(
+                pCache.TryAdd(QueryGetEPuapDocumentById, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pDeclataionId) =>
                     pContext.EPuapDocumentDtos.Where(x => x.Id == pDeclataionId).SingleOrDefault()));
             }
@@ -98,14 +99,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static IQueryable<EPuapDocumentSummary> GetEPuapDocumentSummariesForFolder(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId, string folder)
         {
-            Dictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
 
             if (!pCache.ContainsKey(QueryGetEPuapDocumentSummariesForFolder))
             {
                 // Folder is parsed back with Enum.Parse for each row as it is materialized. A
                 // stored value that is not a Folder name throws ArgumentException while the
                 // results are enumerated.
-                pCache.Add(QueryGetEPuapDocumentSummariesForFolder, CompiledQuery.Compile(
+                pCache.TryAdd(QueryGetEPuapDocumentSummariesForFolder, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) =>
                        pContext.EPuapDocumentDtos.Where(ePuapDocument => (ePuapDocument.Folder == pFolder && ePuapDocument.TaxPayerId == pTaxPayerId))
                        .Select(ePuapDocument => new EPuapDocumentSummary
@@ -143,13 +144,13 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static IQueryable<EPuapDocumentSummary> GetEPuapDocumentSummariesForFolderCurrent(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            Dictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
 
             if (!pCache.ContainsKey(QueryGetEPuapDocumentSummariesForFolderCurrent))
             {
                 // The folder names are captured static fields, so they are sent as query
                 // parameters. They are fixed for the lifetime of the process.
-                pCache.Add(QueryGetEPuapDocumentSummariesForFolderCurrent, CompiledQuery.Compile(
+                pCache.TryAdd(QueryGetEPuapDocumentSummariesForFolderCurrent, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                        pContext.EPuapDocumentDtos.Where(ePuapDocument => (ePuapDocument.Folder == FolderConfirmed ||
                                                                           ePuapDocument.Folder == FolderError ||
@@ -196,12 +197,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static IQueryable<FolderDeclarationCount> GetEPuapDocumentCountInFolders(DatabaseConnectionType connType,eDeklaracjeDataContext context, int taxPayerId)
         {
-            Dictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
 
             if (!pCache.ContainsKey(QueryGetEPuapDocumentCountInFolders))
             {
                 // The Folder key is kept as the raw stored string and is not parsed into the enum.
-                pCache.Add(QueryGetEPuapDocumentCountInFolders, CompiledQuery.Compile(
+                pCache.TryAdd(QueryGetEPuapDocumentCountInFolders, CompiledQuery.Compile(
                 (eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.EPuapDocumentDtos
                     .Where(ePuapDocument => ePuapDocument.TaxPayerId == pTaxPayerId)

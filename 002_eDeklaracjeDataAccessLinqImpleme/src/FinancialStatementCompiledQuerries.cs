@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using eDeklaracje.DataAccess.LinqImplementation.DataModel;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using eDeklaracje.Entities;
 using System.Data.Linq;
@@ -15,12 +16,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Each key maps to a compiled query for the local database. Each value must be cast back
         /// to the exact Func type it was compiled with.
         /// </summary>
-        private static Dictionary<string, object> querriesSqlCE = new Dictionary<string, object>();
+        private static ConcurrentDictionary<string, object> querriesSqlCE = new ConcurrentDictionary<string, object>();
         /// <summary>
         /// Same keys as the local cache, but these queries are compiled and run only against server
         /// contexts.
         /// </summary>
-        private static Dictionary<string, object> querriesSqlServer = new Dictionary<string, object>();
+        private static ConcurrentDictionary<string, object> querriesSqlServer = new ConcurrentDictionary<string, object>();
 
         private const string QueryGetFinancialStatementCountForTaxPayer = "GetFinancialStatementCountForTaxPayer ";
         private const string QueryGetFinancialStatementById = "GetFinancialStatementById";
@@ -49,7 +50,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// query is tied to the mapping of the first context that runs it, so local and server
         /// databases need separate caches. Any other connection type throws ArgumentException.
         /// </summary>
-        private static Dictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
+        private static ConcurrentDictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
         {
             if (connType == DatabaseConnectionType.SqlCE) return querriesSqlCE;
             else if (connType == DatabaseConnectionType.SqlServer) return querriesSqlServer;
@@ -64,10 +65,10 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             var chache = GetQueryCacheForDB(connType);
             // The query is compiled the first time it is asked for and reused after that. The key
-            // must be the same string in the check, the Add and the lookup below.
+            // must be the same string in the check, the TryAdd and the lookup below.
             if (!chache.ContainsKey(QueryGetFinancialStatementCountForTaxPayer))
             {
-                chache.Add(QueryGetFinancialStatementCountForTaxPayer, CompiledQuery.Compile<eDeklaracjeDataContext, int, int>(
+                chache.TryAdd(QueryGetFinancialStatementCountForTaxPayer, CompiledQuery.Compile<eDeklaracjeDataContext, int, int>(
                             (pContext, pTaxPayerId) => pContext.FinancialStatementDtos.Where(x => x.TaxPayerId == pTaxPayerId).Count()));
             }
             // The cast must match the Compile type arguments above, or it throws
@@ -86,7 +87,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             {
                 // SingleOrDefault throws InvalidOperationException if more than one row matches
                 // the id.
-                cache.Add(QueryGetFinancialStatementById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementDto>(
+                cache.TryAdd(QueryGetFinancialStatementById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementDto>(
                             (pContext, pDeclataionId) => pContext.FinancialStatementDtos.Where(x => x.Id == pDeclataionId).SingleOrDefault()));
             }
             var compiledQuery = (Func<eDeklaracjeDataContext, int, FinancialStatementDto>)cache[QueryGetFinancialStatementById];
@@ -105,7 +106,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // The Enum.Parse call makes a stored Folder text that is not a Folder name throw
                 // ArgumentException when the row is read. A null StatusNumber becomes 0.
                 // Signatures becomes an empty array when the statement has none.
-                cache.Add(QueryGetFinancialStatementSummaryById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementSummary>(
+                cache.TryAdd(QueryGetFinancialStatementSummaryById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementSummary>(
                     (pContext, pDeclataionId) => pContext.FinancialStatementDtos.Where(x => x.Id == pDeclataionId).Select(statement => new FinancialStatementSummary()
                     {
                         CertyficateSerialNumber = statement.CertyficateSerialNumber,
@@ -157,7 +158,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             {
                 // The projection is the same as in GetFinancialStatementSummaryById. If a field is
                 // added there, it has to be added here and in the "current" query too.
-                cache.Add(QueryGetFinancialStatementSummariesForFolder, CompiledQuery.Compile<eDeklaracjeDataContext, int, string, IQueryable<FinancialStatementSummary>>(
+                cache.TryAdd(QueryGetFinancialStatementSummariesForFolder, CompiledQuery.Compile<eDeklaracjeDataContext, int, string, IQueryable<FinancialStatementSummary>>(
                             (pContext, pTaxPayerId, pFolder) => pContext.FinancialStatementDtos.Where(statement => statement.Folder == pFolder && statement.TaxPayerId == pTaxPayerId).Select(statement => new FinancialStatementSummary()
                             {
                                 CertyficateSerialNumber = statement.CertyficateSerialNumber,
@@ -206,7 +207,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             {
                 // The folder names are taken from the static fields, so the compiled query always
                 // checks the same five values.
-                cache.Add(QueryGetFinancialStatementSummariesForFolderCurrent, CompiledQuery.Compile<eDeklaracjeDataContext, int, IQueryable<FinancialStatementSummary>>(
+                cache.TryAdd(QueryGetFinancialStatementSummariesForFolderCurrent, CompiledQuery.Compile<eDeklaracjeDataContext, int, IQueryable<FinancialStatementSummary>>(
                             (pContext, pTaxPayerId) => pContext.FinancialStatementDtos.Where(statement => (statement.Folder == FolderConfirmed || statement.Folder == FolderError || statement.Folder == FolderImported
                                                 || statement.Folder == FolderSent || statement.Folder == FolderSigned) && statement.TaxPayerId == pTaxPayerId).Select(statement => new FinancialStatementSummary()
                                                 {
@@ -258,7 +259,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             {
                 // Grouping happens on the stored string. For example, three Sent rows and one
                 // Error row give two entries: Sent with 3 and Error with 1.
-                cache.Add(QueryGetFinancialStatementCountInFolders, CompiledQuery.Compile<eDeklaracjeDataContext,int,IQueryable<FolderDeclarationCount>>(
+                cache.TryAdd(QueryGetFinancialStatementCountInFolders, CompiledQuery.Compile<eDeklaracjeDataContext,int,IQueryable<FolderDeclarationCount>>(
                             (pContext, pTaxPayerId) => pContext.FinancialStatementDtos.Where(statement => statement.TaxPayerId == pTaxPayerId).GroupBy(statement => statement.Folder).Select(grouping => new FolderDeclarationCount()
                             {
                                 Folder = grouping.Key,
@@ -280,7 +281,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             var cache = GetQueryCacheForDB(connType);
             if (!cache.ContainsKey(QueryGetFinancialStatementSignatures))
             {
-                cache.Add(QueryGetFinancialStatementSignatures, CompiledQuery.Compile<eDeklaracjeDataContext, int, IQueryable<FinancialStatementSignature>>(
+                cache.TryAdd(QueryGetFinancialStatementSignatures, CompiledQuery.Compile<eDeklaracjeDataContext, int, IQueryable<FinancialStatementSignature>>(
                             (pContext, statementId) => pContext.FinancialStatementSignatureDtos.Where(signature => signature.FinancialStatementId == statementId).
                                           Select(signature => new FinancialStatementSignature
                                                          {
@@ -309,7 +310,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             var cache = GetQueryCacheForDB(connType);
             if (!cache.ContainsKey(QueryGetFinancialStatementSignatureById))
             {
-                cache.Add(QueryGetFinancialStatementSignatureById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementSignatureDto>(
+                cache.TryAdd(QueryGetFinancialStatementSignatureById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementSignatureDto>(
                             (pContext, sId) => pContext.FinancialStatementSignatureDtos.Where(x => x.Id == sId).SingleOrDefault()));
             }
             // The cast must match the Compile type arguments above, or it throws

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Data.Linq;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using eDeklaracje.Entities;
 using eDeklaracje.DataAccess.Contracts;
@@ -20,8 +21,8 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Compact is never reused for SQL Server, or the other way round. Keys are the query name
         /// constants below, and values are the typed delegates from CompiledQuery.Compile.
         /// </summary>
-        private static Dictionary<string, object> querriesSqlCE = new Dictionary<string, object>();
-        private static Dictionary<string, object> querriesSqlServer = new Dictionary<string, object>();
+        private static ConcurrentDictionary<string, object> querriesSqlCE = new ConcurrentDictionary<string, object>();
+        private static ConcurrentDictionary<string, object> querriesSqlServer = new ConcurrentDictionary<string, object>();
 
         // ============================================================================
 
@@ -44,7 +45,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
         // ============================================================================
 
-        private static Dictionary<string, object> GetQueryCacheForDB(eDeklaracje.Entities.DatabaseConnectionType connType)
+        private static ConcurrentDictionary<string, object> GetQueryCacheForDB(eDeklaracje.Entities.DatabaseConnectionType connType)
         {
             // Any other connection type throws ArgumentException, so no query is compiled or run
             // for it.
@@ -73,7 +74,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             // delegate and skip query translation.
             if (!querrisCache.ContainsKey(QueryGetJpkDocumentCountForTaxPayer))
             {
-                querrisCache.Add(QueryGetJpkDocumentCountForTaxPayer, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentCountForTaxPayer, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.JpkDocumentDtos.Where(x => x.TaxPayerId == pTaxPayerId).Count()
                 ));
             }
@@ -98,7 +99,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             {
                 // SingleOrDefault returns null when no document has this id, and throws if more
                 // than one row matches.
-                querrisCache.Add(QueryGetJpkDocumentById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDeclataionId) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDeclataionId) =>
                     pContext.JpkDocumentDtos.Where(x => x.Id == pDeclataionId).SingleOrDefault()
                 ));
             }
@@ -125,7 +126,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // from status 0. Enum.Parse needs the stored Folder text to be an exact Folder
                 // member name, and other text throws when the row is materialized. The result is
                 // null when no row has this id.
-                querrisCache.Add(QueryGetJpkDocumentSummaryById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDeclataionId) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentSummaryById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDeclataionId) =>
                     pContext.JpkDocumentDtos
                         .Where(x => x.Id == pDeclataionId)
                         .Select(jpkDocument => new JpkDocumentSummary { 
@@ -172,7 +173,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // Matches the folder text exactly against the stored value, so pass a Folder
                 // member name such as the ToString of the enum. A taxpayer with no documents in
                 // that folder gives an empty sequence, not null.
-                querrisCache.Add(QueryGetJpkDocumentSummariesForFolder, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentSummariesForFolder, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) =>
                     pContext.JpkDocumentDtos
                         .Where(jpkDocument => jpkDocument.Folder == pFolder && jpkDocument.TaxPayerId == pTaxPayerId)
                         .Select(jpkDocument => new JpkDocumentSummary { 
@@ -221,7 +222,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // returned. Documents in any other folder are left out. Adding a working folder
                 // needs a new static field and a new condition here, and the compiled form is
                 // fixed after the first call.
-                querrisCache.Add(QueryGetJpkDocumentSummariesForFolderCurrent, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentSummariesForFolderCurrent, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.JpkDocumentDtos
                         .Where(jpkDocument => (jpkDocument.Folder == FolderConfirmed 
                                         || jpkDocument.Folder == FolderError
@@ -275,7 +276,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // Folder member name. Folders with no documents for this taxpayer produce no row
                 // instead of a count of 0. For example, three Sent and one Signed document give
                 // two rows, Sent 3 and Signed 1.
-                querrisCache.Add(QueryGetJpkDocumentCountInFolders, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentCountInFolders, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.JpkDocumentDtos
                         .Where(jpkDocument => jpkDocument.TaxPayerId == pTaxPayerId)
                         .GroupBy(jpkDocument => jpkDocument.Folder)

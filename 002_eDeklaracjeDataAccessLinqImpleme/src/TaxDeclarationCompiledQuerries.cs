@@ -1,6 +1,7 @@
 using eDeklaracje.Entities;
 using System;
 using System.Linq;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.Linq;
 using eDeklaracje.DataAccess.LinqImplementation.DataModel;
@@ -16,8 +17,8 @@ namespace eDeklaracje.DataAccess.LinqImplementation
     /// </summary>
     internal static class TaxDeclarationCompiledQuerries
     {
-        private static Dictionary<string, object> querriesSqlCE;
-        private static Dictionary<string, object> querriesSqlServer;
+        private static ConcurrentDictionary<string, object> querriesSqlCE;
+        private static ConcurrentDictionary<string, object> querriesSqlServer;
 
         private const string QueryGetTaxDeclarationCountForTaxPayer = "GetTaxDeclarationCountForTaxPayer";
         private const string QueryGetTaxDeclarationById = "GetTaxDeclarationById";
@@ -42,8 +43,8 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         static TaxDeclarationCompiledQuerries()
         {
-            querriesSqlCE = new Dictionary<string, object>();
-            querriesSqlServer = new Dictionary<string, object>();
+            querriesSqlCE = new ConcurrentDictionary<string, object>();
+            querriesSqlServer = new ConcurrentDictionary<string, object>();
 
             FolderConfirmed = Folder.Confirmed.ToString();
             FolderError = Folder.Error.ToString();
@@ -57,7 +58,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// one provider is never reused with the other. Any other connection type throws
         /// ArgumentException.
         /// </summary>
-        private static Dictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
+        private static ConcurrentDictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
         {
             if (connType == DatabaseConnectionType.SqlCE)
                 return querriesSqlCE;
@@ -71,13 +72,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static int GetTaxDeclarationCountForTaxPayer(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            Dictionary<string, object> cache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
-            // The check and the Add are not atomic and the dictionaries have no lock. Two threads
-            // compiling the same query at once can both miss, and the second Add then throws on
-            // the duplicate key.
+            // The check and the TryAdd are not atomic. Two threads compiling the same query at once
+            // can both miss, and the second TryAdd then keeps the first one's query.
             if (!cache.ContainsKey(QueryGetTaxDeclarationCountForTaxPayer))
-                cache.Add(QueryGetTaxDeclarationCountForTaxPayer, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetTaxDeclarationCountForTaxPayer, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) => pContext.TaxDeclarationDtos
                         .Where(declaration => declaration.TaxPayerId == pTaxPayerId)
                         .Count()));
@@ -93,12 +93,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         public static TaxDeclarationDto GetTaxDeclarationById(DatabaseConnectionType connType,
             eDeklaracjeDataContext context, int declarationId)
         {
-            Dictionary<string, object> cache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
             // SingleOrDefault returns null when no row has this id and throws when more than one
             // does.
             if (!cache.ContainsKey(QueryGetTaxDeclarationById))
-                cache.Add(QueryGetTaxDeclarationById, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetTaxDeclarationById, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pDeclataionId) => pContext.TaxDeclarationDtos
                         .Where(x => x.Id == pDeclataionId)
                         .SingleOrDefault()));
@@ -111,10 +111,10 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         public static IQueryable<TaxDeclarationSummary> GetTaxDeclarationSummariesForFolder(DatabaseConnectionType connType,
             eDeklaracjeDataContext context, int taxPayerId, string folder)
         {
-            Dictionary<string, object> cache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
             if (!cache.ContainsKey(QueryGetTaxDeclarationSummariesForFolder))
-                cache.Add(QueryGetTaxDeclarationSummariesForFolder, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetTaxDeclarationSummariesForFolder, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) => pContext.TaxDeclarationDtos
                         .Where(declaration => declaration.Folder == pFolder && declaration.TaxPayerId == pTaxPayerId)
                         .Select(declaration => new TaxDeclarationSummary()
@@ -149,13 +149,13 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         public static IQueryable<TaxDeclarationSummary> GetTaxDeclarationSummariesForFolderCurrent(DatabaseConnectionType connType,
            eDeklaracjeDataContext context, int taxPayerId)
         {
-            Dictionary<string, object> cache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
             // The folder names are read from static fields, not passed as parameters, so they are
             // fixed into the compiled query the first time it runs; changing the fields later has
             // no effect on the cached query.
             if (!cache.ContainsKey(QueryGetTaxDeclarationSummariesForFolderCurrent))
-                cache.Add(QueryGetTaxDeclarationSummariesForFolderCurrent, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetTaxDeclarationSummariesForFolderCurrent, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) => pContext.TaxDeclarationDtos
                         .Where(declaration => (declaration.Folder == FolderConfirmed || declaration.Folder == FolderError
                             || declaration.Folder == FolderImported || declaration.Folder == FolderSent
@@ -194,10 +194,10 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         public static IQueryable<FolderDeclarationCount> GetTaxDeclarationCountInFolders(DatabaseConnectionType connType,
            eDeklaracjeDataContext context, int taxPayerId)
         {
-            Dictionary<string, object> cache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
             if (!cache.ContainsKey(QueryGetTaxDeclarationCountInFolders))
-                cache.Add(QueryGetTaxDeclarationCountInFolders, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetTaxDeclarationCountInFolders, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) => pContext
                         .TaxDeclarationDtos
                         .Where(declaration => declaration.TaxPayerId == pTaxPayerId)
