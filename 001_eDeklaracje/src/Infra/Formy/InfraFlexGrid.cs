@@ -640,7 +640,7 @@ namespace Infra.Formy
 			{
 				if (c.Width > 0)
 				{
-					c.Width = (int)Math.Round((double)(c.Width * wspolczynnikSkalowania.Width), MidpointRounding.AwayFromZero);
+					c.Width = (int)Math.Round(c.Width * wspolczynnikSkalowania.Width, MidpointRounding.AwayFromZero);
 				}
 			}
 		}
@@ -901,7 +901,6 @@ namespace Infra.Formy
 			if (LicenseManager.UsageMode == LicenseUsageMode.Designtime || DesignMode) { return -1; }
 			else
 			{
-				int indexFlexu;
 				// An unknown column is added as a hidden column so that FindRow has an index to
 				// search. This adds the column to the grid permanently.
 				if (!Cols.Contains(nazwakolumny))
@@ -911,8 +910,7 @@ namespace Infra.Formy
 					k.Caption = nazwakolumny;
 					k.Visible = false;
 				}
-				indexFlexu = FindRow(wartosc, 0, Cols[nazwakolumny].Index, true, true, false);
-				return indexFlexu;
+				return FindRow(wartosc, 0, Cols[nazwakolumny].Index, true, true, false);
 			}
 		}
 
@@ -1707,8 +1705,8 @@ namespace Infra.Formy
 
 			// Default row and column sizes are scaled here by the same factor, rounding halves
 			// away from zero. For example, 17 * 1.25 = 21.25 rounds to 21.
-			Rows.DefaultSize = (int)Math.Round((double)(Rows.DefaultSize * factor.Height), MidpointRounding.AwayFromZero);
-			Cols.DefaultSize = (int)Math.Round((double)(Cols.DefaultSize * factor.Width), MidpointRounding.AwayFromZero);
+			Rows.DefaultSize = (int)Math.Round(Rows.DefaultSize * factor.Height, MidpointRounding.AwayFromZero);
+			Cols.DefaultSize = (int)Math.Round(Cols.DefaultSize * factor.Width, MidpointRounding.AwayFromZero);
 
 			// The total factor is updated before the base scaling runs, so column width rescaling
 			// later reads the accumulated value.
