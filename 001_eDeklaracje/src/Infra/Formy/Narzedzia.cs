@@ -48,22 +48,22 @@ namespace Infra.Formy
         {
             // WinForms z jakis powodow czasem rozrzucaja ToolStrip na siebie A czasem zostawiaja w kolejnosci takiej jak dodane.
             // To polecenie je porzadkuje i uwzglednia TabIndex przy porzadkowaniu
-            System.Collections.Generic.List<System.Windows.Forms.ToolStrip> l = new System.Collections.Generic.List<System.Windows.Forms.ToolStrip>();
+            System.Collections.Generic.List<System.Windows.Forms.ToolStrip> toolStrips = new System.Collections.Generic.List<System.Windows.Forms.ToolStrip>();
 
             // The panel must contain only ToolStrip controls. Any other child makes this cast
             // throw InvalidCastException.
             foreach (System.Windows.Forms.ToolStrip item in toolPanel.Controls)
             {
-                l.Add(item);
+                toolStrips.Add(item);
             }
 
             // List.Sort is not stable, so strips with equal TabIndex may end up in either order.
-            l.Sort((s1, s2) => s1.TabIndex.CompareTo(s2.TabIndex));
+            toolStrips.Sort((s1, s2) => s1.TabIndex.CompareTo(s2.TabIndex));
 
             // First pass: stack the strips vertically in sorted order, each starting at the bottom
             // of the previous one.
             int Y = 0;
-            foreach (System.Windows.Forms.ToolStrip ts in l)
+            foreach (System.Windows.Forms.ToolStrip ts in toolStrips)
             {
                 ts.Location = new System.Drawing.Point(0, Y);
                 Y = ts.Location.Y + ts.Height;
@@ -71,7 +71,7 @@ namespace Infra.Formy
 
             int X = 0;
 
-            foreach (System.Windows.Forms.ToolStrip ts in l)
+            foreach (System.Windows.Forms.ToolStrip ts in toolStrips)
             {
                 // Second pass: line the strips up on row 0, left to right. For example, widths 120
                 // and 80 give X = 0 and then X = 120.
@@ -138,8 +138,7 @@ namespace Infra.Formy
             float fsFactor = (factor.Width + factor.Height) / 2;
             float nowyRozmiarCzcionki = (float)System.Math.Round(czcionka.Size * fsFactor, 2, System.MidpointRounding.AwayFromZero);
             // A new Font is created and belongs to the caller. The source font is not touched.
-            System.Drawing.Font result = new System.Drawing.Font(czcionka.FontFamily, nowyRozmiarCzcionki, czcionka.Style);
-            return result;
+            return new System.Drawing.Font(czcionka.FontFamily, nowyRozmiarCzcionki, czcionka.Style);
         }
 
         /// <summary>
