@@ -34,7 +34,6 @@ namespace eDeklaracje.Common {
         }
 
         protected override int FindCore(PropertyDescriptor prop, object key) {
-            Type type = typeof(T);
             for (int i = 0; i < this.Count; i++) {
                 T item = this.Items[i];
                 object value = prop.GetValue(item);
