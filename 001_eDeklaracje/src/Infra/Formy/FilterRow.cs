@@ -21,7 +21,7 @@ namespace Infra.Formy
         public string originalFilter = "";
 
         private int _kolumnaIkony = 0;
-        private bool ret = false;
+        private bool _updating = false;
         private bool pokazIkone= true;
         //Dodatkowy filtr wpisywany do tabeli, filtrowanie następuje za pomocą sumy logicznej zamiast iloczynu
         public string dodatkowyFiltrOR = "";
@@ -62,9 +62,9 @@ namespace Infra.Formy
             _flex.AfterDataRefresh += _flex_AfterDataRefresh;
 
             // filter first column
-            ret = true;
+            _updating = true;
             _flex.Select(_row, _flex.Cols.Fixed);
-            ret = false;
+            _updating = false;
 
             PokazUkryjIkone();
 
@@ -122,7 +122,7 @@ namespace Infra.Formy
             set
             {
                 if (_flex.Rows.Fixed <= _row) return;
-                ret = true;
+                _updating = true;
                 _flex.Rows[_row].Visible = value;
                 if (value)
                 {
@@ -159,7 +159,7 @@ namespace Infra.Formy
                 // Shown, the typed conditions apply; hidden, UpdateFilter puts the original filter
                 // back.
                 UpdateFilter();
-                ret = false;
+                _updating = false;
             }
         }
 
@@ -184,17 +184,17 @@ namespace Infra.Formy
         /// </summary>
         public void Clear()
         {
-            // ret guards against reentry: setting cells below raises grid events that would call
+            // _updating guards against reentry: setting cells below raises grid events that would call
             // back into filtering.
-            if (ret) return;
-            ret = true;
+            if (_updating) return;
+            _updating = true;
             for (int i = 0; i < _flex.Cols.Count; i++)
             {
                 if (_flex.Cols[i].DataType == typeof(bool))
                 {
-                    ret = true;
+                    _updating = true;
                     _flex.SetCellCheck(_row, i, CheckEnum.TSUnchecked);
-                    ret = false;
+                    _updating = false;
                     continue;
                 }
                 _flex[_row, i] = null;
@@ -219,7 +219,7 @@ namespace Infra.Formy
                 }
             }
 
-            ret = false;
+            _updating = false;
         }
 
         //------------------------------------------------
@@ -326,13 +326,13 @@ namespace Infra.Formy
 
                         if (_flex.Cols[_col].DataType == typeof(bool))
                         {
-                            if (ret) return;
-                            ret = true;
+                            if (_updating) return;
+                            _updating = true;
                             _flex.StartEditing();
 
 
                             // Each entry cycles unchecked, checked (true), grayed (false), back to
-                            // unchecked; ret stops the nested UpdateFilter from cycling it again.
+                            // unchecked; _updating stops the nested UpdateFilter from cycling it again.
                             switch (_flex.GetCellCheck(_flex.Row, _flex.Col))
                             {
                                 case CheckEnum.TSUnchecked:
@@ -346,7 +346,7 @@ namespace Infra.Formy
                                     break;
                             }
                             UpdateFilter();
-                            ret = false;
+                            _updating = false;
                         }
                     }
                 }
@@ -601,7 +601,7 @@ namespace Infra.Formy
                     {
                         string result = expr.Substring(0, i) + " ";
                         // Single quotes are doubled so the value stays one string literal.
-                        result += string.Format("'{0}'", expr.Substring(i).Trim().Replace("'", "''")); ;
+                        result += string.Format("'{0}'", expr.Substring(i).Trim().Replace("'", "''"));
                         return result;
                     }
                 }
