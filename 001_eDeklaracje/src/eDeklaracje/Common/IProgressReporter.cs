@@ -34,7 +34,7 @@ namespace eDeklaracje.Common
         string InformationOnStart { get; set; }
 
         /// <summary>
-        /// Z powrotem b³¹dy z org_blad
+        /// Z powrotem błądy z org_blad
         /// </summary>
         Exception Error { get; }
 
@@ -44,28 +44,28 @@ namespace eDeklaracje.Common
         object Result { get; }
 
         /// <summary>
-        /// Metoda, która ma byæ wykonana w osobnym w¹tku. pod into uk³adane
-        /// jest obiekty zwi¹zane z postêpem pracy
+        /// Metoda, która ma być wykonana w osobnym wątku. pod into układane
+        /// jest obiekty związane z postępem pracy
         /// </summary>
         PracaZRaportem Logic { get; set; }
 
         /// <summary>
-        /// W³aœciwoœæ wg kontrolki displayProgressBar z okna dialogowego
+        /// Właściwość wg kontrolki displayProgressBar z okna dialogowego
         /// </summary>
         ProgressBarStyle ProgressBarStyle { get; set; }
 
         /// <summary>
-        /// W³aœciwoœæ wg kontrolki AllowCancel z okna dialogowego
+        /// Właściwość wg kontrolki AllowCancel z okna dialogowego
         /// </summary>
         bool AllowCancel { get; set; }
 
         /// <summary>
-        /// czy blokowaæ w¹tek wykonujący prezentera
+        /// czy blokować wątek wykonujący prezentera
         /// </summary>
         bool BlockParentThread { get; set; }
 
         /// <summary>
-        /// W³aœciwoœæ wg okna dialogowego
+        /// Właściwość wg okna dialogowego
         /// </summary>
         bool ShowInTaskbar { get; set; }
 
@@ -102,10 +102,10 @@ namespace eDeklaracje.Common
         void ReportEndWork();
 
         /// <summary>
-        /// Wystosowuje pytanie czy dalej wykonywaæ pracê (chodzi o anulowanie)
+        /// Wystosowuje pytanie czy dalej wykonywać pracę (chodzi o anulowanie)
         /// </summary>
-        /// <returns>true, je¿eli wys³ano rz¹danie przerwania, false je¿eli mo¿esz
-        /// dalej pracowaæ</returns>
+        /// <returns>true, jeżeli wysłano rządanie przerwania, false jeżeli możesz
+        /// dalej pracować</returns>
         bool IsCancellationPending();
     }
 }

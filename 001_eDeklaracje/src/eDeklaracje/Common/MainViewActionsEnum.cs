@@ -1,8 +1,8 @@
 namespace eDeklaracje.Common
 {
     /// <summary>
-    /// Typy wyliczeniowe definiujące domyœlne akcje, które mo¿na obs³u¿yæ
-    /// wewn¹trz g³ównego okna aplikacji
+    /// Typy wyliczeniowe definiujące domyślne akcje, które można obsłużyć
+    /// wewnątrz głównego okna aplikacji
     /// </summary>
     public enum MainViewActionsEnum
     {
