@@ -60,7 +60,7 @@ namespace eDeklaracje.Presentation.CertyficatePres {
 
         public void SearchForCertificate() {
             // A cancelled selection returns null, which leaves the current choice in the view.
-            X509Certificate2 cert = signatureProvider.FindCertificateViaUI("Certyfikaty", "Wybierz certyfikat przy użyciu którego podpisać deklaracje.", (IWin32Window)this.view);
+            X509Certificate2 cert = signatureProvider.FindCertificateViaUI("Certyfikaty", "Wybierz certyfikat przy użyciu którego podpisać deklaracje.", this.view);
             if (cert != null) {
                 view.Certificate = cert;
             }

@@ -331,8 +331,7 @@ namespace eDeklaracje.Presentation.Controls
         }
 
         /// <summary>
-        /// The view is cast to IWin32Window so it can own the certificate picker. This requires the
-        /// view to be a window.
+        /// The view, a window, owns the certificate picker.
         /// </summary>
         public void SearchForCertificate()
         {
@@ -340,7 +339,7 @@ namespace eDeklaracje.Presentation.Controls
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
                  "Wybór certyfikatu",
                  "Proszę wskazać certyfikat, który będzie proponowany jako domyślny przy podpisywania deklaracji.",
-                 (System.Windows.Forms.IWin32Window)view);
+                 view);
 
             // If the picker returns null, the current choice is kept.
             if (cert != null)
@@ -356,7 +355,7 @@ namespace eDeklaracje.Presentation.Controls
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
                 "Wybór certyfikatu",
                 "Proszę wskazać certyfikat (podpis kwalifikowany), który będzie proponowany jako domyślny przy podpisywaniu plików kontrolnych.",
-                (System.Windows.Forms.IWin32Window)view);
+                view);
 
             if (cert != null)
             {
@@ -369,7 +368,7 @@ namespace eDeklaracje.Presentation.Controls
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
                  "Wybór certyfikatu",
                  "Proszę wskazać certyfikat podmiotu w ePUAP, który będzie proponowany jako domyślny przy wysyłaniu dokumentów przez ePUAP.",
-                 (System.Windows.Forms.IWin32Window)view);
+                 view);
 
             if (cert != null)
             {
@@ -382,7 +381,7 @@ namespace eDeklaracje.Presentation.Controls
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
                  "Wybór certyfikatu",
                  "Proszę wskazać certyfikat, który będzie proponowany jako domyślny, do szyfrowania plików kontrolnych.",
-                 (System.Windows.Forms.IWin32Window)view);
+                 view);
 
             if (cert != null)
             {
