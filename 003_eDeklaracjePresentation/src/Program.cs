@@ -19,7 +19,7 @@ namespace eDeklaracje.Presentation
         /// <summary>
         /// The schema version the program needs.
         /// </summary>
-        private const decimal RequiredDbVersion = 2.7m;
+        internal const decimal RequiredDbVersion = 2.7m;
 
         [STAThread]
         public static void Main()

@@ -501,12 +501,12 @@ namespace eDeklaracje.Presentation.Controls
 
                 // Databases below version 2.7 must be upgraded before saving. For example, version
                 // 2.65 prompts for an upgrade, while 2.70 passes straight through.
-                if (dbVersion < 2.7m)
+                if (dbVersion < Program.RequiredDbVersion)
                 {
                     System.Windows.Forms.DialogResult result = view.ShowYesNoQuestion(
                          string.Format("Aktualna wersja bazy danych ({0:0.00}) jest mniejsza niż wymagana przez program ({1:0.00}). Czy wykonać aktualizacje bazy danych?",
                          dbVersion,
-                         2.7m),
+                         Program.RequiredDbVersion),
                          "Wybór bazy danych");
 
                     if (result == System.Windows.Forms.DialogResult.Yes)
