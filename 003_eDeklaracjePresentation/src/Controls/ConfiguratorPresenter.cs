@@ -116,7 +116,7 @@ namespace eDeklaracje.Presentation.Controls
             }
         }
 
-        string DefaultCertificateEPuap
+        string DefaultCertificateEPuapThumbprint
         {
             get
             {
@@ -298,7 +298,7 @@ namespace eDeklaracje.Presentation.Controls
             configuration.JpkDefaultCertificateThumbprint = DefaultCertificateJPKThumbprint;
             configuration.JpkDefaultCertificateKeyEncryptionThumbprint = DefaultCertificateKeyEncryptionJPKThumbprint;
 
-            configuration.EPuapDefaultCertificateThumbprint = DefaultCertificateEPuap;
+            configuration.EPuapDefaultCertificateThumbprint = DefaultCertificateEPuapThumbprint;
 
             configuration.EPuapDefaultSenderID = EPuapDefaultSenderID;
             configuration.EPuapDefaultResponseAddress = EPuapDefaultResponseAddress;

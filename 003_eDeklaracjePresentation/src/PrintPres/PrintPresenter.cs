@@ -48,7 +48,7 @@ namespace eDeklaracje.Presentation.PrintPres
         {
             // Counts declarations whose form type the catalog does not know; they are skipped and
             // reported once after the loop.
-            int i = 0;
+            int unsupportedCount = 0;
             if (this.taxDeclarations.Count > 0)
             {
                 foreach (TaxDeclaration taxDeclaration in taxDeclarations)
@@ -107,14 +107,14 @@ namespace eDeklaracje.Presentation.PrintPres
                     }
                     else
                     {
-                        i++;
+                        unsupportedCount++;
                     }
                 }
             }
 
             // For example, with five declarations and two unknown types, three are printed and a
             // single error message follows.
-            if (i > 0)
+            if (unsupportedCount > 0)
             {
                 view.ShowMessage("Niektórych deklaracjie nie można było wydrukować, gdyż ich typ nie jest obsługiwany przez program.",
                     "Błąd", MessageType.Error);

@@ -202,21 +202,21 @@ namespace eDeklaracje.Presentation.TaxDeclarationFormPres
                 }
                 catch (System.Runtime.InteropServices.COMException e)
                 {
-                    var errView = applicationController.GetPresenter<IErrorPresenter>();
-                    errView.SetError(
+                    var errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
+                    errorPresenter.SetError(
                         "Wystąpił błąd w funkcji edycji deklaracji związany ze współpracą z programem Adobe Reader. Upewnij się, że program Adobe Reader jest zaistalowany w wersji 8.0 lub nowszej, oraz że w ustawieniach programu Adobe Reader jest włączone przeglądanie dokumentów z przeglądarki (Adobe Reader -> Menu Edycja -> Preferencje -> Internet-> zaznaczyć wyświetl PDF w przeglądarce).",
                         "Błąd",
                         e);
-                    errView.ShowView();
+                    errorPresenter.ShowView();
                 }
                 catch (Exception e)
                 {
-                    var errView = applicationController.GetPresenter<IErrorPresenter>();
-                    errView.SetError(
+                    var errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
+                    errorPresenter.SetError(
                         "Wystąpił nieznany błąd w trakcie uruchamiania funkcji edycji deklaracji.",
                         "Błąd",
                         e);
-                    errView.ShowView();
+                    errorPresenter.ShowView();
                 }
             }
         }
