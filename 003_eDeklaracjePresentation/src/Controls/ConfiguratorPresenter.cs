@@ -376,7 +376,7 @@ namespace eDeklaracje.Presentation.Controls
             }
         }
 
-        public void SearchForCertificateSigningKeyJPK()
+        public void SearchForCertificateKeyEncryptionJPK()
         {
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
                  "Wybór certyfikatu",

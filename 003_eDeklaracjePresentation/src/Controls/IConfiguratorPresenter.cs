@@ -23,7 +23,7 @@ namespace eDeklaracje.Presentation.Controls
         bool ShowView();
         void ShowHelp();
 
-        void SearchForCertificateSigningKeyJPK();
+        void SearchForCertificateKeyEncryptionJPK();
         void SearchForCertificateJPK();
         void SearchForCertificateEPuap();
 
