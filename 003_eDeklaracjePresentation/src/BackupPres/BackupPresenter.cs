@@ -76,8 +76,7 @@ namespace eDeklaracje.Presentation.BackupPres {
             string backupPath = view.BackupPath;            
             // TestBackupPath has already shown a message when it fails, so this method returns
             // without another one.
-            bool pathTest = TestBackupPath(backupPath);
-            if (!pathTest) {
+            if (!TestBackupPath(backupPath)) {
                 return;
             }
             System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(backupPath);

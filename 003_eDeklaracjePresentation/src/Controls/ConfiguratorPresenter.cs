@@ -418,9 +418,7 @@ namespace eDeklaracje.Presentation.Controls
         /// </summary>
         public bool ShowView()
         {
-            System.Windows.Forms.DialogResult dlgRes = view.ShowDialog();
-
-            return dlgRes != System.Windows.Forms.DialogResult.Cancel;
+            return view.ShowDialog() != System.Windows.Forms.DialogResult.Cancel;
         }
 
         /// <summary>

@@ -32,8 +32,7 @@ namespace eDeklaracje.Presentation.InstallCertificatePres
 
         public void FindCertificate()
         {
-            X509Certificate2 certificate = view.FindCertificate();
-            view.Certificate = certificate;
+            view.Certificate = view.FindCertificate();
         }
 
         public void InstallCertificate()

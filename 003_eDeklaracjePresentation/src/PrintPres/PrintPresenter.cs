@@ -39,8 +39,7 @@ namespace eDeklaracje.Presentation.PrintPres
                 taxDeclarations = value;
                 // Delivery notes can be printed only if at least one selected declaration has one;
                 // a null collection throws here.
-                bool isEnabled = taxDeclarations.Any(dec => dec.DeliveryNote != null);
-                view.PrintDeliveryNoteEnabled = isEnabled;
+                view.PrintDeliveryNoteEnabled = taxDeclarations.Any(dec => dec.DeliveryNote != null);
             }
         }
 
