@@ -73,7 +73,7 @@ namespace eDeklaracje.Presentation
             Register<MessageNotShowAgainPres.IMessageNotShowAgainPresenter>(() => new MessageNotShowAgainPres.MessageNotShowAgainPresenter(
                 new MessageNotShowAgainPres.MessageNotShowAgainView()));
 
-            // Modules, one presenter each: RegisterModule(Constants.ModuleX, () => ...)
+            // Modules, one presenter each
             // JPK module (sends to Configuration.JpkGatewayAddress after MainPresenterJPK.Send checks the licence)
             RegisterModule(Constants.ModuleJPK, () => new Jpk.Presentation.Module.MainPresenterJPK(this,
                 new Jpk.Model.JpkDocumentController(new DataAccess.LinqImplementation.JpkDocumentRepository(), new Jpk.Model.JpkDocumentGateway()), new Jpk.Model.JpkDocumentDataProvider(),

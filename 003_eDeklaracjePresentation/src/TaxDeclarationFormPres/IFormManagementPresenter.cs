@@ -10,7 +10,7 @@ namespace eDeklaracje.Presentation.TaxDeclarationFormPres
 	{
 		BindingListEx<TaxDeclarationForm> TaxDeclarationForms { get; set; }
         /// <summary>
-        /// Loads the list of forms into TaxDeclarationForms.
+        /// Opens the selected form to fill in a new declaration.
         /// </summary>
         void Fill();
         void ShowPurchaseInformation(TaxDeclarationForm declarationForm);
