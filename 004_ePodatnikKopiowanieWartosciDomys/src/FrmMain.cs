@@ -179,9 +179,9 @@ namespace ePodatnikKopiowanieWartosciDomyslnych
             // Poniżej pobieranie deklaracji dostępnych w programie
             try
             {
-                FileInfo plikTest = new FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                FileInfo plikProgramu = new FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
-                DirectoryInfo katalogPlikuTest = plikTest.Directory;
+                DirectoryInfo katalogProgramu = plikProgramu.Directory;
                 DirectoryInfo katalogEPodatnik = plikEPodatnik.Directory;
 
                 var pliki = katalogEPodatnik.GetFiles("*.Form.dll");
@@ -190,7 +190,7 @@ namespace ePodatnikKopiowanieWartosciDomyslnych
                     // Every *.Form.dll in the application's folder is copied next to this program,
                     // overwriting older copies, before the form catalog is queried below. A
                     // failure only shows a message, and loading continues.
-                    plik.CopyTo(Path.Combine(katalogPlikuTest.FullName, plik.Name), true);
+                    plik.CopyTo(Path.Combine(katalogProgramu.FullName, plik.Name), true);
                 }
             }
             catch (Exception ex)
