@@ -37,7 +37,7 @@ namespace ePuap.Model
         /// </summary>
         private byte[] XMLtoByteArray(XmlDocument xmlDoc)
         {
-            byte[] gZipCompressedFileContent;
+            byte[] fileContent;
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 // XmlDocument.Save writes the XML declaration, so its encoding follows that
@@ -46,9 +46,9 @@ namespace ePuap.Model
                 // ToArray still works on a closed MemoryStream, so the bytes can be read after
                 // Close.
                 memoryStream.Close();
-                gZipCompressedFileContent = memoryStream.ToArray();
+                fileContent = memoryStream.ToArray();
             }
-            return gZipCompressedFileContent;
+            return fileContent;
         }
     }
 }

@@ -53,8 +53,7 @@ namespace ePuap.Model
             else gatewayToUse = ePuapGatewayTest;
                         
             // The reporter is not passed on, so no progress is reported from this call.
-            EPuapSendDocumentReceipt receipt = gatewayToUse.SendDocument(senderId, destinationAddress, responseAddress, testTransmissionOnlyValidate, documentName, xmlDocument, certificate);
-            return receipt;
+            return gatewayToUse.SendDocument(senderId, destinationAddress, responseAddress, testTransmissionOnlyValidate, documentName, xmlDocument, certificate);
         }
     }
 }
