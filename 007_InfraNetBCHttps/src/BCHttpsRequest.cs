@@ -280,8 +280,7 @@ namespace Infra.Net.BCHttps
       }
       res.Append("\r\n");
 
-      byte[] bytes = Encoding.ASCII.GetBytes(res.ToString());
-      return bytes;
+      return Encoding.ASCII.GetBytes(res.ToString());
     }
 
     #endregion

@@ -16,12 +16,12 @@ namespace Infra.Net.BCHttps
     internal static byte[] ReadResponseUntilByteSequence(Stream stream, byte[] sequence)
     {
       var singleByteBuffer = new byte[1];
-      bool b = true;
+      bool keepReading = true;
       byte[] res;
 
       using (MemoryStream memStream = new MemoryStream())
       {
-        while (b) // Always abort in inner loop
+        while (keepReading) // Always abort in inner loop
         {
           ReadByteFromStream(stream, memStream, singleByteBuffer);
           // After a partial match fails, the mismatching byte is not checked as the first byte of
@@ -32,7 +32,7 @@ namespace Infra.Net.BCHttps
             {
               if (i == sequence.Length - 1)
               {
-                b = false;
+                keepReading = false;
                 break;
               }
               ReadByteFromStream(stream, memStream, singleByteBuffer);
