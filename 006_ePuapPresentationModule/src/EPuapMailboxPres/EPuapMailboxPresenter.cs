@@ -56,9 +56,9 @@ namespace ePuap.Presentation.Module.EPuapMailboxPres
             view.ShowOKButton = false;
             view.ShowCancelButton = false;
             if (parent != null)
-                ((IView)view).ShowDialog(parent);
+                view.ShowDialog(parent);
             else
-                ((IView)view).ShowDialog();
+                view.ShowDialog();
         }
 
         /// <summary>
@@ -71,9 +71,9 @@ namespace ePuap.Presentation.Module.EPuapMailboxPres
             view.ShowOKButton = true;
             view.ShowCancelButton = true;
             if (parent != null)
-                ((IView)view).ShowDialog(parent);
+                view.ShowDialog(parent);
             else
-                ((IView)view).ShowDialog();
+                view.ShowDialog();
         }
 
         #endregion
