@@ -126,8 +126,8 @@ namespace ePuap.Presentation.Module
 		{
 			try
 			{
-                IEPuapMailboxPresenter eagent = applicationController.GetPresenter<IEPuapMailboxPresenter>();
-				eagent.ShowView(false, this.view);
+                IEPuapMailboxPresenter mailboxPres = applicationController.GetPresenter<IEPuapMailboxPresenter>();
+				mailboxPres.ShowView(false, this.view);
 			}
 			catch (Exception ex)
 			{
