@@ -47,8 +47,7 @@ namespace ePuap.Presentation.Module
                     DialogResult = DialogResult.OK;
             }, 90);
             AddButton("Pomoc", 364, 366, () => presenter.ShowHelp(), 90);
-            Button cancel = AddButton("Anuluj", 458, 366, () => DialogResult = DialogResult.Cancel, 90);
-            CancelButton = cancel;
+            CancelButton = AddButton("Anuluj", 458, 366, () => DialogResult = DialogResult.Cancel, 90);
         }
 
         private void Add(string label, int top, Control control, int height)
