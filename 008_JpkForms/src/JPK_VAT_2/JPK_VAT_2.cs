@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 namespace Jpk.Forms.JPK_VAT_2
 {
     // JPK_VAT (2), the VAT records: what Service reads to convert a file to JPK_VAT (3). The header
-    // (TNaglowek) is in Jpk_Forms_JPK_VAT_2.cs.
+    // (TNaglowek) is in TNaglowek.cs.
 
     [XmlRoot("JPK", Namespace = JPK.Ns), XmlType(Namespace = JPK.Ns)]
     public class JPK : IControlTotals
