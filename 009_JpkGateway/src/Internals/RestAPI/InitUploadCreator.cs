@@ -148,17 +148,17 @@ namespace Jpk.Gateway.Internals.RestAPI
             return new string(characters);
         }
 
-        internal string LimitFileNameLength(string str, int maxLength)
+        internal string LimitFileNameLength(string fileName, int maxLength)
         {
-            if (str.Length > maxLength)
+            if (fileName.Length > maxLength)
             {
-                int lastDotPosition = str.LastIndexOf('.');
+                int lastDotPosition = fileName.LastIndexOf('.');
 
                 int extensionSize;
 
                 if (lastDotPosition >= 0)
                 {
-                    extensionSize = str.Length - lastDotPosition;
+                    extensionSize = fileName.Length - lastDotPosition;
                 }
                 else
                 {
@@ -168,18 +168,18 @@ namespace Jpk.Gateway.Internals.RestAPI
                 // An extension of 1 to 15 characters, counting the dot, is kept when the name is
                 // truncated. For example, a 60-character name ending in ".xml" becomes its first
                 // 51 characters plus ".xml", 55 in total.
-                if (extensionSize < str.Length && extensionSize > 0 && extensionSize <= 15 && extensionSize < maxLength)
+                if (extensionSize < fileName.Length && extensionSize > 0 && extensionSize <= 15 && extensionSize < maxLength)
                 {
-                    return str.Substring(0, maxLength - extensionSize) + str.Substring(str.Length - extensionSize);
+                    return fileName.Substring(0, maxLength - extensionSize) + fileName.Substring(fileName.Length - extensionSize);
                 }
                 else
                 {
-                    return str.Substring(0, maxLength);
+                    return fileName.Substring(0, maxLength);
                 }
             }
             else
             {
-                return str;
+                return fileName;
             }
         }
     }
