@@ -189,9 +189,7 @@ namespace Jpk.Gateway.Internals
             InitUploadCreator create = new InitUploadCreator();
             XmlDocument doc = create.CreateInitUploadDocument(dataToSend);
 
-            XmlDocument signedDoc = SignXmlDocumentWithXAdESEnveloping(doc, certificate);
-
-            return signedDoc;
+            return SignXmlDocumentWithXAdESEnveloping(doc, certificate);
         }
 
         /// <summary>
@@ -273,7 +271,7 @@ namespace Jpk.Gateway.Internals
                 upo = HttpUtility.HtmlDecode(upo);
             }
 
-            JPKStatus status = new JPKStatus()
+            return new JPKStatus()
             {
                 Code = invokeStatus.Code,
                 Description = invokeStatus.Description,
@@ -281,8 +279,6 @@ namespace Jpk.Gateway.Internals
                 Timestamp = invokeStatus.Timestamp,
                 Upo = upo
             };
-
-            return status;
         }
 
         #endregion
@@ -313,9 +309,7 @@ namespace Jpk.Gateway.Internals
             var forceDoNotUseTLS12 = !IsWinVistaOrHigher();
             bool annonceOnlyTLS10 = useTestGateway || forceDoNotUseTLS12;
 
-            JPKProxy proxy = new JPKProxy(AtGatewayAddress(initUploadServiceURL), AtGatewayAddress(finishUploadServiceURL), AtGatewayAddress(statusServiceURL), annonceOnlyTLS10);
-
-            return proxy;
+            return new JPKProxy(AtGatewayAddress(initUploadServiceURL), AtGatewayAddress(finishUploadServiceURL), AtGatewayAddress(statusServiceURL), annonceOnlyTLS10);
         }
 
         private bool IsWinVistaOrHigher()

@@ -57,7 +57,7 @@ namespace Jpk.Gateway.Internals.RestAPI
             // surfaces as the raw exception.
             try
             {
-                using (var resp = req.GetResponse() as WebResponse)
+                using (var resp = req.GetResponse())
                 {
                     var respBuffer = ReadResponseBytes(resp);
                     string responseData = Encoding.UTF8.GetString(respBuffer);
@@ -152,7 +152,7 @@ namespace Jpk.Gateway.Internals.RestAPI
             req.Method = "GET";
             try
             {
-                using (var resp = req.GetResponse() as WebResponse)
+                using (var resp = req.GetResponse())
                 {
                     var respBuffer = ReadResponseBytes(resp);
                     string responseData = Encoding.UTF8.GetString(respBuffer);
@@ -226,7 +226,7 @@ namespace Jpk.Gateway.Internals.RestAPI
             }
             try
             {
-                using (var resp = request.GetResponse() as WebResponse)
+                using (var resp = request.GetResponse())
                 {
                     var respBuffer = ReadResponseBytes(resp);
                     string responseData = Encoding.UTF8.GetString(respBuffer);
