@@ -245,9 +245,9 @@ namespace Jpk.Presentation.Module
                     List<IJpkForm> jpkDocumentDatas = openFilePresenter.JpkDocumentDatas;
                     IProgressReportPresenter progressReportPres = applicationController.GetPresenter<IProgressReportPresenter>();
                     progressReportPres.AllowCancel = true;
-                    progressReportPres.InformationOnStart = "Importowanie plików kontrolnych...";
-                    progressReportPres.InformationFormat = "Importowanie plików kontrolnych... ({1}/{2})";
-                    progressReportPres.Text = "Importowanie plików kontrolnych";
+                    progressReportPres.InformationOnStart = MainViewMessages.IMPORT_IMPORTING_START;
+                    progressReportPres.InformationFormat = MainViewMessages.IMPORT_IMPORTING_PROGRESS;
+                    progressReportPres.Text = MainViewMessages.IMPORT_IMPORTING_TITLE;
                     progressReportPres.Logic = (IProgressReporter reporter) =>
                     {
                         ImportResult importFilesResult = new ImportResult();
@@ -298,7 +298,7 @@ namespace Jpk.Presentation.Module
                     }
                     if (result == DialogResult.Cancel)
                     {
-                        view.ShowMessage("Import plików kontrolnych został anulowany. Niektóre pliki kontrolne mogły nie zostać pobrane.", "Informacja", MessageType.Information);
+                        view.ShowMessage(MainViewMessages.IMPORT_CANCELLED, "Informacja", MessageType.Information);
                     }
                     else
                     {
@@ -372,12 +372,12 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie importowania plików kontrolnych.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_IMPORT, "Błąd", ex);
                 errorPresenter.ShowView();
             }
             if (importJpkDocumentsSuccessfull)
             {
-                applicationController.SetLastUsedModule("JPK");
+                applicationController.SetLastUsedModule(Constants.ModuleJPK);
                 UpdateJpkDocumentSummaries(true, true);
             }
         }
@@ -394,7 +394,7 @@ namespace Jpk.Presentation.Module
                     // storage, so it reflects the state at the last refresh.
                     if (JpkDocumentIdListContainsInvalidXml(selectedIds))
                     {
-                        DialogResult invalidDocumentsResult = view.ShowMessage("Niektóre z wybranych plików kontrolnych zawierają niepoprawne dane. Czy chcesz kontynuować?", "Wysyłanie pliku kontrolnego", MessageType.Question);
+                        DialogResult invalidDocumentsResult = view.ShowMessage(MainViewMessages.DOCUMENTS_INCLUDE_INVALID_QUESTION, MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE, MessageType.Question);
                         if (invalidDocumentsResult == DialogResult.No)
                         {
                             return;
@@ -414,9 +414,9 @@ namespace Jpk.Presentation.Module
                     
                     IProgressReportPresenter progressReportPres = applicationController.GetPresenter<IProgressReportPresenter>();
                     progressReportPres.AllowCancel = true;
-                    progressReportPres.InformationOnStart = "Wysyłanie pliku kontrolnego";
-                    progressReportPres.InformationFormat = "{0}";
-                    progressReportPres.Text = "Wysyłanie pliku kontrolnego";
+                    progressReportPres.InformationOnStart = MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE;
+                    progressReportPres.InformationFormat = MainViewMessages.DOCUMENTS_SEND_SENDING_PROGRESS;
+                    progressReportPres.Text = MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE;
                     progressReportPres.Logic = (IProgressReporter reporter) =>
                     {
                         SendResult sendResult = new SendResult();
@@ -468,12 +468,12 @@ namespace Jpk.Presentation.Module
                     }
                     if (result == DialogResult.Cancel)
                     {
-                        view.ShowMessage("Wysyłanie pliku kontrolnego zostało anulowane.", "Informacja", MessageType.Information);
+                        view.ShowMessage(MainViewMessages.DOCUMENTS_SEND_CANCELLED, "Informacja", MessageType.Information);
                     }
                     else
                     {
                         SendResult sendResult = (SendResult)progressReportPres.Result;
-                        view.ShowMessage(string.Format("Wysyłanie zakończone.\nWysłano {0} plików kontrolnych,\n{1} plików kontrolnych nie zostało wysłanych z powodu braku licencji.", sendResult.SendCount, sendResult.NoLicenseCount), "Informacja", MessageType.Information);
+                        view.ShowMessage(string.Format(MainViewMessages.DOCUMENTS_SEND_SUMMARY, sendResult.SendCount, sendResult.NoLicenseCount), "Informacja", MessageType.Information);
                     }
                     // Selection is reset only after the send dialog was confirmed and the progress
                     // dialog finished or was cancelled; early returns skip the refresh entirely.
@@ -483,12 +483,12 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = this.applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie wysyłania plików kontrolnych.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_SEND, "Błąd", ex);
                 errorPresenter.ShowView();
             }
             // Runs also after an error, so documents sent before a failure show their new folder
             // and status.
-            this.applicationController.SetLastUsedModule("JPK");
+            this.applicationController.SetLastUsedModule(Constants.ModuleJPK);
             UpdateJpkDocumentSummaries(resetSelection, true);
         }
 
@@ -512,7 +512,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w funkcji wydruku pliku kontrolnego lub UPO.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_PRINT_JPK_DOCUMENT_OR_UPO, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -526,9 +526,9 @@ namespace Jpk.Presentation.Module
                 {
                     IProgressReportPresenter progressReportPres = applicationController.GetPresenter<IProgressReportPresenter>();
                     progressReportPres.AllowCancel = true;
-                    progressReportPres.InformationOnStart = "Pobieranie potwierdzenia...";
-                    progressReportPres.InformationFormat = "Pobieranie potwierdzenia... ({1}/{2})";
-                    progressReportPres.Text = "Pobieranie potwierdzenia";
+                    progressReportPres.InformationOnStart = MainViewMessages.DELIVERY_NOTE_RECEIVING_START;
+                    progressReportPres.InformationFormat = MainViewMessages.DELIVERY_NOTE_RECEIVING_PROGRESS;
+                    progressReportPres.Text = MainViewMessages.DELIVERY_NOTE_RECEIVING_TITLE;
                     progressReportPres.Logic = (IProgressReporter reporter) =>
                     {
                         ConfirmationResult confirmationResult = new ConfirmationResult();
@@ -567,7 +567,7 @@ namespace Jpk.Presentation.Module
                     }
                     if (result == DialogResult.Cancel)
                     {
-                        view.ShowMessage("Pobieranie potwierdzenia zostało anulowane. Dla nietkórych z wybranych plikow kontrolnych potwierdzenie mogło nie zostać pobrane.", "Informacja", MessageType.Information);
+                        view.ShowMessage(MainViewMessages.DELIVERY_NOTE_CANCELLED, "Informacja", MessageType.Information);
                     }
                     else
                     {
@@ -583,10 +583,10 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie pobierania urzędowego poświadczenia odbioru.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_GET_DELIVERY_NOTE, "Błąd", ex);
                 errorPresenter.ShowView();
             }
-            applicationController.SetLastUsedModule("JPK");
+            applicationController.SetLastUsedModule(Constants.ModuleJPK);
             // Selection is kept because fetching confirmations may move documents between folders
             // without the user choosing new ones.
             UpdateJpkDocumentSummaries(false, true);
@@ -599,7 +599,7 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage("Przenieść wybrane pliki kontrolne do kosza?", "Przenoszenie do kosza", MessageType.Question);
+                    DialogResult logicResult = view.ShowMessage(MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION_CAPITON, MessageType.Question);
                     if (logicResult == DialogResult.No)
                     {
                         return;
@@ -618,7 +618,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie przenoszenia plików kontrolnych do kosza.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_MOVE_TO_BIN, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -630,7 +630,7 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage("Przywrócić wybrane pliki kontrolne z kosza?", "Przywracanie z kosza", MessageType.Question);
+                    DialogResult logicResult = view.ShowMessage(MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION, MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION_CAPITON, MessageType.Question);
                     if (logicResult == DialogResult.No)
                     {
                         return;
@@ -646,7 +646,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie przywracania plików kontrolnych z kosza.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_RESTORE_FROM_BIN, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -658,7 +658,7 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage("Usunąć wybrane pliki kontrolne?", "Usuwanie plików kontrolnych", MessageType.Question);
+                    DialogResult logicResult = view.ShowMessage(MainViewMessages.DELETE_CONFIRM_QUESTION, MainViewMessages.DELETE_CONFIRM_QUESTION_CAPITON, MessageType.Question);
                     if (logicResult == DialogResult.No)
                     {
                         return;
@@ -674,7 +674,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie usuwania plików kontrolnych.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_DELETE, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -686,7 +686,7 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage("Przenieść wybrane pliki kontrolne do archiwum?", "Przenoszenie do archiwum", MessageType.Question);
+                    DialogResult logicResult = view.ShowMessage(MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION_CAPITON, MessageType.Question);
                     if (logicResult == DialogResult.No)
                     {
                         return;
@@ -702,7 +702,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie przenoszenia plików kontrolnych do archiwum.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_MOVE_TO_ARCHIVE, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -760,7 +760,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w funkcji zmiany nazwy pliku kontrolnego.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_RENAME, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -786,7 +786,7 @@ namespace Jpk.Presentation.Module
                     int validationMessageLimit = 8;
                     string message = String.Join(Environment.NewLine, validationErrors.Take(validationMessageLimit).ToArray());
                     view.ShowMessage(
-                        "Błędy pliku kontrolnego:" + Environment.NewLine +
+                        MainViewMessages.JPK_DOCUMENT_VALIDATION_ERRORS + Environment.NewLine +
                         message +
                         ((validationErrors.Length > validationMessageLimit) ? Environment.NewLine + "..." + Environment.NewLine + "Plik zawiera jeszcze " + (validationErrors.Length - validationMessageLimit).ToString() + " błędów." : ""),
                         "Informacja", MessageType.Warning
@@ -796,7 +796,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w trakcie pobierania błędów pliku kontrolnego.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_VALIDATE_JPK_DOCUMENT, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -819,7 +819,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Wystąpił błąd w funkcji podglądu pliku kontrolnego.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_VIEW_DOCUMENT, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
@@ -851,7 +851,7 @@ namespace Jpk.Presentation.Module
             catch (Exception ex)
             {
                 IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errorPresenter.SetError("Nie można otworzyć pomocy do programu.", "Błąd", ex);
+                errorPresenter.SetError(MainViewMessages.ERROR_HELP, "Błąd", ex);
                 errorPresenter.ShowView();
             }
         }
