@@ -19,7 +19,7 @@ namespace Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2
 		public void ViewDocument(eDeklaracje.Entities.JpkDocument jpkDocument)
 		{
 			this.document = jpkDocument;
-			IJpkForm jpkForm = JpkFormCreator.CreateJpkForm(jpkDocument.JpkFile, ((eDeklaracje.Entities.JpkDocumentSummary)jpkDocument).CustomName);
+			IJpkForm jpkForm = JpkFormCreator.CreateJpkForm(jpkDocument.JpkFile, jpkDocument.CustomName);
 			// Only "JPK_FA (2)" files are accepted. The check throws before any field or grid is
 			// touched.
 			if (jpkForm.FormSystemCode != "JPK_FA (2)")
@@ -43,15 +43,15 @@ namespace Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2
 					// values are shown as they print.
 					if (jpk.Naglowek.KodUrzedu.ToString().StartsWith("Item"))
 					{
-						string id = jpk.Naglowek.KodUrzedu.ToString().Substring("Item".Length);
-						eDeklaracje.Entities.InlandRevenue value = null;
-						if (eDeklaracje.Entities.InlandRevenuesDictionaryEx.Dictionary.TryGetValue(id, out value))
+						string kodUrzedu = jpk.Naglowek.KodUrzedu.ToString().Substring("Item".Length);
+						eDeklaracje.Entities.InlandRevenue urzad = null;
+						if (eDeklaracje.Entities.InlandRevenuesDictionaryEx.Dictionary.TryGetValue(kodUrzedu, out urzad))
 						{
-							this.jpkHeaderPreview1.UrzadSkarbowy = id + " " + value.Name;
+							this.jpkHeaderPreview1.UrzadSkarbowy = kodUrzedu + " " + urzad.Name;
 						}
 						else
 						{
-							this.jpkHeaderPreview1.UrzadSkarbowy = id;
+							this.jpkHeaderPreview1.UrzadSkarbowy = kodUrzedu;
 						}
 					}
 					else
@@ -89,9 +89,8 @@ namespace Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2
 				{
 					this.txtLiczbaFaktur.Text = jpk.FakturaCtrl.LiczbaFaktur;
 					this.txtWartoscFaktur.Text = jpk.FakturaCtrl.WartoscFaktur.ToString("#,0.00#################################");
-					System.Windows.Forms.TabPage tabFaktura = this.tabFaktura;
 					// This appends to the tab's current caption, giving e.g. "Faktura (12)".
-					tabFaktura.Text = tabFaktura.Text + " (" + jpk.FakturaCtrl.LiczbaFaktur + ")";
+					this.tabFaktura.Text += " (" + jpk.FakturaCtrl.LiczbaFaktur + ")";
 				}
 				else
 				{
@@ -149,12 +148,12 @@ namespace Jpk.Presentation.Module.JpkDocumentPreview.JPK_FA_2
 
 		private void btnSaveToExcelFaktura_Click(object sender, EventArgs e)
 		{
-			// Lines are exported only when the invoice export returns non-empty text, which is
-			// then passed on to the line export.
-			string text = this.jpkGridFaktura.SaveToExcel("JPK_FA - Faktury", false);
-			if (!string.IsNullOrEmpty(text))
+			// Lines are exported only when the invoice export returns a file name, and are added
+			// to that same file.
+			string fileName = this.jpkGridFaktura.SaveToExcel("JPK_FA - Faktury", false);
+			if (!string.IsNullOrEmpty(fileName))
 			{
-				this.jpkGridFakturaWiersz.SaveToExcel("JPK_FA - Wiersze", true, text);
+				this.jpkGridFakturaWiersz.SaveToExcel("JPK_FA - Wiersze", true, fileName);
 			}
 		}
 
