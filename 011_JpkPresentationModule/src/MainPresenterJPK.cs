@@ -103,9 +103,9 @@ namespace Jpk.Presentation.Module
             // folder is selected; an empty folder leaves nothing selected.
             if (resetSelection || selectedIds.Count == 0)
             {
-                JpkDocumentSummary dummySummary = summaries.FirstOrDefault();
-                if (dummySummary != null)
-                    selectedIds = new List<int>() { dummySummary.Id };
+                JpkDocumentSummary firstSummary = summaries.FirstOrDefault();
+                if (firstSummary != null)
+                    selectedIds = new List<int>() { firstSummary.Id };
                 else
                     selectedIds = new List<int>(); // żadna nie zaznaczona
             }
@@ -599,8 +599,8 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage(MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION_CAPITON, MessageType.Question);
-                    if (logicResult == DialogResult.No)
+                    DialogResult answer = view.ShowMessage(MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION_CAPITON, MessageType.Question);
+                    if (answer == DialogResult.No)
                     {
                         return;
                     }
@@ -630,8 +630,8 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage(MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION, MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION_CAPITON, MessageType.Question);
-                    if (logicResult == DialogResult.No)
+                    DialogResult answer = view.ShowMessage(MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION, MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION_CAPITON, MessageType.Question);
+                    if (answer == DialogResult.No)
                     {
                         return;
                     }
@@ -658,8 +658,8 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage(MainViewMessages.DELETE_CONFIRM_QUESTION, MainViewMessages.DELETE_CONFIRM_QUESTION_CAPITON, MessageType.Question);
-                    if (logicResult == DialogResult.No)
+                    DialogResult answer = view.ShowMessage(MainViewMessages.DELETE_CONFIRM_QUESTION, MainViewMessages.DELETE_CONFIRM_QUESTION_CAPITON, MessageType.Question);
+                    if (answer == DialogResult.No)
                     {
                         return;
                     }
@@ -686,8 +686,8 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage(MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION_CAPITON, MessageType.Question);
-                    if (logicResult == DialogResult.No)
+                    DialogResult answer = view.ShowMessage(MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION_CAPITON, MessageType.Question);
+                    if (answer == DialogResult.No)
                     {
                         return;
                     }
@@ -717,8 +717,8 @@ namespace Jpk.Presentation.Module
                 List<int> ids = view.SelectedJpkDocumentSummaryIds;
                 if (ids.Count > 0)
                 {
-                    DialogResult logicResult = view.ShowMessage(MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION_CAPITON, MessageType.Question);
-                    if (logicResult == DialogResult.No)
+                    DialogResult answer = view.ShowMessage(MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION, MainViewMessages.MOVE_TO_IMPORTED_CONFIRM_QUESTION_CAPITON, MessageType.Question);
+                    if (answer == DialogResult.No)
                     {
                         return;
                     }
