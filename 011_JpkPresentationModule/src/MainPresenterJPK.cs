@@ -112,8 +112,8 @@ namespace Jpk.Presentation.Module
             if (selectedIds.Count > 0)
                 newSelectedJpkDocumentSummaryId = selectedIds[selectedIds.Count - 1]; // centrujemy ostatnio zaznaczonego
 
-            // Restoring the scroll position must come before setting the selection, as the
-            // existing comment notes, so the grid can then scroll to the selected row if needed.
+            // Restoring the scroll position must come before setting the selection, so the grid
+            // can then scroll to the selected row if needed.
             if (holdRowPosition)
                 view.TopVisibleRow = topRow;
             // Musi być ustawiony przed wywołaniem view.SelectedJpkDocumentSummaryIds

@@ -174,9 +174,8 @@ namespace Jpk.Presentation.Module
 		}
 
 		/// <summary>
-		/// Send is enabled even with no document selected, unlike every other document action. This
-		/// suggests sending is not tied to the current selection, but the handler for it is not
-		/// shown here.
+		/// Send is enabled even with no document selected, unlike every other document action; with
+		/// nothing selected it only refreshes the list.
 		/// </summary>
 		private static MainViewButtonsController GetControllerForFolderImported(bool isDeclarationSelected)
 		{
