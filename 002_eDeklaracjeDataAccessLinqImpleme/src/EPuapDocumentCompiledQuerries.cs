@@ -76,20 +76,19 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Returns null when no document has the given id. Throws InvalidOperationException if more
         /// than one row matches.
         /// </summary>
-        public static EPuapDocumentDto GetEPuapDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context ,int declarationId)
+        public static EPuapDocumentDto GetEPuapDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int documentId)
         {
             ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
 
-            // The parameter is named declarationId, but it is compared against the document's Id.
             if (!pCache.ContainsKey(QueryGetEPuapDocumentById))
             {
                 pCache.TryAdd(QueryGetEPuapDocumentById, CompiledQuery.Compile(
-                    (eDeklaracjeDataContext pContext, int pDeclataionId) =>
-                    pContext.EPuapDocumentDtos.Where(x => x.Id == pDeclataionId).SingleOrDefault()));
+                    (eDeklaracjeDataContext pContext, int pDocumentId) =>
+                    pContext.EPuapDocumentDtos.Where(x => x.Id == pDocumentId).SingleOrDefault()));
             }
 
             Func<eDeklaracjeDataContext, int, EPuapDocumentDto> compiledQuery = (Func<eDeklaracjeDataContext, int, EPuapDocumentDto>)pCache[QueryGetEPuapDocumentById];
-            return compiledQuery(context, declarationId);
+            return compiledQuery(context, documentId);
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <summary>
         /// Returns the full stored row, or null when no statement has this id.
         /// </summary>
-        public static FinancialStatementDto GetFinancialStatementById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int declarationId)
+        public static FinancialStatementDto GetFinancialStatementById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int statementId)
         {
             var cache = GetQueryCacheForDB(connType);
             if (!cache.ContainsKey(QueryGetFinancialStatementById))
@@ -88,17 +88,17 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // SingleOrDefault throws InvalidOperationException if more than one row matches
                 // the id.
                 cache.TryAdd(QueryGetFinancialStatementById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementDto>(
-                            (pContext, pDeclataionId) => pContext.FinancialStatementDtos.Where(x => x.Id == pDeclataionId).SingleOrDefault()));
+                            (pContext, pStatementId) => pContext.FinancialStatementDtos.Where(x => x.Id == pStatementId).SingleOrDefault()));
             }
             var compiledQuery = (Func<eDeklaracjeDataContext, int, FinancialStatementDto>)cache[QueryGetFinancialStatementById];
-            return compiledQuery(context, declarationId);
+            return compiledQuery(context, statementId);
         }
 
         /// <summary>
         /// Returns a summary of one statement together with its signatures, or null when the id is
         /// not found.
         /// </summary>
-        public static FinancialStatementSummary GetFinancialStatementSummaryById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int declarationId)
+        public static FinancialStatementSummary GetFinancialStatementSummaryById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int statementId)
         {
             var cache = GetQueryCacheForDB(connType);
             if (!cache.ContainsKey(QueryGetFinancialStatementSummaryById))
@@ -107,7 +107,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // ArgumentException when the row is read. A null StatusNumber becomes 0.
                 // Signatures becomes an empty array when the statement has none.
                 cache.TryAdd(QueryGetFinancialStatementSummaryById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementSummary>(
-                    (pContext, pDeclataionId) => pContext.FinancialStatementDtos.Where(x => x.Id == pDeclataionId).Select(statement => new FinancialStatementSummary()
+                    (pContext, pStatementId) => pContext.FinancialStatementDtos.Where(x => x.Id == pStatementId).Select(statement => new FinancialStatementSummary()
                     {
                         CertyficateSerialNumber = statement.CertyficateSerialNumber,
                         ConfirmDate = statement.ConfirmDate,
@@ -142,7 +142,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             // The cast must match the Compile type arguments above, or it throws
             // InvalidCastException.
             var compiledQuery = (Func<eDeklaracjeDataContext, int, FinancialStatementSummary>)cache[QueryGetFinancialStatementSummaryById];
-            return compiledQuery(context, declarationId);
+            return compiledQuery(context, statementId);
         }
 
         /// <summary>

@@ -89,9 +89,9 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Pobiera pelen dokument deklaracji dla zadanego Id
         /// </summary>
         /// <param name="context">Kontekst bazy danych</param>
-        /// <param name="declarationId">Id deklaracji</param>
+        /// <param name="documentId">Id deklaracji</param>
         /// <returns>peny dokument deklaracji dla zadanego Id - typ: JpkDocumentDto</returns>
-        public static JpkDocumentDto GetJpkDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int declarationId)
+        public static JpkDocumentDto GetJpkDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int documentId)
         {
             var querrisCache = GetQueryCacheForDB(connType);
 
@@ -99,23 +99,23 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             {
                 // SingleOrDefault returns null when no document has this id, and throws if more
                 // than one row matches.
-                querrisCache.TryAdd(QueryGetJpkDocumentById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDeclataionId) =>
-                    pContext.JpkDocumentDtos.Where(x => x.Id == pDeclataionId).SingleOrDefault()
+                querrisCache.TryAdd(QueryGetJpkDocumentById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDocumentId) =>
+                    pContext.JpkDocumentDtos.Where(x => x.Id == pDocumentId).SingleOrDefault()
                 ));
             }
 
             var query = (Func<eDeklaracjeDataContext, int, JpkDocumentDto>)querrisCache[QueryGetJpkDocumentById];
 
-            return query(context, declarationId);
+            return query(context, documentId);
         }
 
         /// <summary>
         /// Pobiera dokument poda deklaracji dla zadanego Id
         /// </summary>
         /// <param name="context">Kontekst bazy danych</param>
-        /// <param name="declarationId">Id deklaracji</param>
+        /// <param name="documentId">Id deklaracji</param>
         /// <returns>podsumowanie deklaracji dla zadanego Id - typ: JpkDocumentSummary</returns>
-        public static JpkDocumentSummary GetJpkDocumentSummaryById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int declarationId)
+        public static JpkDocumentSummary GetJpkDocumentSummaryById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int documentId)
         {
             var querrisCache = GetQueryCacheForDB(connType);
 
@@ -126,9 +126,9 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // from status 0. Enum.Parse needs the stored Folder text to be an exact Folder
                 // member name, and other text throws when the row is materialized. The result is
                 // null when no row has this id.
-                querrisCache.TryAdd(QueryGetJpkDocumentSummaryById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDeclataionId) =>
+                querrisCache.TryAdd(QueryGetJpkDocumentSummaryById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDocumentId) =>
                     pContext.JpkDocumentDtos
-                        .Where(x => x.Id == pDeclataionId)
+                        .Where(x => x.Id == pDocumentId)
                         .Select(jpkDocument => new JpkDocumentSummary { 
                             CertyficateSerialNumber = jpkDocument.CertyficateSerialNumber,
                             ConfirmDate = jpkDocument.ConfirmDate,
@@ -154,7 +154,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
             var query = (Func<eDeklaracjeDataContext, int, JpkDocumentSummary>)querrisCache[QueryGetJpkDocumentSummaryById];
 
-            return query(context, declarationId);
+            return query(context, documentId);
         }
 
         /// <summary>

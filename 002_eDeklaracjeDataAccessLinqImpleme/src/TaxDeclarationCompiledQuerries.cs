@@ -99,8 +99,8 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             // does.
             if (!cache.ContainsKey(QueryGetTaxDeclarationById))
                 cache.TryAdd(QueryGetTaxDeclarationById, CompiledQuery.Compile(
-                    (eDeklaracjeDataContext pContext, int pDeclataionId) => pContext.TaxDeclarationDtos
-                        .Where(x => x.Id == pDeclataionId)
+                    (eDeklaracjeDataContext pContext, int pDeclarationId) => pContext.TaxDeclarationDtos
+                        .Where(x => x.Id == pDeclarationId)
                         .SingleOrDefault()));
 
             Func<eDeklaracjeDataContext, int, TaxDeclarationDto> query =
