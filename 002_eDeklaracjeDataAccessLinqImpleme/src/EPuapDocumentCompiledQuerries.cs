@@ -43,7 +43,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         static readonly string FolderSigned = Folder.Signed.ToString();
 
         /// <summary>
-        /// Throws ArgumentException for any connection type other than SqlCE or SQLSERVER, so every
+        /// Throws ArgumentException for any connection type other than SqlCE or SqlServer, so every
         /// public query rejects an unsupported database before touching the cache.
         /// </summary>
         private static ConcurrentDictionary<string, object> GetQueryCacheForDB(DatabaseConnectionType connType)
@@ -55,19 +55,19 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
         public static int GetEPuapDocumentCountForTaxPayer(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
             // Check-then-add on a shared static ConcurrentDictionary. If two threads compile the
             // same query at once, the second TryAdd keeps the first one's query.
-            if (!pCache.ContainsKey(QueryGetEPuapDocumentCountForTaxPayer))
+            if (!cache.ContainsKey(QueryGetEPuapDocumentCountForTaxPayer))
             {
-                pCache.TryAdd(QueryGetEPuapDocumentCountForTaxPayer, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetEPuapDocumentCountForTaxPayer, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) => pContext.EPuapDocumentDtos.Where(x => x.TaxPayerId == pTaxPayerId).Count()));
             }
 
             // The cast must match the lambda's signature exactly. If the compiled lambda above
             // changes its parameters or result type, this cast fails at run time, not at compile
             // time.
-            Func<eDeklaracjeDataContext, int, int> compiledQuery = (Func<eDeklaracjeDataContext, int, int>)pCache[QueryGetEPuapDocumentCountForTaxPayer];
+            Func<eDeklaracjeDataContext, int, int> compiledQuery = (Func<eDeklaracjeDataContext, int, int>)cache[QueryGetEPuapDocumentCountForTaxPayer];
 
             return compiledQuery(context, taxPayerId);
         }
@@ -78,16 +78,16 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static EPuapDocumentDto GetEPuapDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int documentId)
         {
-            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
-            if (!pCache.ContainsKey(QueryGetEPuapDocumentById))
+            if (!cache.ContainsKey(QueryGetEPuapDocumentById))
             {
-                pCache.TryAdd(QueryGetEPuapDocumentById, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetEPuapDocumentById, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pDocumentId) =>
                     pContext.EPuapDocumentDtos.Where(x => x.Id == pDocumentId).SingleOrDefault()));
             }
 
-            Func<eDeklaracjeDataContext, int, EPuapDocumentDto> compiledQuery = (Func<eDeklaracjeDataContext, int, EPuapDocumentDto>)pCache[QueryGetEPuapDocumentById];
+            Func<eDeklaracjeDataContext, int, EPuapDocumentDto> compiledQuery = (Func<eDeklaracjeDataContext, int, EPuapDocumentDto>)cache[QueryGetEPuapDocumentById];
             return compiledQuery(context, documentId);
         }
 
@@ -98,14 +98,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static IQueryable<EPuapDocumentSummary> GetEPuapDocumentSummariesForFolder(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId, string folder)
         {
-            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
-            if (!pCache.ContainsKey(QueryGetEPuapDocumentSummariesForFolder))
+            if (!cache.ContainsKey(QueryGetEPuapDocumentSummariesForFolder))
             {
                 // Folder is parsed back with Enum.Parse for each row as it is materialized. A
                 // stored value that is not a Folder name throws ArgumentException while the
                 // results are enumerated.
-                pCache.TryAdd(QueryGetEPuapDocumentSummariesForFolder, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetEPuapDocumentSummariesForFolder, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) =>
                        pContext.EPuapDocumentDtos.Where(ePuapDocument => (ePuapDocument.Folder == pFolder && ePuapDocument.TaxPayerId == pTaxPayerId))
                        .Select(ePuapDocument => new EPuapDocumentSummary
@@ -132,7 +132,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                        })));
             }
             Func<eDeklaracjeDataContext, int, string, IQueryable<EPuapDocumentSummary>> compiledQuery =
-                (Func<eDeklaracjeDataContext, int, string, IQueryable<EPuapDocumentSummary>>)pCache[QueryGetEPuapDocumentSummariesForFolder];
+                (Func<eDeklaracjeDataContext, int, string, IQueryable<EPuapDocumentSummary>>)cache[QueryGetEPuapDocumentSummariesForFolder];
 
             return compiledQuery(context, taxPayerId, folder);
         }
@@ -143,13 +143,13 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static IQueryable<EPuapDocumentSummary> GetEPuapDocumentSummariesForFolderCurrent(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
-            if (!pCache.ContainsKey(QueryGetEPuapDocumentSummariesForFolderCurrent))
+            if (!cache.ContainsKey(QueryGetEPuapDocumentSummariesForFolderCurrent))
             {
                 // The folder names are captured static fields, so they are sent as query
                 // parameters. They are fixed for the lifetime of the process.
-                pCache.TryAdd(QueryGetEPuapDocumentSummariesForFolderCurrent, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetEPuapDocumentSummariesForFolderCurrent, CompiledQuery.Compile(
                     (eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                        pContext.EPuapDocumentDtos.Where(ePuapDocument => (ePuapDocument.Folder == FolderConfirmed ||
                                                                           ePuapDocument.Folder == FolderError ||
@@ -183,7 +183,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             }
 
             Func<eDeklaracjeDataContext, int, IQueryable<EPuapDocumentSummary>> compiledQuery =
-                (Func<eDeklaracjeDataContext, int, IQueryable<EPuapDocumentSummary>>)pCache[QueryGetEPuapDocumentSummariesForFolderCurrent];
+                (Func<eDeklaracjeDataContext, int, IQueryable<EPuapDocumentSummary>>)cache[QueryGetEPuapDocumentSummariesForFolderCurrent];
 
             return compiledQuery(context, taxPayerId);
         }
@@ -196,12 +196,12 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static IQueryable<FolderDeclarationCount> GetEPuapDocumentCountInFolders(DatabaseConnectionType connType,eDeklaracjeDataContext context, int taxPayerId)
         {
-            ConcurrentDictionary<string, object> pCache = GetQueryCacheForDB(connType);
+            ConcurrentDictionary<string, object> cache = GetQueryCacheForDB(connType);
 
-            if (!pCache.ContainsKey(QueryGetEPuapDocumentCountInFolders))
+            if (!cache.ContainsKey(QueryGetEPuapDocumentCountInFolders))
             {
                 // The Folder key is kept as the raw stored string and is not parsed into the enum.
-                pCache.TryAdd(QueryGetEPuapDocumentCountInFolders, CompiledQuery.Compile(
+                cache.TryAdd(QueryGetEPuapDocumentCountInFolders, CompiledQuery.Compile(
                 (eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.EPuapDocumentDtos
                     .Where(ePuapDocument => ePuapDocument.TaxPayerId == pTaxPayerId)
@@ -214,7 +214,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             }
 
             Func<eDeklaracjeDataContext, int, IQueryable<FolderDeclarationCount>> compiledQuery =
-                (Func<eDeklaracjeDataContext, int, IQueryable<FolderDeclarationCount>>)pCache[QueryGetEPuapDocumentCountInFolders];
+                (Func<eDeklaracjeDataContext, int, IQueryable<FolderDeclarationCount>>)cache[QueryGetEPuapDocumentCountInFolders];
 
             return compiledQuery(context, taxPayerId);
         }

@@ -63,18 +63,18 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// </summary>
         public static int GetFinancialStatementCountForTaxPayer(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            var chache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
             // The query is compiled the first time it is asked for and reused after that. The key
             // must be the same string in the check, the TryAdd and the lookup below.
-            if (!chache.ContainsKey(QueryGetFinancialStatementCountForTaxPayer))
+            if (!cache.ContainsKey(QueryGetFinancialStatementCountForTaxPayer))
             {
-                chache.TryAdd(QueryGetFinancialStatementCountForTaxPayer, CompiledQuery.Compile<eDeklaracjeDataContext, int, int>(
+                cache.TryAdd(QueryGetFinancialStatementCountForTaxPayer, CompiledQuery.Compile<eDeklaracjeDataContext, int, int>(
                             (pContext, pTaxPayerId) => pContext.FinancialStatementDtos.Where(x => x.TaxPayerId == pTaxPayerId).Count()));
             }
             // The cast must match the Compile type arguments above, or it throws
             // InvalidCastException.
-            var compildQuery = (Func<eDeklaracjeDataContext, int, int>)chache[QueryGetFinancialStatementCountForTaxPayer];
-            return compildQuery(context, taxPayerId);
+            var compiledQuery = (Func<eDeklaracjeDataContext, int, int>)cache[QueryGetFinancialStatementCountForTaxPayer];
+            return compiledQuery(context, taxPayerId);
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             if (!cache.ContainsKey(QueryGetFinancialStatementSignatures))
             {
                 cache.TryAdd(QueryGetFinancialStatementSignatures, CompiledQuery.Compile<eDeklaracjeDataContext, int, IQueryable<FinancialStatementSignature>>(
-                            (pContext, statementId) => pContext.FinancialStatementSignatureDtos.Where(signature => signature.FinancialStatementId == statementId).
+                            (pContext, pStatementId) => pContext.FinancialStatementSignatureDtos.Where(signature => signature.FinancialStatementId == pStatementId).
                                           Select(signature => new FinancialStatementSignature
                                                          {
                                                              Id = signature.Id,
@@ -311,7 +311,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             if (!cache.ContainsKey(QueryGetFinancialStatementSignatureById))
             {
                 cache.TryAdd(QueryGetFinancialStatementSignatureById, CompiledQuery.Compile<eDeklaracjeDataContext, int, FinancialStatementSignatureDto>(
-                            (pContext, sId) => pContext.FinancialStatementSignatureDtos.Where(x => x.Id == sId).SingleOrDefault()));
+                            (pContext, pSignatureId) => pContext.FinancialStatementSignatureDtos.Where(x => x.Id == pSignatureId).SingleOrDefault()));
             }
             // The cast must match the Compile type arguments above, or it throws
             // InvalidCastException.

@@ -68,20 +68,20 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Liczba deklaracji w bazie danych dla zadanego Id</returns>
         public static int GetJpkDocumentCountForTaxPayer(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            var querrisCache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
 
             // Compiles only on the first call for this database kind. Later calls take the cached
             // delegate and skip query translation.
-            if (!querrisCache.ContainsKey(QueryGetJpkDocumentCountForTaxPayer))
+            if (!cache.ContainsKey(QueryGetJpkDocumentCountForTaxPayer))
             {
-                querrisCache.TryAdd(QueryGetJpkDocumentCountForTaxPayer, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
+                cache.TryAdd(QueryGetJpkDocumentCountForTaxPayer, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.JpkDocumentDtos.Where(x => x.TaxPayerId == pTaxPayerId).Count()
                 ));
             }
 
             // The cast must match the compiled lambda's parameter and result types exactly, or it
             // throws InvalidCastException. Changing the lambda means changing this cast too.
-            var query = (Func<eDeklaracjeDataContext, int, int>)querrisCache[QueryGetJpkDocumentCountForTaxPayer];
+            var query = (Func<eDeklaracjeDataContext, int, int>)cache[QueryGetJpkDocumentCountForTaxPayer];
             return query(context, taxPayerId);
         }
 
@@ -93,18 +93,18 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>peny dokument deklaracji dla zadanego Id - typ: JpkDocumentDto</returns>
         public static JpkDocumentDto GetJpkDocumentById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int documentId)
         {
-            var querrisCache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
 
-            if (!querrisCache.ContainsKey(QueryGetJpkDocumentById))
+            if (!cache.ContainsKey(QueryGetJpkDocumentById))
             {
                 // SingleOrDefault returns null when no document has this id, and throws if more
                 // than one row matches.
-                querrisCache.TryAdd(QueryGetJpkDocumentById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDocumentId) =>
+                cache.TryAdd(QueryGetJpkDocumentById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDocumentId) =>
                     pContext.JpkDocumentDtos.Where(x => x.Id == pDocumentId).SingleOrDefault()
                 ));
             }
 
-            var query = (Func<eDeklaracjeDataContext, int, JpkDocumentDto>)querrisCache[QueryGetJpkDocumentById];
+            var query = (Func<eDeklaracjeDataContext, int, JpkDocumentDto>)cache[QueryGetJpkDocumentById];
 
             return query(context, documentId);
         }
@@ -117,16 +117,16 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>podsumowanie deklaracji dla zadanego Id - typ: JpkDocumentSummary</returns>
         public static JpkDocumentSummary GetJpkDocumentSummaryById(DatabaseConnectionType connType, eDeklaracjeDataContext context, int documentId)
         {
-            var querrisCache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
 
-            if (!querrisCache.ContainsKey(QueryGetJpkDocumentSummaryById))
+            if (!cache.ContainsKey(QueryGetJpkDocumentSummaryById))
             {
                 // Each summary is built in the projection rather than by loading the full
                 // document. A null StatusNumber becomes 0, so callers cannot tell a missing status
                 // from status 0. Enum.Parse needs the stored Folder text to be an exact Folder
                 // member name, and other text throws when the row is materialized. The result is
                 // null when no row has this id.
-                querrisCache.TryAdd(QueryGetJpkDocumentSummaryById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDocumentId) =>
+                cache.TryAdd(QueryGetJpkDocumentSummaryById, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pDocumentId) =>
                     pContext.JpkDocumentDtos
                         .Where(x => x.Id == pDocumentId)
                         .Select(jpkDocument => new JpkDocumentSummary { 
@@ -152,7 +152,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 ));
             }
 
-            var query = (Func<eDeklaracjeDataContext, int, JpkDocumentSummary>)querrisCache[QueryGetJpkDocumentSummaryById];
+            var query = (Func<eDeklaracjeDataContext, int, JpkDocumentSummary>)cache[QueryGetJpkDocumentSummaryById];
 
             return query(context, documentId);
         }
@@ -166,14 +166,14 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Streaming of JpkDocumentSummary</returns>
         public static IQueryable<JpkDocumentSummary> GetJpkDocumentSummariesForFolder(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId, string folder)
         {
-            var querrisCache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
 
-            if (!querrisCache.ContainsKey(QueryGetJpkDocumentSummariesForFolder))
+            if (!cache.ContainsKey(QueryGetJpkDocumentSummariesForFolder))
             {
                 // Matches the folder text exactly against the stored value, so pass a Folder
                 // member name such as the ToString of the enum. A taxpayer with no documents in
                 // that folder gives an empty sequence, not null.
-                querrisCache.TryAdd(QueryGetJpkDocumentSummariesForFolder, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) =>
+                cache.TryAdd(QueryGetJpkDocumentSummariesForFolder, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId, string pFolder) =>
                     pContext.JpkDocumentDtos
                         .Where(jpkDocument => jpkDocument.Folder == pFolder && jpkDocument.TaxPayerId == pTaxPayerId)
                         .Select(jpkDocument => new JpkDocumentSummary { 
@@ -201,7 +201,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             // Calling the delegate builds the query but does not read rows yet. Rows are fetched
             // each time the result is enumerated, and the context passed in must still be open
             // then.
-            var query = (Func<eDeklaracjeDataContext, int, string, IQueryable<JpkDocumentSummary>>)querrisCache[QueryGetJpkDocumentSummariesForFolder];
+            var query = (Func<eDeklaracjeDataContext, int, string, IQueryable<JpkDocumentSummary>>)cache[QueryGetJpkDocumentSummariesForFolder];
 
             return query(context, taxPayerId, folder);
         }
@@ -214,15 +214,15 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Streaming of JpkDocumentSummary</returns>
         public static IQueryable<JpkDocumentSummary> GetJpkDocumentSummariesForFolderCurrent(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            var querrisCache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
 
-            if (!querrisCache.ContainsKey(QueryGetJpkDocumentSummariesForFolderCurrent))
+            if (!cache.ContainsKey(QueryGetJpkDocumentSummariesForFolderCurrent))
             {
                 // Only the five working folders, Confirmed, Error, Imported, Sent and Signed, are
                 // returned. Documents in any other folder are left out. Adding a working folder
                 // needs a new static field and a new condition here, and the compiled form is
                 // fixed after the first call.
-                querrisCache.TryAdd(QueryGetJpkDocumentSummariesForFolderCurrent, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
+                cache.TryAdd(QueryGetJpkDocumentSummariesForFolderCurrent, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.JpkDocumentDtos
                         .Where(jpkDocument => (jpkDocument.Folder == FolderConfirmed 
                                         || jpkDocument.Folder == FolderError
@@ -254,7 +254,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
             // Like the single folder query, this is deferred, and enumerating it twice runs the
             // SQL twice.
-            var query = (Func<eDeklaracjeDataContext, int, IQueryable<JpkDocumentSummary>>)querrisCache[QueryGetJpkDocumentSummariesForFolderCurrent];
+            var query = (Func<eDeklaracjeDataContext, int, IQueryable<JpkDocumentSummary>>)cache[QueryGetJpkDocumentSummariesForFolderCurrent];
 
             return query(context, taxPayerId);
         }
@@ -267,16 +267,16 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Streaming of FolderDeclarationCount</returns>
         public static IQueryable<FolderDeclarationCount> GetJpkDocumentCountInFolders(DatabaseConnectionType connType, eDeklaracjeDataContext context, int taxPayerId)
         {
-            var querrisCache = GetQueryCacheForDB(connType);
+            var cache = GetQueryCacheForDB(connType);
 
-            if (!querrisCache.ContainsKey(QueryGetJpkDocumentCountInFolders))
+            if (!cache.ContainsKey(QueryGetJpkDocumentCountInFolders))
             {
                 // Groups on the raw Folder text without parsing it, so every stored value is
                 // counted, including folders left out of the working set and text that is not a
                 // Folder member name. Folders with no documents for this taxpayer produce no row
                 // instead of a count of 0. For example, three Sent and one Signed document give
                 // two rows, Sent 3 and Signed 1.
-                querrisCache.TryAdd(QueryGetJpkDocumentCountInFolders, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
+                cache.TryAdd(QueryGetJpkDocumentCountInFolders, CompiledQuery.Compile((eDeklaracjeDataContext pContext, int pTaxPayerId) =>
                     pContext.JpkDocumentDtos
                         .Where(jpkDocument => jpkDocument.TaxPayerId == pTaxPayerId)
                         .GroupBy(jpkDocument => jpkDocument.Folder)
@@ -286,7 +286,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
             // The result is a deferred query, and the grouping runs on the server when it is
             // enumerated.
-            var query = (Func<eDeklaracjeDataContext, int, IQueryable<FolderDeclarationCount>>)querrisCache[QueryGetJpkDocumentCountInFolders];
+            var query = (Func<eDeklaracjeDataContext, int, IQueryable<FolderDeclarationCount>>)cache[QueryGetJpkDocumentCountInFolders];
 
             return query(context, taxPayerId);
         }

@@ -85,9 +85,9 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             // The cast only succeeds while the delegate type matches the lambda signature compiled
             // above; changing the parameters or the return type in one place but not the other
             // throws InvalidCastException here.
-            Func<eDeklaracjeDataContext, int, int> query0 =
+            Func<eDeklaracjeDataContext, int, int> query =
                 (Func<eDeklaracjeDataContext, int, int>)cache[QueryGetTaxDeclarationCountForTaxPayer];
-            return query0(context, taxPayerId);
+            return query(context, taxPayerId);
         }
 
         public static TaxDeclarationDto GetTaxDeclarationById(DatabaseConnectionType connType,
