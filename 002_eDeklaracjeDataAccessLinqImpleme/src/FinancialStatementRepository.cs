@@ -80,8 +80,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             // The summary is returned directly from the compiled query.
             using (var db = Helper.GetDataContext(connectionType, this.connectionString))
             {
-                FinancialStatementSummary financialStatement = FinancialStatementCompiledQuerries.GetFinancialStatementSummaryById(connectionType, db, id);
-                return financialStatement;
+                return FinancialStatementCompiledQuerries.GetFinancialStatementSummaryById(connectionType, db, id);
             }
         }
 
@@ -132,8 +131,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             using (var db = Helper.GetDataContext(connectionType, this.connectionString))
             {
-                int count = FinancialStatementCompiledQuerries.GetFinancialStatementCountForTaxPayer(connectionType, db, taxPayerId);
-                return count;
+                return FinancialStatementCompiledQuerries.GetFinancialStatementCountForTaxPayer(connectionType, db, taxPayerId);
             }
         }
 
@@ -172,8 +170,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
                 // Each returned folder name becomes a dictionary key, so a name that is not a Folder
                 // member throws, and a folder with no statements simply has no entry rather than a
                 // zero count.
-                Dictionary<Folder, int> financialStatements = FinancialStatementCompiledQuerries.GetFinancialStatementCountInFolders(connectionType, db, taxPayer.Id).ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
-                return financialStatements;
+                return FinancialStatementCompiledQuerries.GetFinancialStatementCountInFolders(connectionType, db, taxPayer.Id).ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
             }
         }
 
@@ -186,8 +183,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             using (var db = Helper.GetDataContext(connectionType, this.connectionString))
             {
-                List<FinancialStatementSignature> signatures = FinancialStatementCompiledQuerries.GetFinancialStatementSignatures(connectionType, db, financialStatementId).ToList();
-                return signatures;
+                return FinancialStatementCompiledQuerries.GetFinancialStatementSignatures(connectionType, db, financialStatementId).ToList();
             }
         }
 

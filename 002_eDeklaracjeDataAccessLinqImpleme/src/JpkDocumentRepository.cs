@@ -71,8 +71,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
-                JpkDocumentSummary result = JpkDocumentCompiledQuerries.GetJpkDocumentSummaryById(connectionType, db, id);
-                return result;
+                return JpkDocumentCompiledQuerries.GetJpkDocumentSummaryById(connectionType, db, id);
             }
         }
 

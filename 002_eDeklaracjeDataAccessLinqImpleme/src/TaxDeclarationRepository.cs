@@ -290,9 +290,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             byteStream.Write(serializedObject, 0, serializedObject.Length);
             byteStream.Seek(0, SeekOrigin.Begin);
             var binaryFormatter = new BinaryFormatter();
-            object returnObject = binaryFormatter.Deserialize(byteStream);
-
-            return returnObject;
+            return binaryFormatter.Deserialize(byteStream);
         }
     }
 }

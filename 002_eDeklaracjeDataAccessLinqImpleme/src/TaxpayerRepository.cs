@@ -112,8 +112,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
 
                 // The Where filter runs in the database. GetTaxPayer cannot be translated, so LINQ to
                 // SQL runs it on the client for each returned row.
-                TaxPayer[] returnQuery = dtoQuery.Select(x => GetTaxPayer(x)).ToArray();
-                return returnQuery;
+                return dtoQuery.Select(x => GetTaxPayer(x)).ToArray();
             }
         }
         
