@@ -384,20 +384,20 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Struktura podpisu sprawozdania finansowego dla biblioteki Linq.</returns>
         private static FinancialStatementSignatureDto GetFinancialStatementSignatureDto(FinancialStatementSignature signature)
         {
-            FinancialStatementSignatureDto financialStatementDto = new FinancialStatementSignatureDto();
+            FinancialStatementSignatureDto financialStatementSignatureDto = new FinancialStatementSignatureDto();
 
             // The Id is copied so an existing signature can be attached for update; on insert it
             // is replaced by the generated key.
-            financialStatementDto.Id = signature.Id;
-            financialStatementDto.FinancialStatementId = signature.FinancialStatementId;
-            financialStatementDto.CertificateSerialNumber = signature.CertificateSerialNumber;
-            financialStatementDto.SignatureDescription = signature.SignatureDescription;
-            financialStatementDto.SignatureId = signature.SignatureId;
-            financialStatementDto.SignatureImportDate = signature.SignatureImportDate;
-            financialStatementDto.SignDate = signature.SignDate;
-            financialStatementDto.SignerFullName = signature.SignerFullName;
+            financialStatementSignatureDto.Id = signature.Id;
+            financialStatementSignatureDto.FinancialStatementId = signature.FinancialStatementId;
+            financialStatementSignatureDto.CertificateSerialNumber = signature.CertificateSerialNumber;
+            financialStatementSignatureDto.SignatureDescription = signature.SignatureDescription;
+            financialStatementSignatureDto.SignatureId = signature.SignatureId;
+            financialStatementSignatureDto.SignatureImportDate = signature.SignatureImportDate;
+            financialStatementSignatureDto.SignDate = signature.SignDate;
+            financialStatementSignatureDto.SignerFullName = signature.SignerFullName;
 
-            return financialStatementDto;
+            return financialStatementSignatureDto;
         }
 
         /// <summary>
@@ -407,18 +407,18 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// <returns>Struktura podpisu sprawozdania finansowego dla biblioteki.</returns>
         private static FinancialStatementSignature GetFinancialStatementSignature(FinancialStatementSignatureDto signatureDto)
         {
-            FinancialStatementSignature financialStatement = new FinancialStatementSignature();
+            FinancialStatementSignature financialStatementSignature = new FinancialStatementSignature();
 
-            financialStatement.Id = signatureDto.Id;
-            financialStatement.FinancialStatementId = signatureDto.FinancialStatementId;
-            financialStatement.CertificateSerialNumber = signatureDto.CertificateSerialNumber;
-            financialStatement.SignatureDescription = signatureDto.SignatureDescription;
-            financialStatement.SignatureId = signatureDto.SignatureId;
-            financialStatement.SignatureImportDate = signatureDto.SignatureImportDate;
-            financialStatement.SignDate = signatureDto.SignDate;
-            financialStatement.SignerFullName = signatureDto.SignerFullName;
+            financialStatementSignature.Id = signatureDto.Id;
+            financialStatementSignature.FinancialStatementId = signatureDto.FinancialStatementId;
+            financialStatementSignature.CertificateSerialNumber = signatureDto.CertificateSerialNumber;
+            financialStatementSignature.SignatureDescription = signatureDto.SignatureDescription;
+            financialStatementSignature.SignatureId = signatureDto.SignatureId;
+            financialStatementSignature.SignatureImportDate = signatureDto.SignatureImportDate;
+            financialStatementSignature.SignDate = signatureDto.SignDate;
+            financialStatementSignature.SignerFullName = signatureDto.SignerFullName;
 
-            return financialStatement;
+            return financialStatementSignature;
         }
     }
 }

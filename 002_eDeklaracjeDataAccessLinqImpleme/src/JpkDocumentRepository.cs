@@ -147,10 +147,10 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             using (eDeklaracjeDataContext db = Helper.GetDataContext(connectionType, connectionString))
             {
                 //We are getting all possible pairs
-                var list = JpkDocumentCompiledQuerries.GetJpkDocumentCountInFolders(connectionType, db, taxPayer.Id);
+                var folderCounts = JpkDocumentCompiledQuerries.GetJpkDocumentCountInFolders(connectionType, db, taxPayer.Id);
 
                 //we are parsing to dictionary, counts of single foldes
-                return list.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
+                return folderCounts.ToDictionary(pair => (Folder)Enum.Parse(typeof(Folder), pair.Folder), pair => pair.Count);
             }
         }
 

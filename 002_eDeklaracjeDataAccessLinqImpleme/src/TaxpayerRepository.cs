@@ -21,28 +21,28 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         /// Each helper repository reads the current configuration itself in its own constructor.
         /// </summary>
         private readonly TaxDeclarationRepository declarationRepository;
-        private readonly TaxDeclarationFormDefaultsRepository declarationDefaultsReposiotry; 
+        private readonly TaxDeclarationFormDefaultsRepository declarationDefaultsRepository; 
         private readonly SigningAuthorizedPeopleRepository signingAuthorizedPeopleRepository;
 
         #endregion
 
-        #region Cosntructors
+        #region Constructors
         
         /// <summary>
         /// Inicjalizuje nową instancję repozytorium podatników
         /// </summary>
         public TaxPayerRepository()
         {
-            var configurator = Configurator.Configurator.GetCurrentConfiguration();
+            var configuration = Configurator.Configurator.GetCurrentConfiguration();
 
-            connectionType = configurator.DatabaseConnectionType;
+            connectionType = configuration.DatabaseConnectionType;
 
-            connectionString = configurator.ConnectionString;
+            connectionString = configuration.ConnectionString;
 
             declarationRepository = new
                 TaxDeclarationRepository();
 
-            declarationDefaultsReposiotry = new
+            declarationDefaultsRepository = new
                 TaxDeclarationFormDefaultsRepository();
 
             signingAuthorizedPeopleRepository = new
@@ -149,7 +149,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
             }
 
             // Dependent records are removed before the taxpayer row itself.
-            declarationDefaultsReposiotry.DeleteAllDefaultValues(id);
+            declarationDefaultsRepository.DeleteAllDefaultValues(id);
 
             List<SigningAuthorizedPerson> people = 
                 signingAuthorizedPeopleRepository.GetAll(id);
