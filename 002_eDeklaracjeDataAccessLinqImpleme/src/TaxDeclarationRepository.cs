@@ -39,8 +39,7 @@ namespace eDeklaracje.DataAccess.LinqImplementation
         {
             // Each method opens its own data context, so no tracked objects are shared between
             // calls.
-            using (eDeklaracjeDataContext dataContext = eDeklaracje.DataAccess.
-                LinqImplementation.Helper.GetDataContext(connectionType, connectionString))
+            using (eDeklaracjeDataContext dataContext = Helper.GetDataContext(connectionType, connectionString))
             {
                 TaxDeclarationDto taxDeclarationDto = GetTaxDeclarationDto(taxDeclaration);
                 dataContext.TaxDeclarationDtos.InsertOnSubmit(taxDeclarationDto);
