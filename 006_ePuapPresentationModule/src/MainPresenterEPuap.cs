@@ -109,13 +109,13 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji edycji formularzy dokumentów.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_VIEW_TAX_FORM_MANAGER, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
             
             // ShowDocumentFormManager refreshes the list without resetting the selection, even
             // after an error, because the form editor may have changed the documents.
-            applicationController.SetLastUsedModule("EPuap");
+            applicationController.SetLastUsedModule(Constants.ModuleEPuap);
 			UpdateDocumentSummaries(false, true);
 		}
         
@@ -132,7 +132,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji książki adresowej ePUAP.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_EPUAP_ADDRESS_BOOK, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -311,9 +311,8 @@ namespace ePuap.Presentation.Module
 
 					if (declarations.Any())
 					{
-						DialogResult result = view.ShowMessage("Wskazany plik zawiera deklaracje podatkową. Deklaracje podatkowe wysłane do ministarstwa finansów "
-							+ "powinny być importowane przez moduł \"Deklaracje\". Czy mimo to zaimportować do modułu ePUAP?", 
-							"Importowanie dokumentów", MessageType.YesNo);
+						DialogResult result = view.ShowMessage(MainViewMessages.IMPORT_DOCUMENT_IS_TAX_DECLARATION, 
+							MainViewMessages.IMPORT_IMPORTING_TITLE, MessageType.YesNo);
 
 						// Any answer other than OK or Yes cancels the whole import. dataChanged is
 						// already true at this point, so the list is still refreshed after the
@@ -326,9 +325,9 @@ namespace ePuap.Presentation.Module
 
 					IProgressReportPresenter progressReportPres = applicationController.GetPresenter<IProgressReportPresenter>();
 					progressReportPres.AllowCancel = true;
-					progressReportPres.InformationOnStart = "Importowanie dokumentów...";
-					progressReportPres.InformationFormat = "Importowanie dokumentów... ({1}/{2})";
-					progressReportPres.Text = "Importowanie dokumentów";
+					progressReportPres.InformationOnStart = MainViewMessages.IMPORT_IMPORTING_START;
+					progressReportPres.InformationFormat = MainViewMessages.IMPORT_IMPORTING_PROGRESS;
+					progressReportPres.Text = MainViewMessages.IMPORT_IMPORTING_TITLE;
 
 					// This delegate runs inside the progress dialog. Its return value comes back
 					// through progressReportPres.Result. An exception in it surfaces as
@@ -396,7 +395,7 @@ namespace ePuap.Presentation.Module
 					}
 					else if (reportResult == DialogResult.Cancel)
 					{
-						view.ShowMessage("Import dokumentów został anulowany. Niektóre dokumenty mogły nie zostać pobrane.", "Informacja", MessageType.Information);
+						view.ShowMessage(MainViewMessages.IMPORT_CANCELLED, ViewMessages.INFO, MessageType.Information);
 					}
 					else
 					{
@@ -427,20 +426,20 @@ namespace ePuap.Presentation.Module
 
 						view.ShowMessage(string.Format(MainViewMessages.IMPORT_SUCCESS_SUMMARY, 
 							importResult.SuccessCount, importResult.ErrorCount, importResult.InvalidDeclarationTypeCount, defResult).Trim(),
-							"Informacja", MessageType.Information);
+							ViewMessages.INFO, MessageType.Information);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie importowania dokumentów.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_IMPORT, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 
 			if (dataChanged)
 			{
-                applicationController.SetLastUsedModule("EPuap");
+                applicationController.SetLastUsedModule(Constants.ModuleEPuap);
 				UpdateDocumentSummaries(true, true);
 			}
 		}
@@ -476,9 +475,9 @@ namespace ePuap.Presentation.Module
 
 					IProgressReportPresenter progressReportPres = applicationController.GetPresenter<IProgressReportPresenter>();
 					progressReportPres.AllowCancel = true;
-					progressReportPres.InformationOnStart = "Wysyłanie dokumentu";
-                    progressReportPres.InformationFormat = "{0}";
-					progressReportPres.Text = "Wysyłanie dokumentu";
+					progressReportPres.InformationOnStart = MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE;
+                    progressReportPres.InformationFormat = MainViewMessages.DOCUMENTS_SEND_SENDING_PROGRESS;
+					progressReportPres.Text = MainViewMessages.DOCUMENTS_SEND_SENDING_TITLE;
 
 					progressReportPres.Logic = delegate(IProgressReporter reporter)
 					{
@@ -514,14 +513,13 @@ namespace ePuap.Presentation.Module
 					}
 					else if (reportResult == DialogResult.Cancel)
 					{
-						view.ShowMessage("Wysyłanie dokumentu zostało anulowane.", "Informacja", MessageType.Information);
+						view.ShowMessage(MainViewMessages.DOCUMENTS_SEND_CANCELLED, ViewMessages.INFO, MessageType.Information);
 					}
 					else
 					{
 						SendResult sendResult = (SendResult)progressReportPres.Result;
-						view.ShowMessage(string.Format("Wysyłanie zakończone.\nWysłano {0} dokumentów,\n"
-							+ "{1} dokumentów nie zostało wysłanych z powodu braku licencji.",
-							sendResult.SendCount, sendResult.NoLicenseCount), "Informacja", MessageType.Information);
+						view.ShowMessage(string.Format(MainViewMessages.DOCUMENTS_SEND_SUMMARY,
+							sendResult.SendCount, sendResult.NoLicenseCount), ViewMessages.INFO, MessageType.Information);
 					}
 
 					// The selection is reset after any completed, cancelled or successful send
@@ -533,12 +531,12 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie wysyłania dokumentów.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_SEND, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
             // This runs even when the user declines the send dialog, so the list is always
             // refreshed here.
-            applicationController.SetLastUsedModule("EPuap");
+            applicationController.SetLastUsedModule(Constants.ModuleEPuap);
 			UpdateDocumentSummaries(selectionChanged, true);
 		}
 
@@ -560,8 +558,8 @@ namespace ePuap.Presentation.Module
 				List<int> selectedIds = view.SelectedDocumentSummaryIds;
 				if (selectedIds.Count > 0)
 				{
-					DialogResult result = view.ShowMessage("Przenieść wybrane dokumenty do kosza?",
-						"Przenoszenie do kosza", MessageType.YesNo);
+					DialogResult result = view.ShowMessage(MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION,
+						MainViewMessages.MOVE_TO_BIN_CONFIRM_QUESTION_CAPITON, MessageType.YesNo);
 					// Only an explicit No aborts. Any other dialog result goes on with the
 					// operation.
 					if (result == DialogResult.No)
@@ -579,7 +577,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie przenoszenia dokumentów do kosza.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_MOVE_TO_BIN, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -595,8 +593,8 @@ namespace ePuap.Presentation.Module
 				List<int> selectedIds = view.SelectedDocumentSummaryIds;
 				if (selectedIds.Count > 0)
 				{
-					DialogResult result = view.ShowMessage("Przywrócić wybrane dokumenty z kosza?",
-						"Przywracanie z kosza", MessageType.YesNo);
+					DialogResult result = view.ShowMessage(MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION,
+						MainViewMessages.RESTORE_FROM_BIN_CONFIRM_QUESTION_CAPITON, MessageType.YesNo);
 					if (result == DialogResult.No)
 					{
 						return;
@@ -612,7 +610,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie przywracania dokumentów z kosza.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_RESTORE_FROM_BIN, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -627,8 +625,8 @@ namespace ePuap.Presentation.Module
 				List<int> selectedIds = view.SelectedDocumentSummaryIds;
 				if (selectedIds.Count > 0)
 				{
-					DialogResult result = view.ShowMessage("Usunąć wybrane dokumenty?",
-						"Usuwanie dokumentów", MessageType.YesNo);
+					DialogResult result = view.ShowMessage(MainViewMessages.DELETE_CONFIRM_QUESTION,
+						MainViewMessages.DELETE_CONFIRM_QUESTION_CAPITON, MessageType.YesNo);
 					if (result == DialogResult.No)
 					{
 						return;
@@ -644,7 +642,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie usuwania dokumentów.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_DELETE, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -658,8 +656,8 @@ namespace ePuap.Presentation.Module
 			{
 				if (view.SelectedDocumentSummaryIds.Count > 0)
 				{
-					DialogResult result = view.ShowMessage("Przenieść wybrane dokumenty do archiwum?",
-						"Przenoszenie do archiwum", MessageType.YesNo);
+					DialogResult result = view.ShowMessage(MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION,
+						MainViewMessages.MOVE_TO_ARCHIVE_CONFIRM_QUESTION_CAPITON, MessageType.YesNo);
 					if (result == DialogResult.No)
 					{
 						return;
@@ -677,7 +675,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie przenoszenia dokumentów do archiwum.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_MOVE_TO_ARCHIVE, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -710,7 +708,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError(MainViewMessages.ERROR_MOVE_TO_IMPORTED, "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_MOVE_TO_IMPORTED, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -724,8 +722,8 @@ namespace ePuap.Presentation.Module
 			{
 				if (view.SelectedDocumentSummaryIds.Count > 0)
 				{
-					DialogResult result = view.ShowMessage("Utworzyć kopie wybranych dokumentów w folderze \"wprowadzone\"?",
-						"Tworzenie kopii dokumentów", MessageType.YesNo);
+					DialogResult result = view.ShowMessage(MainViewMessages.COPY_TO_IMPORTED_CONFIRM_QUESTION,
+						MainViewMessages.COPY_TO_IMPORTED_CONFIRM_QUESTION_CAPITON, MessageType.YesNo);
 					if (result == DialogResult.No)
 					{
 						return;
@@ -741,7 +739,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w trakcie tworzenia kopii dokumentu.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_COPY_TO_IMPORTED, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -770,7 +768,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji zmiany nazwy dokumentu.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_RENAME, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -811,30 +809,28 @@ namespace ePuap.Presentation.Module
 					prevPres.TaxDeclarationFormType = formType;
 					prevPres.ShowView();
 
-					applicationController.SetLastUsedModule("EPuap");
+					applicationController.SetLastUsedModule(Constants.ModuleEPuap);
 					UpdateDocumentSummaries(false, true);
 				}
 			}
 			catch (System.Runtime.InteropServices.COMException ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji podglądu deklaracji związany ze współpracą z programem Adobe Reader. "
-					+ "Upewnij się, że program Adobe Reader jest zainstalowany w wersji 8.0 lub nowszej, "
-					+ "oraz że w ustawieniach programu Adobe Reader jest włączone przeglądanie dokumentów z przeglądarki (Adobe Reader -> Menu Edycja -> Preferencje -> Internet-> zaznaczyć wyświetl PDF w przeglądarce).",
-					"Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_VIEW_DOCUMENT_COMERROR,
+					ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 			catch (NotSupportedException nsex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Nie można wyświetlić formularza, gdyż dany typ formularza nie został zainstalowany na tym komputerze.",
-					"Błąd", nsex);
+				errPres.SetError(MainViewMessages.ERROR_VIEW_DOCUMENT_FORM_MISSING,
+					ViewMessages.ERROR, nsex);
 				errPres.ShowView();
 			}
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji podglądu dokumentu.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_VIEW_DOCUMENT, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -890,7 +886,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji podglądu dokumentu.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_VIEW_DOCUMENT, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -918,7 +914,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Wystąpił błąd w funkcji podglądu dokumentu.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_VIEW_DOCUMENT, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
@@ -957,7 +953,7 @@ namespace ePuap.Presentation.Module
 			catch (Exception ex)
 			{
 				IErrorPresenter errPres = applicationController.GetPresenter<IErrorPresenter>();
-				errPres.SetError("Nie można otworzyć pomocy do programu.", "Błąd", ex);
+				errPres.SetError(MainViewMessages.ERROR_HELP, ViewMessages.ERROR, ex);
 				errPres.ShowView();
 			}
 		}
