@@ -133,7 +133,7 @@ namespace ePuap.Presentation.Module
         }
         public void SearchForCertificate()
         {
-            X509Certificate2 cert = certificateProvider.FindCertificateViaUI("Certyfikaty", "Wybierz certyfikat, identyfikujący podmiot w systemie ePUAP.", view);
+            X509Certificate2 cert = certificateProvider.FindCertificateViaUI(SendViewMessages.TITLE, SendViewMessages.MESSAGE_CERTIFICATE, view);
             if (cert != null)
             {
                 view.Certificate = cert;
@@ -175,7 +175,7 @@ namespace ePuap.Presentation.Module
             }
             catch (Exception ex)
             {
-                view.ShowMessage("Wystąpił błąd w książce adresowej ePUAP" + Environment.NewLine + ex.Message, "Błąd", MessageType.Error);
+                view.ShowMessage(SendViewMessages.ERROR_EPUAP_MAILBOX + Environment.NewLine + ex.Message, ViewMessages.ERROR, MessageType.Error);
             }
         }
 
@@ -200,7 +200,7 @@ namespace ePuap.Presentation.Module
             X509Certificate2 cert = view.Certificate;
             if (cert == null)
             {
-                view.ShowMessage("Nie wybrano certyfikatu. Wysyłka dokumentu nie jest możliwa.", "Brak certyfikatu", MessageType.Error);
+                view.ShowMessage(SendViewMessages.MISSING_CERTIFICATE, SendViewMessages.MISSING_CERTIFICATE_CAPTION, MessageType.Error);
                 return false;
             }
 
@@ -210,7 +210,7 @@ namespace ePuap.Presentation.Module
             DateTime currentDate = DateTime.Now.Date;
             if (currentDate < cert.NotBefore || cert.NotAfter < currentDate)
             {
-                DialogResult result = view.ShowMessage("Okres ważności wybranego certyfikatu nie obejmuje daty bieżącej. Czy chcesz go użyć mimo to?", "Wybór certyfikatu", MessageType.YesNoCancel);
+                DialogResult result = view.ShowMessage(SendViewMessages.EXPIRED_CERT_QUESTION, SendViewMessages.EXPIRED_CERT_QUESTION_CAPTION, MessageType.YesNoCancel);
                 // Yes or OK continues. No, Cancel or closing the message box aborts the send.
                 if (result != DialogResult.Yes && result != DialogResult.OK)
                 {
@@ -220,13 +220,13 @@ namespace ePuap.Presentation.Module
 
             if (string.IsNullOrEmpty(view.SenderID))
             {
-                view.ShowMessage("Nie podano identyfikatora podmiotu, w kontekście którego nadawany jest dokument", "Brak wymaganych danych");
+                view.ShowMessage(SendViewMessages.MISSING_SENDER_ID, SendViewMessages.MISSING_DATA_CATPION);
                 return false;
             }
 
             if (string.IsNullOrEmpty(view.DestinationAddress))
             {
-                view.ShowMessage("Nie podano adresu skrytki odbiorcy", "Brak wymaganych danych");
+                view.ShowMessage(SendViewMessages.MISSING_DESTINATION_ADDRESS, SendViewMessages.MISSING_DATA_CATPION);
                 return false;
             }
 
@@ -238,7 +238,7 @@ namespace ePuap.Presentation.Module
                 string seek = "/" + view.SenderID;
                 if (!view.ResponseAddress.StartsWith(seek))
                 {
-                    DialogResult result = view.ShowMessage("Adres odpowiedzi jest z innego podmiotu niż nadawca. Czy wysłać mimo to?", "Adres odpowiedzi", MessageType.YesNoCancel);
+                    DialogResult result = view.ShowMessage(SendViewMessages.DIFFERENT_SENDER_RESPONSE_ADDRESS_QUESTION, SendViewMessages.DIFFERENT_SENDER_RESPONSE_ADDRESS_QUESTION_CAPTION, MessageType.YesNoCancel);
                     if (result != DialogResult.Yes && result != DialogResult.OK)
                     {
                         return false;
@@ -261,7 +261,7 @@ namespace ePuap.Presentation.Module
                 EPuapMailbox mailbox = mailboxRepository.GetEPuapMailboxByAddress(view.DestinationAddress);
                 if (mailbox == null)
                 {
-                    DialogResult result = view.ShowMessage("Czy chcesz dodać adres do książki adresowej ePUAP?", "Nowy adres ePUAP", MessageType.YesNoCancel);
+                    DialogResult result = view.ShowMessage(SendViewMessages.ADD_NEW_EPUAP_MAILBOX_QUESTION, SendViewMessages.ADD_NEW_EPUAP_MAILBOX_QUESTION_TITLE, MessageType.YesNoCancel);
                     if (result == DialogResult.Yes || result == DialogResult.OK)
                     {
                         IEPuapMailboxAddEditPresenter mailboxPres = applicationController.GetPresenter<IEPuapMailboxAddEditPresenter>();
@@ -290,7 +290,7 @@ namespace ePuap.Presentation.Module
             }
             catch (Exception ex)
             {
-                view.ShowMessage("Wystąpił błąd w książce adresowej ePUAP" + Environment.NewLine + ex.Message, "Błąd", MessageType.Error);
+                view.ShowMessage(SendViewMessages.ERROR_EPUAP_MAILBOX + Environment.NewLine + ex.Message, ViewMessages.ERROR, MessageType.Error);
                 success = false;
             }
             return success;

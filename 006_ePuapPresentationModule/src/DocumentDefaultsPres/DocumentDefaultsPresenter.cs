@@ -126,7 +126,7 @@ namespace ePuap.Presentation.Module.DocumentDefaultsPres
             }
             catch (Exception ex)
             {
-                errorPres.SetError("Wystąpił błąd podzcas zapisu domyślnych wartości. Nie można zapisać zmian.", "Błąd", ex);
+                errorPres.SetError("Wystąpił błąd podzcas zapisu domyślnych wartości. Nie można zapisać zmian.", ViewMessages.ERROR, ex);
                 errorPres.ShowView();
             }
             return result;

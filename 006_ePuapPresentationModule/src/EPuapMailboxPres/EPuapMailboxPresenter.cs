@@ -125,7 +125,7 @@ namespace ePuap.Presentation.Module.EPuapMailboxPres
             catch (Exception ex)
             {
                 IErrorPresenter errPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errPresenter.SetError("Wystąpił błąd przy dodawaniu skrzynki ePUAP.", "Błąd", ex);
+                errPresenter.SetError("Wystąpił błąd przy dodawaniu skrzynki ePUAP.", ViewMessages.ERROR, ex);
                 errPresenter.ShowView();
             }
         }
@@ -156,7 +156,7 @@ namespace ePuap.Presentation.Module.EPuapMailboxPres
             catch (Exception ex)
             {
                 IErrorPresenter errPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                errPresenter.SetError("Wystąpił błąd przy edycji skrzynki ePUAP.", "Błąd", ex);
+                errPresenter.SetError("Wystąpił błąd przy edycji skrzynki ePUAP.", ViewMessages.ERROR, ex);
                 errPresenter.ShowView();
             }
         }
@@ -180,7 +180,7 @@ namespace ePuap.Presentation.Module.EPuapMailboxPres
                     catch (Exception ex)
                     {
                         IErrorPresenter errPresenter = applicationController.GetPresenter<IErrorPresenter>();
-                        errPresenter.SetError("Wystąpił błąd przy usuwaniu skrzynki ePUAP.", "Błąd", ex);
+                        errPresenter.SetError("Wystąpił błąd przy usuwaniu skrzynki ePUAP.", ViewMessages.ERROR, ex);
                         errPresenter.ShowView();
                     }
                 }

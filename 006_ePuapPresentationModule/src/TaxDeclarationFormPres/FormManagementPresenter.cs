@@ -159,13 +159,13 @@ namespace ePuap.Presentation.Module.TaxDeclarationFormPres
           errorPresenter.SetError("Wystąpił błąd w funkcji edycji dokumentu związany ze współpracą z programem Adobe Reader. " +
                                   "Upewnij się, że program Adobe Reader jest zaistalowany w wersji 8.0 lub nowszej, " +
                                   "oraz że w ustawieniach programu Adobe Reader jest włączone przeglądanie dokumentów z przeglądarki " +
-                                  "(Adobe Reader -> Menu Edycja -> Preferencje -> Internet-> zaznaczyć wyświetl PDF w przeglądarce).", "Błąd", cx);
+                                  "(Adobe Reader -> Menu Edycja -> Preferencje -> Internet-> zaznaczyć wyświetl PDF w przeglądarce).", ViewMessages.ERROR, cx);
           errorPresenter.ShowView();
         }
         catch (Exception ex)
         {
           IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-          errorPresenter.SetError("Wystąpił nieznany błąd w trakcie uruchamiania funkcji edycji dokumentu.", "Błąd", ex);
+          errorPresenter.SetError("Wystąpił nieznany błąd w trakcie uruchamiania funkcji edycji dokumentu.", ViewMessages.ERROR, ex);
           errorPresenter.ShowView();
         }
       }

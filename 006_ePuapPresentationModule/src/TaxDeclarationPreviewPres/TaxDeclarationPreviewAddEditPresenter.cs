@@ -83,12 +83,12 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
                 (EPuapDocument.Folder == Folder.OfflineImport))
             {
                 view.EditEnabled = true;
-                view.Comment = "Proszę wypełnić dokument a następnie wybrać opcje \"Zapisz\".";
+                view.Comment = TaxDeclarationPreviewViewMessages.COMMENT_EDIT_TAX_DECLARATION;
             }
             else
             {
                 view.EditEnabled = false;
-                view.Comment = "Nie można zapisać wprowadzonych zmian, gdyż dokument został już podpisany.";
+                view.Comment = TaxDeclarationPreviewViewMessages.COMMENT_CANNOT_EDIT_TAX_DECLARATION;
             }
 
             view.TaxDeclarationName = EPuapDocument.CustomName;
@@ -136,9 +136,8 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
                 if (validationAnswer != null && validationAnswer.Length > 0)
                 {
                     String answer = String.Join(Environment.NewLine, validationAnswer);
-                    DialogResult setUpSaveResult = view.ShowMessage(string.Format("Wypełniona dokumentu zawiera następujące błędy: \n{0}\n" +
-                                                              "Czy chesz zapisać zmiany mimo to?", answer),
-                                                              "Zapis dokumentu", MessageType.YesNo);
+                    DialogResult setUpSaveResult = view.ShowMessage(string.Format(TaxDeclarationPreviewViewMessages.SAVE_QUESTION_VALIDATION_FAILURE, answer),
+                                                              TaxDeclarationPreviewViewMessages.SAVE_TITLE, MessageType.YesNo);
                     // Any answer other than No, including closing the box, goes on to save despite
                     // the errors.
                     if (setUpSaveResult == System.Windows.Forms.DialogResult.No)
@@ -164,12 +163,12 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
                     // Replaced only after a successful write, so a second Save updates the same
                     // record instead of adding another.
                     EPuapDocument = epuapDocument;
-                    view.ShowMessage("Zmiany zostały zapisane.", "Zapis dokumentu", MessageType.Information);
+                    view.ShowMessage(TaxDeclarationPreviewViewMessages.SAVE_SUCCESSFULL, TaxDeclarationPreviewViewMessages.SAVE_TITLE, MessageType.Information);
                     retVal = true;
                 }
                 catch (Exception ex)
                 {
-                    errorPresenter.SetError("Nie można zapisać zmian. Wystąpił problem przy zapisie zmian do bazy danych.",
+                    errorPresenter.SetError(TaxDeclarationPreviewViewMessages.SAVE_CANNOT_SAVE_DATA,
                                             "Zmiany zostały zapisane.", ex);
                     errorPresenter.ShowView();
                 }
@@ -177,8 +176,8 @@ namespace ePuap.Presentation.Module.TaxDeclarationPreviewPres
             else
             {
                 view.ShowMessage(
-                    "Nie można zapisać zmian. Nie można odszukać danych o dokumencie. Upewnij się że zainstalowana wersja programu Adobe Reader to 8.0 lub nowsza.",
-                    "Zapis dokumentu", MessageType.Warning);
+                    TaxDeclarationPreviewViewMessages.SAVE_CANNOT_SAVE_NO_XML,
+                    TaxDeclarationPreviewViewMessages.SAVE_TITLE, MessageType.Warning);
             }
             return retVal;
         }
