@@ -140,7 +140,7 @@ namespace eDeklaracje.Presentation
         private void ShowError(string message, Exception ex)
         {
             IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-            errorPresenter.SetError(message, "Błąd", ex);
+            errorPresenter.SetError(message, ViewMessages.ERROR, ex);
             errorPresenter.ShowView();
         }
 
@@ -193,7 +193,7 @@ namespace eDeklaracje.Presentation
                     throw progressReportPres.Error;
                 if (reportResult == DialogResult.Cancel)
                 {
-                    view.ShowMessage(MainViewMessages.IMPORT_CANCELLED, "Informacja", MessageType.Information);
+                    view.ShowMessage(MainViewMessages.IMPORT_CANCELLED, ViewMessages.INFO, MessageType.Information);
                     return;
                 }
 
@@ -401,7 +401,7 @@ namespace eDeklaracje.Presentation
                 throw progressReportPres.Error;
             if (result != DialogResult.Cancel)
                 return progressReportPres.Result;
-            view.ShowMessage(cancelled, "Informacja", MessageType.Information);
+            view.ShowMessage(cancelled, ViewMessages.INFO, MessageType.Information);
             return null;
         }
 
@@ -575,13 +575,13 @@ namespace eDeklaracje.Presentation
                 ITaxDeclarationFormType formType = GetFormType(declaration.TaxDeclarationType, type => type.SelectVersion(declaration.XmlTaxDeclaration));
                 if (formType == null)
                 {
-                    view.ShowMessage(MainViewMessages.ERROR_UNSUPPORTED_DECLARATION_TYPE, "Błąd", MessageType.Error);
+                    view.ShowMessage(MainViewMessages.ERROR_UNSUPPORTED_DECLARATION_TYPE, ViewMessages.ERROR, MessageType.Error);
                     return;
                 }
                 string[] errors = formType.CreateFromXML(declaration.XmlTaxDeclaration).Validate();
                 if (errors != null && errors.Length > 0)
                     view.ShowMessage(MainViewMessages.DECLARATION_VALIDATION_ERRORS + Environment.NewLine + string.Join(Environment.NewLine, errors),
-                        "Informacja", MessageType.Warning);
+                        ViewMessages.INFO, MessageType.Warning);
             }
             catch (Exception ex)
             {

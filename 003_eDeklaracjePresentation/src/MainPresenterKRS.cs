@@ -109,7 +109,7 @@ namespace eDeklaracje.Presentation
         private void ShowError(string message, Exception ex)
         {
             IErrorPresenter errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
-            errorPresenter.SetError(message, "Błąd", ex);
+            errorPresenter.SetError(message, ViewMessages.ERROR, ex);
             errorPresenter.ShowView();
         }
 

@@ -83,8 +83,8 @@ namespace eDeklaracje.Presentation.BackupPres {
             // A missing folder is created only after the user answers Yes; any other answer ends
             // the backup without a message.
             if (!di.Exists) {
-                DialogResult resp = view.ShowMessage("Wybrany katalog do wykonania kopii bazy danych nie istnieje. Czy chcesz go utworzyć i wykonać kopię?",
-                    "Kopia bazy danych", MessageType.Question);
+                DialogResult resp = view.ShowMessage(BackupViewMessages.BACKUP_CREATE_DIRECTORY_QUESTION,
+                    BackupViewMessages.BACKUP_MESSAGE_CAPTION, MessageType.Question);
                 if (resp == DialogResult.Yes) {
                     try {
                         di.Create();
@@ -92,8 +92,8 @@ namespace eDeklaracje.Presentation.BackupPres {
                     catch(Exception ex) {
                         // Creation failures such as denied access are reported and stop the backup
                         // before the database is touched.
-                        this.errorPres.SetError("Nie można utworzyć katalogu do wykonania kopii bazy danych. Upewnij się że masz wymagane uprawnienia.",
-                            "Kopia bazy danych", ex);
+                        this.errorPres.SetError(BackupViewMessages.ERROR_CANNOT_CREATE_DIRECTORY,
+                            BackupViewMessages.BACKUP_MESSAGE_CAPTION, ex);
                         this.errorPres.ShowView();
                         return;
                     }
@@ -111,13 +111,13 @@ namespace eDeklaracje.Presentation.BackupPres {
                 this.databaseManager.BackupDataBase(di.FullName);
             }
             catch(Exception ex) {
-                this.errorPres.SetError("Nie można utworzyć kopii bazy danych. Upenij się że masz uprwanienia na zapis w katalogu docelowym.",
-                            "Kopia bazy danych", ex);
+                this.errorPres.SetError(BackupViewMessages.ERROR_CANNOT_CREATE_BACKUP,
+                            BackupViewMessages.BACKUP_MESSAGE_CAPTION, ex);
                 this.errorPres.ShowView();
                 return;
 
             }
-            view.ShowMessage("Kopia bazy danych wykonana poprawnie.", "Kopia bazy danych", MessageType.Information);
+            view.ShowMessage(BackupViewMessages.BACKUP_SUCCESSFUL, BackupViewMessages.BACKUP_MESSAGE_CAPTION, MessageType.Information);
             // The dialog closes only after a successful backup; on failure it stays open so the
             // user can pick another folder.
             view.Close();
@@ -136,14 +136,14 @@ namespace eDeklaracje.Presentation.BackupPres {
                 try {
                     di = new System.IO.DirectoryInfo(path);                    
                 } catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException || ex is System.IO.PathTooLongException) {
-                    view.ShowMessage("Wybrany katalog kopii bacy danych zawiera niedozwolone znaki (np. : * ? < > | \").",
-                        "Kopia bazy danych", MessageType.Warning);
+                    view.ShowMessage(BackupViewMessages.ERROR_BAD_PATH,
+                        BackupViewMessages.BACKUP_MESSAGE_CAPTION, MessageType.Warning);
                     return false;
                 }
             }
             else {
-                view.ShowMessage("Proszę prowadzić katalog, do którego będzie wykonana kopia bazy danych.",
-                        "Kopia bazy danych", MessageType.Information);
+                view.ShowMessage(BackupViewMessages.ERROR_EMPTY_PATH,
+                        BackupViewMessages.BACKUP_MESSAGE_CAPTION, MessageType.Information);
                 return false;
             }
             return true;

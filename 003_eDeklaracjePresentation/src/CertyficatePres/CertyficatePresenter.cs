@@ -60,7 +60,7 @@ namespace eDeklaracje.Presentation.CertyficatePres {
 
         public void SearchForCertificate() {
             // A cancelled selection returns null, which leaves the current choice in the view.
-            X509Certificate2 cert = signatureProvider.FindCertificateViaUI("Certyfikaty", "Wybierz certyfikat przy użyciu którego podpisać deklaracje.", this.view);
+            X509Certificate2 cert = signatureProvider.FindCertificateViaUI(CertificateViewMessages.TITLE, CertificateViewMessages.MESSAGE, this.view);
             if (cert != null) {
                 view.Certificate = cert;
             }
@@ -79,15 +79,15 @@ namespace eDeklaracje.Presentation.CertyficatePres {
         public bool ValidateCertificate() {
             X509Certificate2 cert = view.Certificate;
             if (cert == null) {
-                view.ShowMessage("Nie wybrano certyfikatu. Podpis nie jest możliwy.", "Brak certyfikatu", MessageType.Warning);
+                view.ShowMessage(CertificateViewMessages.MISSING_CERTIFICATE, CertificateViewMessages.MISSING_CERTIFICATE_CAPTION, MessageType.Warning);
                 return false;
             }
             // The date part of local time is compared with the certificate bounds, so a
             // certificate with NotAfter 10:00 today already counts as expired.
             DateTime now = DateTime.Now.Date;
             if (now < cert.NotBefore || cert.NotAfter < now) {
-                var resp = view.ShowMessage("Okres ważności wybranego certyfikatu nie obejmuje daty bieżącej. Czy chcesz go użyć mimo to?",
-                    "Wybór certyfikatu", MessageType.Question);
+                var resp = view.ShowMessage(CertificateViewMessages.EXPIRED_CERT_QUESTION,
+                    CertificateViewMessages.EXPIRED_CERT_QUESTION_CAPTION, MessageType.Question);
                 // Either Yes or OK is accepted as consent, since the question dialog may return
                 // either.
                 if (resp != DialogResult.Yes && resp != DialogResult.OK) {

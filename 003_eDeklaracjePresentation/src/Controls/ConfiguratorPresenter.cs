@@ -327,7 +327,7 @@ namespace eDeklaracje.Presentation.Controls
         public void Test()
         {
             if (TestConnectionString())
-                view.ShowMessage("Połączenie jest prawidłowe.", "Informacja");
+                view.ShowMessage(ConfigurationViewMessages.DATABASE_CONNECTION_OK, ViewMessages.INFO);
         }
 
         /// <summary>
@@ -337,8 +337,8 @@ namespace eDeklaracje.Presentation.Controls
         {
 
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
-                 "Wybór certyfikatu",
-                 "Proszę wskazać certyfikat, który będzie proponowany jako domyślny przy podpisywania deklaracji.",
+                 ConfigurationViewMessages.FIND_CERTIFICATE_TITLE,
+                 ConfigurationViewMessages.FIND_CERTIFICATE_MESSAGE,
                  view);
 
             // If the picker returns null, the current choice is kept.
@@ -353,8 +353,8 @@ namespace eDeklaracje.Presentation.Controls
         {
             // This picker goes through the signature provider, not the JPK provider.
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
-                "Wybór certyfikatu",
-                "Proszę wskazać certyfikat (podpis kwalifikowany), który będzie proponowany jako domyślny przy podpisywaniu plików kontrolnych.",
+                ConfigurationViewMessages.FIND_CERTIFICATE_TITLE,
+                ConfigurationViewMessages.FIND_CERTIFICATE_JPK_MESSAGE,
                 view);
 
             if (cert != null)
@@ -366,8 +366,8 @@ namespace eDeklaracje.Presentation.Controls
         public void SearchForCertificateEPuap()
         {
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
-                 "Wybór certyfikatu",
-                 "Proszę wskazać certyfikat podmiotu w ePUAP, który będzie proponowany jako domyślny przy wysyłaniu dokumentów przez ePUAP.",
+                 ConfigurationViewMessages.FIND_CERTIFICATE_TITLE,
+                 ConfigurationViewMessages.FIND_CERTIFICATE_EPUAP_MESSAGE,
                  view);
 
             if (cert != null)
@@ -379,8 +379,8 @@ namespace eDeklaracje.Presentation.Controls
         public void SearchForCertificateKeyEncryptionJPK()
         {
             X509Certificate2 cert = signatureProvider.FindCertificateViaUI(
-                 "Wybór certyfikatu",
-                 "Proszę wskazać certyfikat, który będzie proponowany jako domyślny, do szyfrowania plików kontrolnych.",
+                 ConfigurationViewMessages.FIND_CERTIFICATE_TITLE,
+                 ConfigurationViewMessages.FIND_CERTIFICATE_JPK_KEYENCRYPTION_MESSAGE,
                  view);
 
             if (cert != null)
@@ -446,13 +446,13 @@ namespace eDeklaracje.Presentation.Controls
         {
             if (!databaseManager.ValidateConnectionString(DatabaseType, ConnectionString))
             {
-                view.ShowMessage("Dane połącznia są niepoprawne. Popraw je albo anuluj operację.", "Informacja");
+                view.ShowMessage(ConfigurationViewMessages.DATABASE_CONNECTION_BAD_CONNECTION_STRING, ViewMessages.INFO);
                 return false;
             }
 
             if (!databaseManager.TestConnectionToDb(DatabaseType, ConnectionString))
             {
-                view.ShowMessage("Nie można nawiązać połączenia z bazą danych, popraw dane połącznia lub anuluj operację.", "Informacja");
+                view.ShowMessage(ConfigurationViewMessages.DATABASE_CONNECTION_CANNOT_CONNECT, ViewMessages.INFO);
                 return false;
             }
 
@@ -468,7 +468,7 @@ namespace eDeklaracje.Presentation.Controls
             // against an empty database.
             if (!databaseManager.ChceckDataBaseSchema(DatabaseType, ConnectionString))
             {
-                System.Windows.Forms.DialogResult result = view.ShowYesNoQuestion("Wskazana baza nie zawiera schematu programu ePodatnik. Czy chcesz go utworzyć?", "Wybór bazy danych");
+                System.Windows.Forms.DialogResult result = view.ShowYesNoQuestion(ConfigurationViewMessages.DATABASE_SCHEMA_MISSING_QUESTION, ConfigurationViewMessages.DATABASE_SCHEMA_MISSING_QUESTION_CAPTION);
 
                 if (result == System.Windows.Forms.DialogResult.Yes)
                 {
@@ -480,7 +480,7 @@ namespace eDeklaracje.Presentation.Controls
                     }
                     catch (Exception ex)
                     {
-                        errorPresenter.SetError("Wystąpił błąd podczas aktualizacji schematu bazy danych. Nie można utworzyć schematu bazy danych.", "Błąd", ex);
+                        errorPresenter.SetError(ConfigurationViewMessages.DATABASE_SCHEMA_CREATE_ERROR, ViewMessages.ERROR, ex);
                         errorPresenter.ShowView();
 
                         operationSucceeded = false;
@@ -502,10 +502,10 @@ namespace eDeklaracje.Presentation.Controls
                 if (dbVersion < Program.RequiredDbVersion)
                 {
                     System.Windows.Forms.DialogResult result = view.ShowYesNoQuestion(
-                         string.Format("Aktualna wersja bazy danych ({0:0.00}) jest mniejsza niż wymagana przez program ({1:0.00}). Czy wykonać aktualizacje bazy danych?",
+                         string.Format(ConfigurationViewMessages.DATABASE_SCHEMA_OUTDATED_QUESTION,
                          dbVersion,
                          Program.RequiredDbVersion),
-                         "Wybór bazy danych");
+                         ConfigurationViewMessages.DATABASE_SCHEMA_OUTDATED_QUESTION_CAPTION);
 
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
@@ -515,7 +515,7 @@ namespace eDeklaracje.Presentation.Controls
                         }
                         catch (Exception ex)
                         {
-                            errorPresenter.SetError("Wystąpił błąd podczas aktualizacji bazy danych. Nie można zaktualizować schematu bazy danych.", "Błąd", ex);
+                            errorPresenter.SetError(ConfigurationViewMessages.DATABASE_SCHEMA_UPDATE_ERROR, ViewMessages.ERROR, ex);
                             errorPresenter.ShowView();
 
                             operationSucceeded = false;
@@ -548,7 +548,7 @@ namespace eDeklaracje.Presentation.Controls
                 }
                 catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException || ex is System.IO.PathTooLongException)
                 {
-                    view.ShowMessage("Domyślny katalog kopii wbudowanej bazy danych zawiera niedozwolone znaki. Popraw dane lub anuluj operaję.", "Informacja");
+                    view.ShowMessage(ConfigurationViewMessages.BACKUP_BILTIN_BAD_PATH, ViewMessages.INFO);
 
                     operationSucceeded = false;
                 }

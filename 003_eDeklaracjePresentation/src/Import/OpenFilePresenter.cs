@@ -81,22 +81,22 @@ namespace eDeklaracje.Presentation.Import
             }
             catch (FileNotFoundException)
             {
-                view.ShowMessage("Nie znaleziono pliku", "Błąd");
+                view.ShowMessage(OpenFileViewMessages.FILE_NOT_FOUND, ViewMessages.ERROR);
                 return;
             }
             catch (DirectoryNotFoundException)
             {
-                view.ShowMessage("Nie znaleziono pliku", "Błąd");
+                view.ShowMessage(OpenFileViewMessages.FILE_NOT_FOUND, ViewMessages.ERROR);
                 return;
             }
             catch (SecurityException)
             {
-                view.ShowMessage("Błąd zabezpieczeń", "Błąd");
+                view.ShowMessage(OpenFileViewMessages.SECURITY_ERROR, ViewMessages.ERROR);
                 return;
             }
             catch (Exception)
             {
-                view.ShowMessage("Wystapił błąd podczas odczytu pliku", "Błąd");
+                view.ShowMessage(OpenFileViewMessages.ERROR_DURING_READ, ViewMessages.ERROR);
                 return;
             }
 
@@ -117,7 +117,7 @@ namespace eDeklaracje.Presentation.Import
             }
             catch (Exception)
             {
-                view.ShowMessage("Wystąpił błąd podczas importowania deklaracji", "Błąd");
+                view.ShowMessage(OpenFileViewMessages.ERROR_DURING_IMPORT, ViewMessages.ERROR);
                 return;
             }
 
@@ -125,7 +125,7 @@ namespace eDeklaracje.Presentation.Import
             // the list is only replaced after this check.
             if (declarations == null || declarations.Count == 0)
             {
-                view.ShowMessage("Plik nie zawiera danych deklaracji podatkowych", "Błąd");
+                view.ShowMessage(OpenFileViewMessages.FILE_DOES_NOT_CONTAINS_DECLARATION_DATA, ViewMessages.ERROR);
                 return;
             }
 

@@ -57,7 +57,7 @@ namespace eDeklaracje.Presentation.InstallCertificatePres
             {
                 // Any exception from the provider is shown with its message appended, and the
                 // dialog is left open.
-                view.ShowMessage("Nie można zainstalować certyfikatu: " + e.Message, "Błąd", eDeklaracje.Common.MessageType.Warning);
+                view.ShowMessage("Nie można zainstalować certyfikatu: " + e.Message, ViewMessages.ERROR, eDeklaracje.Common.MessageType.Warning);
             }
         }
 

@@ -115,8 +115,8 @@ namespace eDeklaracje.Presentation.PrintPres
             // single error message follows.
             if (unsupportedCount > 0)
             {
-                view.ShowMessage("Niektórych deklaracjie nie można było wydrukować, gdyż ich typ nie jest obsługiwany przez program.",
-                    "Błąd", MessageType.Error);
+                view.ShowMessage(PrintViewMessages.ERROR_SOME_DECLARATIONS_ARE_OF_UNSUPPORTED_TYPE,
+                    ViewMessages.ERROR, MessageType.Error);
             }
         }
 

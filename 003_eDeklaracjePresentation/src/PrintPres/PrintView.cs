@@ -27,7 +27,7 @@ namespace eDeklaracje.Presentation.PrintPres
             }
             catch (Exception ex)
             {
-                ShowMessage(MainViewMessages.ERROR_PRINT_DECLARATION_OR_UPO + Environment.NewLine + ex.Message, "Błąd", MessageType.Error);
+                ShowMessage(MainViewMessages.ERROR_PRINT_DECLARATION_OR_UPO + Environment.NewLine + ex.Message, ViewMessages.ERROR, MessageType.Error);
             }
         }
 

@@ -107,7 +107,7 @@ namespace eDeklaracje.Presentation.TaxDeclarationDefaultsPres
 
         public void ShowFieldValidationError(TaxDeclarationFormFieldEx field)
         {
-            view.ShowMessage(String.Format("Podana wartość dla pola {0} nie jest poprawna. Proszę podać poprawną wartość lub anulować klawiszem \"Escape\" (Esc).", field.DisplayName), "Walidacja danych", MessageType.Error);
+            view.ShowMessage(String.Format(TaxDeclarationDefaultsViewMessages.ERROR_FIELD_VALUE_NOT_VALID, field.DisplayName), TaxDeclarationDefaultsViewMessages.ERROR_FIELD_VALUE_NOT_VALID_CAPTION, MessageType.Error);
         }
 
         public bool Save()
@@ -126,7 +126,7 @@ namespace eDeklaracje.Presentation.TaxDeclarationDefaultsPres
             }
             catch (Exception ex)
             {
-                errorPres.SetError("Wystąpił błąd podzcas zapisu domyślnych wartości. Nie można zapisać zmian.", "Błąd", ex);
+                errorPres.SetError(TaxDeclarationDefaultsViewMessages.ERROR_CANNOT_SAVE_DATA, ViewMessages.ERROR, ex);
                 errorPres.ShowView();
             }
             return result;

@@ -188,8 +188,8 @@ namespace eDeklaracje.Presentation.TaxDeclarationFormPres
                     {
                         var messagePresenter = applicationController.GetPresenter<IMessageNotShowAgainPresenter>();
                         messagePresenter.Information =
-                            "Możesz dodać osobę upoważnioną do podpisu deklaracji w menu Podmiot. Ta osoba będzie widoczna na deklaracji przed podpisem cyfrowym.";
-                        messagePresenter.Caption = "Osoba upoważniona do podpisu";
+                            NotShowAgainMessages.SIGNING_AUTHORIZED_PERSON_MESSAGE;
+                        messagePresenter.Caption = NotShowAgainMessages.SIGNING_AUTHORIZED_PERSON_MESSAGE_CAPTION;
                         messagePresenter.ConfigurationKey = "nsMsgAuthorizedPerson";
                         messagePresenter.ShowView();
                     }
@@ -204,8 +204,8 @@ namespace eDeklaracje.Presentation.TaxDeclarationFormPres
                 {
                     var errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
                     errorPresenter.SetError(
-                        "Wystąpił błąd w funkcji edycji deklaracji związany ze współpracą z programem Adobe Reader. Upewnij się, że program Adobe Reader jest zaistalowany w wersji 8.0 lub nowszej, oraz że w ustawieniach programu Adobe Reader jest włączone przeglądanie dokumentów z przeglądarki (Adobe Reader -> Menu Edycja -> Preferencje -> Internet-> zaznaczyć wyświetl PDF w przeglądarce).",
-                        "Błąd",
+                        FormManagementViewMessages.ERROR_EDIT_DECLARATION_COMERROR,
+                        ViewMessages.ERROR,
                         e);
                     errorPresenter.ShowView();
                 }
@@ -213,8 +213,8 @@ namespace eDeklaracje.Presentation.TaxDeclarationFormPres
                 {
                     var errorPresenter = applicationController.GetPresenter<IErrorPresenter>();
                     errorPresenter.SetError(
-                        "Wystąpił nieznany błąd w trakcie uruchamiania funkcji edycji deklaracji.",
-                        "Błąd",
+                        FormManagementViewMessages.ERROR_EDIT_DECLARATION,
+                        ViewMessages.ERROR,
                         e);
                     errorPresenter.ShowView();
                 }

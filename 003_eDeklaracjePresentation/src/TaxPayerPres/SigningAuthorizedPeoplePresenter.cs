@@ -70,7 +70,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
             {
                 var errPresenter =
                     applicationController.GetPresenter<ErrorPres.IErrorPresenter>();
-                errPresenter.SetError("Nie można dodać osoby upoważnionej do podpisu.", "Błąd", ex);
+                errPresenter.SetError(SigningAuthorisedPeopleViewMessages.ERROR_ADD, ViewMessages.ERROR, ex);
                 errPresenter.ShowView();
             }
         }
@@ -102,7 +102,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
             {
                 var errPresenter =
                     applicationController.GetPresenter<ErrorPres.IErrorPresenter>();
-                errPresenter.SetError("Nie można zmienić danych osoby upoważnionej do podpisu.", "Błąd", ex);
+                errPresenter.SetError(SigningAuthorisedPeopleViewMessages.ERROR_EDIT, ViewMessages.ERROR, ex);
                 errPresenter.ShowView();
             }
         }
@@ -119,7 +119,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
                 return;
 
             DialogResult result =
-                view.ShowMessage("Czy usunąć wybraną osobę upoważnioną do podpisu?", "Usuwanie osoby upoważnionej do podpisu", MessageType.Question);
+                view.ShowMessage(SigningAuthorisedPeopleViewMessages.PERSON_DELETE_QUESTION, SigningAuthorisedPeopleViewMessages.PERSON_DELETE_TITLE, MessageType.Question);
 
             if (result == DialogResult.Yes)
             {
@@ -130,7 +130,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
                 }
                 catch
                 {
-                    view.ShowMessage("Nie można usunąć osoby.", "Usuwanie osoby upoważnionej do podpisu", MessageType.Error);
+                    view.ShowMessage(SigningAuthorisedPeopleViewMessages.ERROR_DELETE, SigningAuthorisedPeopleViewMessages.PERSON_DELETE_TITLE, MessageType.Error);
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace eDeklaracje.Presentation.TaxPayerPres
             }
             else
             {
-                view.ShowMessage("Nie można wybrać osoby.", "Błąd", MessageType.Error);
+                view.ShowMessage(SigningAuthorisedPeopleViewMessages.ERROR_SET_SELECTED, ViewMessages.ERROR, MessageType.Error);
             }
         }
 
